@@ -1,0 +1,822 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using FarseerPhysics.Dynamics;
+using FarseerPhysics.Dynamics.Joints;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Storage;
+using Microsoft.Xna.Framework.Input.Touch;
+using Edgeland;
+
+namespace BallSpill
+{
+    class EnemyManager
+    {
+        public List<EnemyObject> enemyList = new List<EnemyObject>();
+        public List<I_AnimatedObject> aniBlox = new List<I_AnimatedObject>();
+        public List<StaticObject> staticList = new List<StaticObject>();
+        public List<PlatformObject> platformsList = new List<PlatformObject>();
+        public List<SensorObject> sensorList = new List<SensorObject>();
+        private Level levelRef;
+        public Player playerRef;
+        public List<CircleBlast> aliveBlastsRef;
+        private Random rand = new Random();
+        private Random r = new Random();
+        public List<Texture2D> objectTextures;
+        private LevelType levelType = LevelType.Stone;
+        public List<Vector2> startPos = new List<Vector2>();
+        public Vector2 endPos = Vector2.Zero;
+        float checkflashAlpha = 0f;
+
+        
+        /**************************************************************************
+        ******************** Initialization of level Objects & AI *****************
+        **************************************************************************
+        ***************************************************************************/
+
+
+        public void Init(Level _level, List<Texture2D> objectTextures, World physicsWorld, Player player, bool enemiesOnly, Texture2D[] images)
+        {
+            levelRef = _level;
+            // Levels 1-10 and 31 are Stone, 11-20 and 32 are Ice, and all the others are Lava. The
+            // level type picks the tile textures and the rock offsets below.
+            if (levelRef.levelID <= 10 || levelRef.levelID == 31)
+                levelType = LevelType.Stone;
+            else if (levelRef.levelID <= 20 || levelRef.levelID == 32)
+                levelType = LevelType.Ice;
+            else
+                levelType = LevelType.Lava;
+
+            // Pies are numbered 0,1,2... in map scan order (row by row, then left to right). Saved
+            // taken-pie flags are indexed by this number, so moving pies in the map changes which
+            // saved flag each one reads.
+            ushort pID = 0;
+            
+            this.objectTextures = objectTextures;
+            playerRef = player;            
+            int[,] objectMap = _level.layersFromXML[GameSettings.OBJECT_LAYER];
+
+            int[,] graphicMap = _level.layersFromXML[GameSettings.GRAPHIC_LAYER];
+            
+
+            Vector2 fullWorldPos;
+
+            for (int mapH = 0; mapH < _level.mapH; mapH++)
+            {
+                for (int mapW = 0; mapW < _level.mapW; mapW++)
+                {
+                    int objectId = objectMap[mapH, mapW];
+                    // Each map cell is 32 px. For example, cell (mapW 3, mapH 2) becomes world
+                    // pixel (96, 64).
+                    fullWorldPos = new Vector2((mapW * 32), (mapH * 32));
+
+                    switch (objectId)
+                    {
+                        case 89: // Static Triangle
+                            enemyList.Add(new TriangleBot(physicsWorld, fullWorldPos, new EnemyEventHandler(EnemyManager_Event), objectTextures[0], objectTextures[7],objectTextures[24], true));
+                            break;
+                        case 92: // Alt Triangle
+                            enemyList.Add(new AttackSquare(physicsWorld, fullWorldPos, new EnemyEventHandler(EnemyManager_Event), objectTextures[9], objectTextures[17], objectTextures[22], false));
+                            break;
+                        case 93: // Penta
+                            enemyList.Add(new PentaMonster(physicsWorld, fullWorldPos, new EnemyEventHandler(EnemyManager_Event), objectTextures[10], objectTextures[20], objectTextures[19], objectTextures[23]));
+                            break;
+                        case 81: // Diagonal
+                            AddBounce(mapW, mapH, objectMap, physicsWorld, fullWorldPos);
+                            break;
+                        case 82: // Spikes
+                            sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat15, new SensorEventHandler(Sensor_Event), BodyType.Kinematic, graphicMap[mapH, mapW]));
+                            break;
+                        case 77: // Saw Static
+                            sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat12, new SensorEventHandler(Sensor_Event), BodyType.Dynamic, graphicMap[mapH, mapW]));
+                            break;
+                        case 98: // BlastPickup
+                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, 98, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[11], false));
+                            break;
+                        case 101: // ShieldPickup
+                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, 101, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[15], false));
+                            break;
+                        case 99: // SpikesPickup
+                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, 99, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[12], false));
+                            break;
+                        case 100: // Health
+                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, 100, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[13], true));
+                            break;
+                        case 90: // Menu
+                            sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat5, new SensorEventHandler(Sensor_Event), BodyType.Kinematic, graphicMap[mapH, mapW], objectTextures[rand.NextDouble() > 0.5 ? 1 : 2]));
+                            break;
+                        case 91: // Falling Death
+                            // AddFallingDeathSensor always appends exactly one sensor, so the last
+                            // entry is the one just made.
+                            AddFallingDeathSensor(objectMap, mapW, mapH, _level.mapH, physicsWorld, fullWorldPos);
+                            aniBlox.Add(sensorList[sensorList.Count - 1]);
+                            break;
+                        case 78: // Push Static
+                            sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat8, new SensorEventHandler(Sensor_Event), BodyType.Dynamic, graphicMap[mapH, mapW]));
+                            break;
+                        case 86: // Push Static
+                            sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat19, new SensorEventHandler(Sensor_Event), BodyType.Dynamic, graphicMap[mapH, mapW]));
+                            break;
+                        case 66: // Debug
+                            sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat6, new SensorEventHandler(Sensor_Event), BodyType.Kinematic, graphicMap[mapH, mapW], objectTextures[14]));
+                            break;
+                        case 67: // Checkpoint
+                            AddCheckpoint(mapW, mapH, objectMap, physicsWorld, fullWorldPos);
+                            break;
+                        case 97: // Pies
+                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, 97, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[8], false,
+                                pID, (ushort)levelRef.levelID, UserData.isPlayed((ushort)levelRef.levelID) ? UserData.GetTakenPies((ushort)levelRef.levelID)[pID] : false));
+                            pID++;
+                            break;
+                        case 105: // Static Background 1
+                            staticList.Add(new StaticObject(fullWorldPos, images[0], 0f, 0.8f, true));
+                            break;
+                        case 106: // Static Background 2
+                            staticList.Add(new StaticObject(fullWorldPos, images[1], 0f, 0.8f, true));
+                            break;
+                        case 107: // Static Background 3
+                            staticList.Add(new StaticObject(fullWorldPos, images[2], 0f, 0.8f, true));
+                            break;
+                        case 108: // Static Background 4
+                            staticList.Add(new StaticObject(fullWorldPos, images[3], 0f, 0.8f, true));
+                            break;
+                        case 109: // Static Background 5
+                            staticList.Add(new StaticObject(fullWorldPos, images[4], 0f, 0.8f, true));
+                            break;
+                        case 113: // Static Rock 1
+                            // Rocks are anchored bottom-centre on the cell: x + 16 - width/2 and y
+                            // + 32 - height. A 64x40 image at cell (0,0) is drawn at (-16, -8).
+                            // Depth and flip are chosen at random for each rock.
+                            staticList.Add(new StaticObject(fullWorldPos + new Vector2(16, 32) - new Vector2(images[5].Width / 2, images[5].Height), images[5], 0f, rand.NextDouble() <= 0.5 ? 0.002f : 0.9f, false, rand.NextDouble() <= 0.5 ? false : true));
+                            break;
+                        case 114: // Static Rock 2
+                            staticList.Add(new StaticObject(fullWorldPos + new Vector2(16, 32) - new Vector2(images[6].Width / 2, images[6].Height), images[6], 0f, rand.NextDouble() <= 0.5 ? 0.002f : 0.9f, false, rand.NextDouble() <= 0.5 ? false : true));
+                            break;
+                        case 115: // Static Rock 3
+                            staticList.Add(new StaticObject(fullWorldPos + new Vector2(16, 32) - new Vector2(images[7].Width / 2, images[7].Height), images[7], 0f, rand.NextDouble() <= 0.5 ? 0.002f : 0.9f, false, rand.NextDouble() <= 0.5 ? false : true));
+                            if (levelType == LevelType.Lava)
+                                staticList[staticList.Count - 1].position += new Vector2(0, 3);
+                            break;
+                        case 116: // Static Rock 4
+                            staticList.Add(new StaticObject(fullWorldPos + new Vector2(16, 32) - new Vector2(images[8].Width / 2, images[8].Height), images[8], 0f, rand.NextDouble() <= 0.5 ? 0.002f : 0.9f, false, rand.NextDouble() <= 0.5 ? false : true));
+                            if (levelType == LevelType.Lava)
+                                staticList[staticList.Count - 1].position += new Vector2(0, 3);
+                            break;
+                        case 117: // Static Flake
+                            if (images[9] != null)
+                                staticList.Add(new StaticObject(fullWorldPos + new Vector2(16, 47) - new Vector2(images[9].Width / 2, images[9].Height), images[9], 0f, 0.9f, false, rand.NextDouble() <= 0.5 ? false : true));
+                            break;
+                        case 83: // Falling tile
+                            platformsList.Add(new FallingTile(physicsWorld, fullWorldPos, objectTextures[18]));
+                            break;
+                        case 88: // Breakable Tile
+                            
+                            float rot;
+                            bool isInCorner = this.isInCorner(mapW, mapH, objectMap, out rot);
+                            // This checks both horizontal neighbours, so a breakable tile in
+                            // column 0 or in the last column indexes outside the map.
+                            platformsList.Add(new BreakableTile(physicsWorld, fullWorldPos, player, objectTextures[isInCorner ? 21:16], objectId == objectMap[mapH, mapW - 1] || objectId == objectMap[mapH, mapW + 1], false, levelType));
+                            if (isInCorner)
+                                platformsList[platformsList.Count - 1].rotation = rot;
+                            aniBlox.Add(platformsList[platformsList.Count - 1]);
+                            break;
+                        case 73: // Down Pull   
+                            ApplyDirection(Directon.Down, mapW, mapH, objectMap, physicsWorld, fullWorldPos, enemiesOnly);
+                            break;
+                        case 74: // Up Pull
+                            ApplyDirection(Directon.Up, mapW, mapH, objectMap, physicsWorld, fullWorldPos, enemiesOnly);
+                            break;
+                        case 75: // Left Pull
+                            ApplyDirection(Directon.Left, mapW, mapH, objectMap, physicsWorld, fullWorldPos, enemiesOnly);
+                            break;
+                        case 76: // Right Pull
+                            ApplyDirection(Directon.Right, mapW, mapH, objectMap, physicsWorld, fullWorldPos, enemiesOnly);
+                            break;
+                        case 65: // Start Pos
+                            startPos.Add(fullWorldPos);
+                            break;
+                        case 79: // End Pos
+                            endPos = fullWorldPos;
+                            break;
+                        default:
+                            break;
+                    }
+                }
+            }
+            // Every time, the pie total is stored on the level. It is written to user data only on
+            // the first play, so saved pie flags keep their length.
+            _level.totalPies = pID;
+            if (!UserData.isPlayed((ushort)_level.levelID))
+                UserData.SetTotalPies((ushort)_level.levelID, pID);
+            // The lists are trimmed to their final size because nothing is added to them after
+            // Init.
+            enemyList.Capacity = enemyList.Count;
+            sensorList.Capacity = sensorList.Count;
+            platformsList.Capacity = platformsList.Count;
+            staticList.Capacity = staticList.Count;
+        }
+        
+        
+
+        private bool isInCorner(int x, int y, int[,] m, out float rot)
+        {
+            rot = 0f;
+            int objectId = 88;
+            if (m[y - 1, x] == objectId && m[y, x + 1] == objectId)//top left
+            {
+                rot = 0f;return true;
+            }
+            if (m[y + 1, x] == objectId && m[y, x + 1] == objectId) //bottom left
+            {
+                rot = (float)Math.PI / 2f;return true;
+            }
+            if (m[y - 1, x] == objectId && m[y, x - 1] == objectId)//top right
+            {
+                rot = -(float)Math.PI / 2f;return true;
+            }
+            if (m[y + 1, x] == objectId && m[y, x - 1] == objectId) //bottom right
+            {
+                rot = (float)Math.PI;return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Only the cell with no checkpoint to its right and none below makes a sensor. It counts
+        /// the run leftward and the run upward, so a 3x2 block gives wDivider 3 and hDivider 2 and
+        /// yields one sensor.
+        /// </summary>
+        private void AddCheckpoint(int x, int y, int[,] objectMap, World physicsWorld, Vector2 fullWorldPos)
+        {
+            if (objectMap[y, x + 1] != 67 && objectMap[y + 1, x] != 67) //Top left corner
+            {
+                int testX = x - 1;
+                int testY = y - 1;
+
+                float wDivider = 1f;
+                float hDivider = 1f;
+                while (testX >= 0)
+                {
+                    if (objectMap[y, testX] != 67)
+                        break;
+                    wDivider++;
+                    testX--;
+                }
+                while (testY >= 0)
+                {
+                    if (objectMap[testY, x] != 67)
+                        break;
+                    hDivider++;
+                    testY--;
+                }
+                sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat20, new SensorEventHandler(Sensor_Event), BodyType.Kinematic, 0, null, false, wDivider, hDivider));
+
+            }
+        }
+
+        /// <summary>
+        /// Counts the rows below this cell down to the first end-position tile (79) in the same
+        /// column. If none is found the distance is 10 tiles. The distance is then turned from
+        /// tiles to physics units by *32/128, so 10 tiles gives 2.5.
+        /// </summary>
+        private void AddFallingDeathSensor(int[,] objectMap, int x, int y, int mapH, World physicsWorld, Vector2 fullWorldPos)
+        {
+            int testY = y + 1;
+            float yDistance = 0;
+
+            while (testY < mapH && objectMap[testY, x] != 79) //79 == endpos
+            {
+                testY++;
+                yDistance++;
+            }
+            if (testY == mapH) // End wasnt found
+            {
+                yDistance = 10;
+            }
+            int iceVariation = 0;
+            if (levelType == LevelType.Ice)
+            {
+                iceVariation = r.Next(1, 5);
+            }
+            sensorList.Add(new FallingDeathSensor(physicsWorld, yDistance * 32 / 128, fullWorldPos, new SensorEventHandler(Sensor_Event), objectTextures[25 + iceVariation], levelType, iceVariation > 0 ? objectTextures[25] : null));
+
+        }
+
+        /// <summary>
+        /// Only the rightmost cell of a horizontal run of 81 makes a bounce sensor, sized by the
+        /// run length. The leftward scan has no lower bound, so the run must not reach column 0.
+        /// </summary>
+        private void AddBounce(int x, int y, int[,] objectMap, World pw, Vector2 pos)
+        {
+            if (objectMap[y, x + 1] != 81) //Top left corner
+            {
+                int testX = x - 1;
+
+                int wDivider = 1;
+                while (objectMap[y, testX] == 81)
+                {
+                    wDivider++;
+                    testX--;
+                }
+                sensorList.Add(new BounceSensor(pw, pos, new SensorEventHandler(Sensor_Event), wDivider));
+            }
+        }
+
+        /// <summary>
+        /// Pull tiles do three jobs. They give a gravity direction to every enemy created so far
+        /// that has none yet. Unless enemiesOnly is set, they build a moving platform (85) or an
+        /// elevator (87) from the block to the left or above. Otherwise they orient the sensors
+        /// still marked with rotation -1.
+        /// </summary>
+        private void ApplyDirection(Directon d, int x, int y, int[,] objectMap, World pw, Vector2 pos, bool enemiesOnly)
+        {
+            // Only enemies already in enemyList are affected. Because the map is read row by row,
+            // a pull tile must come after its enemies in scan order.
+            foreach (EnemyObject e in enemyList)
+            {
+                if (e.objectGravity == Vector2.Zero)
+                {
+                    if (d == Directon.Up)
+                        e.objectGravity = -GameSettings.GRAVITY;
+                    else if (d == Directon.Down)
+                        e.objectGravity = GameSettings.GRAVITY;
+                    else if (d == Directon.Left)
+                        e.objectGravity = new Vector2(-GameSettings.GRAVITY.Y, 0);
+                    else if (d == Directon.Right)
+                        e.objectGravity = new Vector2(GameSettings.GRAVITY.Y, 0);
+                }
+            }
+
+            if (enemiesOnly)
+                return;
+
+            // The width counts only the cells of 85 to the left, starting at 0. A platform whose
+            // tiles sit only above therefore gets width 0, which is raised to 1 below. The height
+            // starts at 1 and counts up column x-1.
+            if (objectMap[y, x - 1] == 85 || objectMap[y - 1, x] == 85)
+            {
+                Vector2 dir = Vector2.Zero;
+                int testX = x - 1;
+                int testY = y - 1;
+
+                float wDivider = 0f;
+                float hDivider = 1f;
+                while (testX >= 0 && objectMap[y, testX] == 85)
+                {
+                    testX--;
+                    wDivider++;
+                }
+                while (testY >= 0 && objectMap[testY, x - 1] == 85)
+                {
+                    testY--;
+                    hDivider++;
+                }
+
+                
+                if (wDivider == 0)
+                    wDivider = 1;
+                if (hDivider == 0)
+                    hDivider = 1;
+
+                if (d == Directon.Up)
+                    dir = new Vector2(0, -1);
+                else if (d == Directon.Down)
+                    dir = new Vector2(0, 1);
+                else if (d == Directon.Left)
+                    dir = new Vector2(-1, 0);
+                else if (d == Directon.Right)
+                    dir = new Vector2(1, 0);
+
+                platformsList.Add(new MovingPlatform(pw, pos, wDivider, hDivider, dir, objectTextures[4]));
+            }
+            else if (objectMap[y, x - 1] == 87 || objectMap[y - 1, x] == 87)
+            {
+                int testX = x - 1;
+                int testY = y - 1;
+
+                float wDivider = 0f;
+                float hDivider = 1f;
+                Vector2 dir = Vector2.Zero;
+                // This leftward scan has no testX >= 0 guard, unlike the moving-platform branch.
+                while (objectMap[y, testX] == 87)
+                {
+                    testX--;
+                    wDivider++;
+                }
+                while (testY >= 0 && objectMap[testY, x - 1] == 87)
+                {
+                    testY--;
+                    hDivider++;
+                }
+
+                if (wDivider == 0)
+                    wDivider++;
+                if (hDivider == 0)
+                    hDivider++;
+
+
+                if (d == Directon.Up)
+                    dir = new Vector2(0, -1);
+                else if (d == Directon.Down)
+                    dir = new Vector2(0, 1);
+                else if (d == Directon.Left)
+                    dir = new Vector2(-1, 0);
+                else if (d == Directon.Right)
+                    dir = new Vector2(1, 0);
+
+                platformsList.Add(new ElevatorPlatform(pw, pos, wDivider, hDivider, dir, new ElevatorEventHandler(Elevator_Event), objectTextures[5]));
+            }
+            else
+            {
+                // Each remaining pull tile re-checks all sensors, but only those still at -1 are
+                // set. So the first pull tile in scan order orients every unoriented sensor before
+                // it.
+                foreach (SensorObject s in sensorList)
+                {
+                    if (s.rotation == -1f)// neighbour check returned all 0
+                    {                        
+                        if (d == Directon.Up)
+                            s.rotation = 0;
+                        else if (d == Directon.Down)
+                            s.rotation = (float)Math.PI;
+                        else if (d == Directon.Right)
+                            s.rotation = (float)Math.PI / 2;
+                        else if (d == Directon.Left)
+                            s.rotation = (float)(((Math.PI / 2)) * 3);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The player is reset first, then platforms, enemies and sensors, each back to its start
+        /// state.
+        /// </summary>
+        public void ResetSoStart()
+        {
+            playerRef.ResetToStart();
+            foreach (PlatformObject po in platformsList)
+                po.ResetToStart();
+            foreach (EnemyObject eO in enemyList)
+                eO.ResetToStart();
+            foreach (SensorObject sO in sensorList)
+                sO.ResetToStart();
+        }
+
+        public void ResetSoSaved()
+        {
+            // In level 33 the saved start is picked at random among all start tiles. It is divided
+            // by 128 to turn pixels into physics units, and startPos must not be empty.
+            if (levelRef.levelID == 33)
+            {
+                ushort ran = (ushort)rand.Next(0, startPos.Count);
+                playerRef.sC.l_saved[1] = startPos[ran] / 128;
+            }
+            playerRef.ResetToSaved();
+            foreach (PlatformObject po in platformsList)
+                po.ResetToSaved();
+            foreach (EnemyObject eO in enemyList)
+                eO.ResetToSaved();
+            foreach (SensorObject sO in sensorList)
+                sO.ResetToSaved();
+        }
+
+        public void SaveState(int pointFixID)
+        { 
+            // A checkpoint saves only when it differs from the last one used. Id 1 always saves,
+            // with no flash or sound.
+            if(pointFixID != playerRef.pointSavedAt || pointFixID == 1)
+            {
+                if (pointFixID != 1)
+                {
+                    checkflashAlpha = 1f;
+                    AudioManager.PlaySound("Checkpoint");
+                }
+                playerRef.pointSavedAt = pointFixID;
+                playerRef.SaveState();
+                foreach (I_DynamicObject sO in sensorList)
+                {
+                    sO.SaveState();
+                }
+                foreach (I_DynamicObject pO in platformsList)
+                {
+                    pO.SaveState();
+                }
+                foreach (I_DynamicObject eO in enemyList)
+                {
+                    eO.SaveState();
+                }
+            }
+        }
+
+        private void UpdateAniObjects(double time)
+        {
+            foreach (I_AnimatedObject aniO in aniBlox)
+            {
+                aniO.UpdateAni(time);
+            }
+            foreach (I_AnimatedObject aniO in enemyList)
+            {
+                aniO.UpdateAni(time);
+            }
+        }
+
+        /**************************************************************************
+        ***************Update 
+        **************************************************************************
+        ***************************************************************************/
+
+        int enemyLS = 0;
+        int perFrame = 6;
+        /// <summary>
+        /// It moves a window of perFrame enemies forward and clamps it to the last index. It wraps
+        /// to 0 after reaching the end. With an empty enemyList it returns -1.
+        /// </summary>
+        private int StopID()
+        {
+            if (enemyLS == enemyList.Count - 1)
+                enemyLS = 0;
+           
+
+            enemyLS += perFrame;
+            if (enemyLS >= enemyList.Count)
+                enemyLS = enemyList.Count - 1;
+            return enemyLS;
+        }
+
+        Rectangle testRec;
+        public void Update(GameTime gameTime, Vector2 ballPos, World physicsWorld, List<CircleBlast> _aliveBlasts, Vector2 offset)
+        {
+            aliveBlastsRef = _aliveBlasts;
+
+            // The update window runs from 100 px left and 50 px above the camera offset, and is
+            // 1680x970 px. Enemies inside it, or flagged updateAnyway, are simulated. The rest are
+            // put to sleep.
+            testRec = new Rectangle((int)offset.X - 100, (int)offset.Y - 50, 1680, 970);
+
+            #region ENEMIES
+            for (int i = 0; i < enemyList.Count; i++)
+            {                
+                // Body positions are in physics units, and 128 px equals 1 unit.
+                if (testRec.Contains((int)(128 * enemyList[i].body.Position.X), (int)(128 * enemyList[i].body.Position.Y)) || enemyList[i].updateAnyway)
+                {
+                    if(!enemyList[i].Fixture.Body.Awake)
+                        enemyList[i].Fixture.Body.Awake = true;
+                    // isRemoved stops an enemy from dying, and being counted as a kill, more than
+                    // once.
+                    if(!enemyList[i].isRemoved && enemyList[i].hP <= 0)
+                    {
+                        enemyList[i].Die();
+                        UserData.IncKillCount();
+                    }
+                    enemyList[i].Update(ballPos, gameTime.ElapsedGameTime.TotalMilliseconds);
+                    enemyList[i].ApplyG();
+                    if(enemyList[i].sleeping)
+                    enemyList[i].WakeUp();
+                }
+                else
+                {
+                    if (enemyList[i].Fixture.Body.AngularVelocity > 0 && enemyList[i].sleeping)
+                        Console.WriteLine(i + " penta angV: " + enemyList[i].Fixture.Body.AngularVelocity);
+
+                    if (!enemyList[i].sleeping || enemyList[i].Fixture.Body.AngularVelocity > 0)
+                        enemyList[i].Sleep();
+                }
+            }
+
+            #endregion
+            #region SENSORS
+
+            foreach (SensorObject so in sensorList)
+            {
+                // A sensor sitting at x <= 0 counts as finished. When Update returns true it is
+                // made static and moved to (-50,-50), so it is never updated again.
+                if (so.Fixture.Body.Position.X > 0)
+                {
+                    if (so.Update(gameTime.ElapsedGameTime.TotalMilliseconds, ballPos))
+                    {
+                        so.Fixture.Body.BodyType = BodyType.Static;
+                        so.Fixture.Body.Position = new Vector2(-50, -50);
+                    }
+                }
+            }
+            #endregion
+            #region PLATFORMS
+            // animBlocks
+            for (int i = 0; i < platformsList.Count; i++)
+            {
+                platformsList[i].Update(gameTime.ElapsedGameTime.TotalMilliseconds);
+                platformsList[i].TestInView(testRec);
+            }
+            #endregion
+            
+            UpdateAniObjects(gameTime.ElapsedGameTime.TotalMilliseconds);
+        }
+
+
+        #region EVENTS
+        private void Pickup_Event(PickupObject s, Fixture dynObj)
+        {
+            // Only the player's fixture collects pickups. The hidden flag makes each pickup
+            // trigger once, even if several contacts come in.
+            if (dynObj.FixtureId == playerRef.Fixture.FixtureId)
+            {
+                if (!s.hidden)
+                {
+                    s.hidden = true;
+                    if (s.pickUpID == 97)
+                        AudioManager.PlaySound("PiePickup", false, 0.4f);
+                    else if (s.pickUpID == 98 || s.pickUpID == 101 || s.pickUpID == 99)
+                        AudioManager.PlaySound("shieldblastspikepickup");
+                    else
+                        AudioManager.PlaySound("Pickup");
+                }
+                else
+                    return;
+
+                if (s.pickUpID == 97)
+                {
+                    // Pies already taken in saved data, or already collected this round, are not
+                    // added again.
+                    if(playerRef.piesThisRound.IndexOf(s.pieID) == -1 && !UserData.isPieTaken((ushort)levelRef.levelID, s.pieID))
+                        playerRef.piesThisRound.Add(s.pieID);
+                }
+                else if (s.pickUpID == 98)
+                    playerRef.isBlastAvailable = true;
+                else if (s.pickUpID == 99)
+                {
+                    playerRef.isSpikesAvailable = true;
+                    playerRef.hPShield = 100;
+                }
+                else if(s.pickUpID == 101)
+                {
+                    playerRef.hPShield = 100;
+                    playerRef.isShieldAvailable = true;
+                }
+                else if (s.pickUpID == 100)
+                    playerRef.hP=100;
+
+            }
+
+        }
+        private void Sensor_Event(SensorObject s, Fixture dynObj)
+        {
+            
+            if (dynObj.FixtureId == playerRef.Fixture.FixtureId)
+            {
+                // These category checks go by the sensor's collision category, not by the map id
+                // comments in Init. Cat6 was set for map id 66 and Cat5 for map id 90.
+                if (s.Fixture.CollisionCategories == Category.Cat6) // Menu
+                {
+                    playerRef.pauseTime = true;
+                }
+                else if (s.Fixture.CollisionCategories == Category.Cat5 && !playerRef.inDebug && !s.crashed) // Spikes
+                {                    
+                    // Damage of 101 is more than a full 100 health.
+                    playerRef.TakeDamage(101);
+                    AudioManager.PlaySound("SpikeDeath");
+                }
+                else if(s.Fixture.CollisionCategories == Category.Cat20) //Checkpoint
+                    SaveState(s.Fixture.FixtureId);
+            }
+            else
+            {
+                if (s.Fixture.CollisionCategories == Category.Cat12) // push obstacle moving
+                {                   
+                    if (getEnemyByID(dynObj.FixtureId) != null)
+                        getEnemyByID(dynObj.FixtureId).Revers();
+                    else if (getPlatformByID(dynObj.FixtureId) != null)
+                    {
+                        PlatformObject p = getPlatformByID(dynObj.FixtureId);
+
+                        // A platform moving mostly vertically counts as an elevator. It ignores
+                        // hits from obstacles more than half its length away horizontally. The
+                        // length is in pixels, hence the *128.
+                        if (Math.Abs(p.Fixture.Body.LinearVelocity.X) < Math.Abs(p.Fixture.Body.LinearVelocity.Y))  // Elevator        
+                            if (Math.Abs(s.Fixture.Body.Position.X - p.Fixture.Body.Position.X) * 128f > p.totalLength / 2)
+                                return;
+
+                        p.ReversOrStop();
+                        // If the player is riding the platform, the player gets the platform's new
+                        // vertical speed, or its horizontal push when it reverses toward the
+                        // player.
+                        if (dynObj == playerRef.returnIfOn)
+                        {
+                            if (Math.Abs(p.Fixture.Body.LinearVelocity.Y) > 0.01f) //e elevator
+                                playerRef.body.LinearVelocity = new Vector2(playerRef.body.LinearVelocity.X, p.body.LinearVelocity.Y);
+                            else if (!playerRef.rotating && (playerRef.body.LinearVelocity.X < 0) == (p.body.LinearVelocity.X > 0))
+                                playerRef.body.LinearVelocity = new Vector2(playerRef.body.LinearVelocity.X + p.body.LinearVelocity.X, playerRef.body.LinearVelocity.Y);
+                        }
+
+                    }
+                }
+            }
+        }
+
+        private void Elevator_Event(ElevatorPlatform e, Fixture playerFix)
+        {
+            if (playerFix.FixtureId == playerRef.Fixture.FixtureId)
+            {
+                e.Start();
+            }
+           
+        }
+
+        #endregion
+        #region MISC
+        public PlatformObject getPlatformByID(int testID)
+        { 
+            foreach(PlatformObject p in platformsList)
+            {
+                if (p.Fixture.FixtureId == testID)
+                    return p;
+            }
+            return null;
+        }
+        public SensorObject getSensorByID(int testID)
+        {
+            foreach (SensorObject s in sensorList)
+            {
+                if (s.Fixture.FixtureId == testID)
+                    return s;
+            }
+            return null;
+        }
+        public EnemyObject getEnemyByID(int testID)
+        {
+
+            foreach (EnemyObject e in enemyList)
+            {
+                if (e.Fixture.FixtureId == testID)
+                    return e;
+            }
+            return null;
+        }
+
+
+
+        #endregion
+        public void EnemyManager_Event(EnemyObject enemy, Fixture fB)
+        {
+            if (fB.FixtureId == playerRef.Fixture.FixtureId)
+            {
+                playerRef.TakeDamage(enemy.damage); ;
+                if (enemy.hitSound != String.Empty)
+                    AudioManager.PlaySound(enemy.hitSound);
+
+                if (playerRef.spikesOn)
+                {
+                    enemy.hP -= 100;
+                    // The knockback points from the player to the enemy and is scaled by 30.
+                    v = enemy.Fixture.Body.Position - fB.Body.Position;
+                    enemy.Fixture.Body.ApplyForce(v * 30);
+                }
+
+
+            }
+        }
+
+        Vector2 v;
+        float _x = 0f, _y = 0f;
+
+        internal void Draw(SpriteBatch spriteBatch, Vector2 offset)
+        {
+            // The checkpoint flash starts at 1 and fades by 0.05 per draw, so it lasts 20 frames.
+            if(checkflashAlpha > 0f)
+            {
+                checkflashAlpha -= 0.05f;
+                spriteBatch.Draw(objectTextures[6], Vector2.Zero, null, Color.White * checkflashAlpha, 0, Vector2.Zero, 1f, SpriteEffects.None, 0.89f);
+            }
+            foreach (PlatformObject po in platformsList)
+            {
+                po.Draw(spriteBatch, offset);
+            }
+
+            foreach (EnemyObject eO in enemyList)
+            {
+                eO.Draw(spriteBatch, offset);
+            }
+
+            foreach (SensorObject sO in sensorList)
+            {
+                sO.Draw(spriteBatch, offset);
+            }
+            foreach (StaticObject stO in staticList)
+            {
+                _x = stO.position.X - offset.X;
+                _y = stO.position.Y - offset.Y;
+                // Static scenery is culled by its top-left corner. Objects up to 200 px off the
+                // left or top are still drawn, and the view is 1480x920.
+                if(! (_x +200 <= 0 || _y + 200 <= 0 || _x >= 1480f || _y >= 920f))
+                    stO.Draw(spriteBatch, offset);
+            }
+        }
+
+    }
+}

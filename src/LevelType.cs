@@ -1,0 +1,12 @@
+namespace BallSpill
+{
+	/// <summary>
+	/// Material theme of a level.
+	/// </summary>
+	public enum LevelType
+	{
+		Stone,
+		Ice,
+		Lava
+	}
+}

@@ -1,0 +1,9 @@
+using FarseerPhysics.Dynamics;
+
+namespace BallSpill
+{
+	/// <summary>
+	/// Raised by a CircleBlast for the fixture fB that it hits.
+	/// </summary>
+	public delegate void WeaponEventHandler(CircleBlast creep, Fixture fB);
+}
