@@ -41,7 +41,7 @@ namespace BallSpill
             {
                 objectSize = new Vector2(48, 48);
             }
-            else if(levelType == LevelType.normal)
+            else if(levelType == LevelType.Stone)
             {
                 objectSize = new Vector2(64, 64);
             }
@@ -122,7 +122,7 @@ namespace BallSpill
             {
                 frameSize = new Point(64, 64);
             }
-            else if(levelType == LevelType.normal)
+            else if(levelType == LevelType.Stone)
             {
                 frameSize = new Point(64, 64);
             }

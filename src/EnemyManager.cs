@@ -115,7 +115,7 @@ namespace BallSpill
                             // AddFallingDeathSensor always appends exactly one sensor, so the last
                             // entry is the one just made.
                             AddFallingDeathSensor(objectMap, mapW, mapH, _level.mapH, physicsWorld, fullWorldPos);
-                            aniBlox.Add(sensorList[sensorList.Count - 1]);
+                            aniBlox.Add((I_AnimatedObject)sensorList[sensorList.Count - 1]);
                             break;
                         case 78: // Push Static
                             sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat8, new SensorEventHandler(Sensor_Event), BodyType.Dynamic, graphicMap[mapH, mapW]));
@@ -184,7 +184,7 @@ namespace BallSpill
                             platformsList.Add(new BreakableTile(physicsWorld, fullWorldPos, player, objectTextures[isInCorner ? 21:16], objectId == objectMap[mapH, mapW - 1] || objectId == objectMap[mapH, mapW + 1], false, levelType));
                             if (isInCorner)
                                 platformsList[platformsList.Count - 1].rotation = rot;
-                            aniBlox.Add(platformsList[platformsList.Count - 1]);
+                            aniBlox.Add((I_AnimatedObject)platformsList[platformsList.Count - 1]);
                             break;
                         case 73: // Down Pull   
                             ApplyDirection(Directon.Down, mapW, mapH, objectMap, physicsWorld, fullWorldPos, enemiesOnly);

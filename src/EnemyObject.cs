@@ -9,7 +9,6 @@ using BallSpill;
 
 namespace BallSpill
 {
-    public delegate void EnemyEventHandler(object sender, Fixture fixture);
     public class EnemyObject : GameObject, I_DynamicObject, I_AnimatedObject
     {
         public List<Vector2> prevVelList = new List<Vector2>();

@@ -10,7 +10,7 @@ namespace BallSpill
 {
     /// <summary>
     /// Hazard that hangs in place until the player passes below it, then drops and shatters on
-    /// tiles. Ice and Normal levels play a break animation; Lava levels loop a spike animation and
+    /// tiles. Ice and Stone levels play a break animation; Lava levels loop a spike animation and
     /// respawn.
     /// </summary>
     class FallingDeathSensor : SensorObject, I_AnimatedObject
@@ -286,7 +286,7 @@ namespace BallSpill
 
         public void InitAniObject()
         {
-            if (levelType == LevelType.Ice || levelType == LevelType.Normal)
+            if (levelType == LevelType.Ice || levelType == LevelType.Stone)
             {
 
                 frameSize = new Point(64, 64);

@@ -1,6 +1,4 @@
 using Edgeland;
-using Edgeland.Gamerhjelp;
-using Edgeland.SportsBall;
 using FarseerPhysics.Dynamics;
 using FarseerPhysics.Dynamics.Contacts;
 using Microsoft.Xna.Framework;
@@ -145,7 +143,7 @@ namespace BallSpill
         {
                 if (content == null)
                 {
-                    content = new ContentManager(ScreenManager.Game.Services, "content");
+                    content = new ContentManager(ScreenManager.Game.Services, "Content");
                 }
 
                 graphicsDevice = ScreenManager.GraphicsDevice;
@@ -455,6 +453,7 @@ namespace BallSpill
             }
             // Reading ControllingPlayer.Value requires this screen to have a controlling player.
             gs = GamePad.GetState(ControllingPlayer.Value);
+            ks = Keyboard.GetState();
 
             if(coveredByOtherScreen)
             {
@@ -554,6 +553,7 @@ namespace BallSpill
                 }
 
                 prevGs = gs;
+                prevKs = ks;
             }
             // Runs even while covered, so the start menu is queued after a full restart.
             if (setStart)
@@ -606,7 +606,7 @@ namespace BallSpill
         {
             // The prefix increment advances LevelNum before the path is built, so the path and the
             // ID both use the next level's number.
-            LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState("content/Levels/Level " + ++ScreenManager.LevelNum + ".xml", ScreenManager.LevelNum));
+            LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState("Content/Levels/Level " + ++ScreenManager.LevelNum + ".xml", ScreenManager.LevelNum));
         }
 
         /// <summary>

@@ -187,7 +187,7 @@ namespace BallSpill
                     Save();
                     // LevelNum is incremented in place, so both the file name and the level number
                     // take the new value.
-                    LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState(string.Format("content/Levels/Level {0}.xml", ++ScreenManager.LevelNum), ScreenManager.LevelNum));
+                    LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState(string.Format("Content/Levels/Level {0}.xml", ++ScreenManager.LevelNum), ScreenManager.LevelNum));
                 }
                 else
                 {
@@ -224,7 +224,7 @@ namespace BallSpill
             UserData.UnlockLevel(triedID, false, true);
             ExitScreen();
             Save();
-            LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState(string.Format("content/Levels/Level {0}.xml", ++ScreenManager.LevelNum), ScreenManager.LevelNum));
+            LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState(string.Format("Content/Levels/Level {0}.xml", ++ScreenManager.LevelNum), ScreenManager.LevelNum));
         }
 
 

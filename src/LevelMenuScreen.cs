@@ -288,8 +288,8 @@ namespace BallSpill
                     ScreenManager.LevelNum = chosen;
 
 
-                    // The level file is picked by number, e.g. "content/Levels/Level 7.xml".
-                    LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState(string.Format("content/Levels/Level {0}.xml", ScreenManager.LevelNum),ScreenManager.LevelNum));
+                    // The level file is picked by number, e.g. "Content/Levels/Level 7.xml".
+                    LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState(string.Format("Content/Levels/Level {0}.xml", ScreenManager.LevelNum),ScreenManager.LevelNum));
                 }
 
             }

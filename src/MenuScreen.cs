@@ -23,7 +23,7 @@ namespace BallSpill
         }
         List<MenuEntry> menuEntries = new List<MenuEntry>();
 
-        public MenuLayout menuLayout = MenuLayout.Default;
+        public MenuLayout menuLayout = MenuLayout.List;
 
         public MenuScreen(string menuTitle)
         {
@@ -38,7 +38,7 @@ namespace BallSpill
 
         public override void HandleInput(InputState input)
         {
-            if (menuLayout == MenuLayout.Default)
+            if (menuLayout == MenuLayout.List)
             {
                 if (input.IsMenuUp(ControllingPlayer))
                 {
@@ -198,7 +198,7 @@ namespace BallSpill
 
         public override void Draw(GameTime gameTime)
         {
-            if (menuLayout == MenuLayout.Default)
+            if (menuLayout == MenuLayout.List)
             {
                 UpdateMenuEntryLocations();
             }

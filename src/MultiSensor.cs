@@ -10,7 +10,7 @@ namespace BallSpill
 
         public bool isLiquid;
 
-        public MultiSensor(World physicsWorld, Vector2 pos, Category c, SensorEventHandler eventHandler, BodyType bt, int gLayerID, Texture2D texture, bool isLiquid = false, float wTiles = 1, float hTiles = 1)
+        public MultiSensor(World physicsWorld, Vector2 pos, Category c, SensorEventHandler eventHandler, BodyType bt, int gLayerID, Texture2D texture = null, bool isLiquid = false, float wTiles = 1, float hTiles = 1)
         {
             this.isLiquid = isLiquid;
 

@@ -147,7 +147,7 @@ namespace BallSpill
                 // The pre-increment moves LevelNum to the next level before the path is built, so
                 // the file name and the GameState's level number match; for level 4 this loads
                 // "Level 5.xml" with number 5.
-                LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState("content/Levels/Level " + (++ScreenManager.LevelNum) + ".xml", ScreenManager.LevelNum));
+                LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState("Content/Levels/Level " + (++ScreenManager.LevelNum) + ".xml", ScreenManager.LevelNum));
             }
         }
 
@@ -157,7 +157,7 @@ namespace BallSpill
             // starts.
             UserData.UnlockLevel(triedID, false, true);
             ExitScreen();
-            LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState("content/Levels/Level " + (++ScreenManager.LevelNum) + ".xml", ScreenManager.LevelNum));
+            LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameState("Content/Levels/Level " + (++ScreenManager.LevelNum) + ".xml", ScreenManager.LevelNum));
         }
 
         /// <summary>

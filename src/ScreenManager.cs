@@ -6,9 +6,264 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
+using EasyStorage;
 
 namespace BallSpill
 {
+    /// <summary>
+    /// The screen manager is a component which manages one or more GameScreen instances. It
+    /// keeps the stack of screens, calls their Update and Draw methods, and routes input to the
+    /// topmost active screen. It also holds the state the screens share: fonts, preloaded
+    /// textures, the level being played and the storage device.
+    /// </summary>
+    public class ScreenManager : DrawableGameComponent
+    {
+        #region Fields
+
+        /// <summary>
+        /// The screen stack, bottom first.
+        /// </summary>
+        public List<GameScreen> screens = new List<GameScreen>();
+        List<GameScreen> screensToUpdate = new List<GameScreen>();
+
+        InputState input = new InputState();
+
+        SpriteBatch spriteBatch;
+        SpriteFont font;
+        SpriteFont tipsFont;
+        Texture2D blankTexture;
+
+        bool isInitialized;
+
+        /// <summary>
+        /// Textures Game1 loads at start-up; screens read them by index.
+        /// </summary>
+        public List<Texture2D> preLoadTexture;
+
+        /// <summary>
+        /// Whether the ball and the HUD are drawn.
+        /// </summary>
+        public bool drawGUI = true;
+
+        /// <summary>
+        /// The level chosen or being played, counted from 1.
+        /// </summary>
+        public ushort LevelNum;
+
+        /// <summary>
+        /// The world (1 stone, 2 ice, 3 lava) whose background and song the menus use.
+        /// </summary>
+        public ushort LevelTier;
+
+        public SharedSaveDevice sharedSaveDevice;
+
+        /// <summary>
+        /// The global high scores; null in the trial.
+        /// </summary>
+        public OnlineLeaderboardManager OnlineLeaderboardManager;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// A sprite batch shared by all the screens.
+        /// </summary>
+        public SpriteBatch SpriteBatch
+        {
+            get { return spriteBatch; }
+        }
+
+        /// <summary>
+        /// The font of the menus.
+        /// </summary>
+        public SpriteFont Font
+        {
+            get { return font; }
+        }
+
+        /// <summary>
+        /// The smaller font of the level tips.
+        /// </summary>
+        public SpriteFont TipsFont
+        {
+            get { return tipsFont; }
+        }
+
+        #endregion
+
+        #region Initialization
+
+        /// <summary>
+        /// Constructs a new screen manager component.
+        /// </summary>
+        public ScreenManager(Game game)
+            : base(game)
+        {
+        }
+
+        /// <summary>
+        /// Initializes the screen manager component.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+
+            isInitialized = true;
+        }
+
+        /// <summary>
+        /// Loads the shared content, then the content of the screens added before the device
+        /// existed.
+        /// </summary>
+        protected override void LoadContent()
+        {
+            ContentManager content = Game.Content;
+
+            spriteBatch = new SpriteBatch(GraphicsDevice);
+            font = content.Load<SpriteFont>("Fonts\\menufont");
+            tipsFont = content.Load<SpriteFont>("Fonts\\LevelFont");
+
+            blankTexture = new Texture2D(GraphicsDevice, 1, 1);
+            blankTexture.SetData(new Color[] { Color.White });
+
+            foreach (GameScreen screen in screens)
+            {
+                screen.LoadContent();
+            }
+        }
+
+        /// <summary>
+        /// Unloads the content of every screen.
+        /// </summary>
+        protected override void UnloadContent()
+        {
+            foreach (GameScreen screen in screens)
+            {
+                screen.UnloadContent();
+            }
+        }
+
+        #endregion
+
+        #region Update and Draw
+
+        /// <summary>
+        /// Reads the input, keeps the music going and updates each screen from the top down;
+        /// the topmost active screen gets the input.
+        /// </summary>
+        public override void Update(GameTime gameTime)
+        {
+            input.Update();
+
+            AudioManager.UpdateMusic(LevelTier, false);
+
+            // A copy, because screens add or remove screens while they update.
+            screensToUpdate.Clear();
+            screensToUpdate.AddRange(screens);
+
+            bool otherScreenHasFocus = false;
+            bool coveredByOtherScreen = false;
+
+            while (screensToUpdate.Count > 0)
+            {
+                GameScreen screen = screensToUpdate[screensToUpdate.Count - 1];
+
+                screensToUpdate.RemoveAt(screensToUpdate.Count - 1);
+
+                screen.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
+
+                if (screen.ScreenState == ScreenState.TransitionOn ||
+                    screen.ScreenState == ScreenState.Active)
+                {
+                    // The first active screen takes the input.
+                    if (!otherScreenHasFocus)
+                    {
+                        screen.HandleInput(input);
+
+                        otherScreenHasFocus = true;
+                    }
+
+                    // An active screen that is not a popup covers the screens beneath it.
+                    if (!screen.IsPopup)
+                        coveredByOtherScreen = true;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Draws every screen that is not hidden, bottom first.
+        /// </summary>
+        public override void Draw(GameTime gameTime)
+        {
+            foreach (GameScreen screen in screens)
+            {
+                if (screen.ScreenState == ScreenState.Hidden)
+                    continue;
+
+                screen.Draw(gameTime);
+            }
+        }
+
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// Adds a new screen; its content is loaded now if the manager's own is.
+        /// </summary>
+        public void AddScreen(GameScreen screen, PlayerIndex? controllingPlayer)
+        {
+            screen.ControllingPlayer = controllingPlayer;
+            screen.ScreenManager = this;
+            screen.IsExiting = false;
+
+            if (isInitialized)
+            {
+                screen.LoadContent();
+            }
+
+            screens.Add(screen);
+        }
+
+        /// <summary>
+        /// Removes a screen at once. Normally screens call GameScreen.ExitScreen instead, so they
+        /// can transition off.
+        /// </summary>
+        public void RemoveScreen(GameScreen screen)
+        {
+            if (isInitialized)
+            {
+                screen.UnloadContent();
+            }
+
+            screens.Remove(screen);
+            screensToUpdate.Remove(screen);
+        }
+
+        /// <summary>
+        /// A copy of the screen stack, so callers may remove screens while they walk it.
+        /// </summary>
+        public GameScreen[] GetScreens()
+        {
+            return screens.ToArray();
+        }
+
+        /// <summary>
+        /// Darkens the whole screen. It draws into the sprite batch its caller has already begun;
+        /// alpha 1 or more is fully black.
+        /// </summary>
+        public void FadeBackBufferToBlack(float alpha)
+        {
+            Viewport viewport = GraphicsDevice.Viewport;
+
+            spriteBatch.Draw(blankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height), null,
+                             Color.Black * alpha, 0, Vector2.Zero, SpriteEffects.None, 1);
+        }
+
+        #endregion
+    }
+
     /// <summary>
     /// Game component that turns rumble off when the duration set by the last Vibrate call runs
     /// out; it tracks one pad at a time.
