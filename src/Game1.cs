@@ -94,6 +94,9 @@ namespace BallSpill
             // Preferences set in the constructor take effect when the device is created; later
             // changes need ApplyChanges.
             graphics.PreferMultiSampling = true;
+            // MonoGame then asks for 32 samples and fails where the display offers fewer; the
+            // Xbox 360 multisamples 4 times, which is asked for instead.
+            graphics.PreparingDeviceSettings += (s, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
 
             graphics.PreferredBackBufferWidth = 1280;
             graphics.PreferredBackBufferHeight = 720;

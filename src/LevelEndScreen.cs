@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
 using Edgeland;
 
 namespace BallSpill
@@ -88,6 +89,20 @@ namespace BallSpill
             {
                 popupAllPies = true;
                 message4 = "All " + UserData.GetPiesTotal(levelID) + " Pies Collected!";
+            }
+            // The full version keeps every finished run in the global high scores, in the form
+            // OnlineLeaderboardManager reads back: the fastest time has the highest score, and the
+            // deaths are the statistic.
+            if (screenManager.OnlineLeaderboardManager != null && Gamer.SignedInGamers[playerIndex] != null)
+            {
+                Highscores2.Storage.Instance.AddHighscore(new Highscores2.Highscore
+                {
+                    Date = DateTime.Now,
+                    Gamertag = Gamer.SignedInGamers[playerIndex].Gamertag,
+                    Gametype = "Level" + levelID,
+                    Score = int.MaxValue - (int)time,
+                    Statistic = deaths
+                });
             }
             // Create our menu entries.
             retryEntry = new MenuEntry("Try Again", null);
