@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Storage;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BallSpill.Tests
+{
+    /// <summary>
+    /// Starts Game1 as Program does, with its saves in a fresh folder, and runs it a frame at a
+    /// time. Keys go into MonoGame's own keyboard state, so they reach the screens through
+    /// InputState and ScreenManager as a player's would.
+    /// </summary>
+    sealed class GameDriver : IDisposable
+    {
+        static readonly FieldInfo pressedKeys = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
+
+        public readonly Game1 Game;
+        public readonly ScreenManager Screens;
+        public readonly string SaveFolder;
+
+        public GameDriver(bool trial = true, string saveFolder = null)
+        {
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            Guide.SimulateTrialMode = trial;
+            SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "ballspill-tests", Guid.NewGuid().ToString());
+            StorageDevice.DefaultRootPath = SaveFolder;
+
+            Game = new Game1();
+            Screens = Game.Components.OfType<ScreenManager>().Single();
+            Game.RunOneFrame();
+        }
+
+        public GameScreen Top
+        {
+            get { return Screens.screens[Screens.screens.Count - 1]; }
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+                Game.RunOneFrame();
+        }
+
+        /// <summary>
+        /// Holds the key for one frame, releases it, and lets the screens settle.
+        /// </summary>
+        public void Press(Keys key, int settleFrames = 2)
+        {
+            List<Keys> keys = (List<Keys>)pressedKeys.GetValue(null);
+            keys.Add(key);
+            Game.RunOneFrame();
+            keys.Remove(key);
+            Frames(settleFrames);
+        }
+
+        /// <summary>
+        /// Presses Start on the start screen once it is shown, and waits for the main menu.
+        /// </summary>
+        public MainMenuScreen StartToMainMenu()
+        {
+            Frames(40);
+            Press(Keys.Enter, 3);
+            return Assert.IsType<MainMenuScreen>(Top);
+        }
+
+        /// <summary>
+        /// Moves down the list to the entry and selects it.
+        /// </summary>
+        public void Choose(MenuScreen menu, int entry)
+        {
+            while (menu.selectedEntry != entry)
+                Press(Keys.Down, 1);
+            Press(Keys.Enter);
+        }
+
+        public void Dispose()
+        {
+            ((List<Keys>)pressedKeys.GetValue(null)).Clear();
+            Game.Dispose();
+            // Disposing a game shuts MonoGame's OpenAL down for good; the next game needs it back.
+            typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController")
+                .GetMethod("EnsureInitialized", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+        }
+    }
+}
