@@ -49,6 +49,16 @@ namespace BallSpill.Tests
         }
 
         /// <summary>
+        /// Runs frames until a screen of the type is on top, for at most five seconds of game time.
+        /// </summary>
+        public T WaitFor<T>() where T : GameScreen
+        {
+            for (int i = 0; i < 300 && !(Top is T); i++)
+                Game.RunOneFrame();
+            return Assert.IsType<T>(Top);
+        }
+
+        /// <summary>
         /// Holds the key for one frame, releases it, and lets the screens settle.
         /// </summary>
         public void Press(Keys key, int settleFrames = 2)
@@ -78,6 +88,22 @@ namespace BallSpill.Tests
             while (menu.selectedEntry != entry)
                 Press(Keys.Down, 1);
             Press(Keys.Enter);
+        }
+
+        /// <summary>
+        /// From the main menu: Play, the level's tile in the level menu, then the loading screen,
+        /// the level and its start menu, which is closed.
+        /// </summary>
+        public GameState PlayLevel(ushort level)
+        {
+            Choose(Assert.IsType<MainMenuScreen>(Top), 0);
+            LevelMenuScreen levelMenu = Assert.IsType<LevelMenuScreen>(Top);
+            Frames(30);
+            levelMenu.selectedEntry = level - 1;
+            Press(Keys.Enter);
+            WaitFor<StartMenuScreen>();
+            Press(Keys.Enter);
+            return Assert.IsType<GameState>(Top);
         }
 
         public void Dispose()
