@@ -102,7 +102,8 @@ namespace Highscores2
         /// <summary>
         /// Creates the storage for a game, adds it to the game's components and makes it
         /// <see cref="Instance"/> at once. A storage attached before is taken out of its game's
-        /// components. With autosave, the scores are saved whenever they change once loaded.
+        /// components (a disposed game has none). With autosave, the scores are saved whenever
+        /// they change once loaded.
         /// </summary>
         public static IScoreStorage Attach(Game game, bool autosave, string containerName)
         {
@@ -110,7 +111,7 @@ namespace Highscores2
             {
                 throw new ArgumentNullException("game");
             }
-            if (Instance != null && Instance.Game != null)
+            if (Instance != null && Instance.Game != null && Instance.Game.Components != null)
             {
                 Instance.Game.Components.Remove(Instance);
             }
