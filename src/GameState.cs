@@ -459,6 +459,9 @@ namespace BallSpill
             {
                 // pauseAlpha moves 1/32 per update, so a full fade in or out takes 32 updates.
                 pauseAlpha = Math.Min(pauseAlpha + 1f/32, 1);
+                // A Start or Escape still held from closing the screen on top is not a new press.
+                prevGs = gs;
+                prevKs = ks;
             }
             else
             {
