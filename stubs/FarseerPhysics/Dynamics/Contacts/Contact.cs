@@ -89,7 +89,9 @@ namespace FarseerPhysics.Dynamics.Contacts
             VersionB = bodyB.Version;
 
             float separation = Narrowphase.Collide(this, !sensor);
-            bool touching = separation < 0f;
+            // As in Farseer, a polygon has a skin of twice the slop, which a sensor touches too:
+            // so a bounce strip laid in the top of a tile touches the ball resting on the tile.
+            bool touching = separation < (a.IsCircle && b.IsCircle ? 0f : 2f * LinearSlop);
             if (!sensor)
             {
                 touching = false;

@@ -1,0 +1,367 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Edgeland;
+using FarseerPhysics.Dynamics;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace BallSpill.Tests
+{
+    /// <summary>
+    /// Levels played through Game1 with the controller: the shipped level 1, and small levels
+    /// written by the test for the parts level 1 lacks.
+    /// </summary>
+    public class PlayTests
+    {
+        static readonly FieldInfo accumulatedTime = typeof(Game).GetField("_accumulatedElapsedTime", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly FieldInfo previousTicks = typeof(Game).GetField("_previousTicks", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly FieldInfo clock = typeof(Game).GetField("_gameTimer", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        static Player Ball
+        {
+            get { return GameState.PlayerInstance; }
+        }
+
+        /// <summary>
+        /// The ball's centre in pixels.
+        /// </summary>
+        static Vector2 At
+        {
+            get { return Ball.Fixture.Body.Position * 128; }
+        }
+
+        static double Rumble
+        {
+            get { return (double)typeof(VibrationManager).GetField("countdown", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
+        }
+
+        static EnemyManager Objects(GameState game)
+        {
+            return (EnemyManager)typeof(GameState).GetField("_enemyManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+        }
+
+        /// <summary>
+        /// Writes a 40×23 level whose bottom rows are the given ones, '#' a tile (each run of them
+        /// one body) and 'Q' a bounce tile, any other character an object by its code (A start, C
+        /// checkpoint, Y TriangleBot, Z spikes, U platform, I and L pull down and right); loads it
+        /// as level 1 the way the level menu does, and closes its start menu.
+        /// </summary>
+        static GameState Play(GameDriver driver, params string[] rows)
+        {
+            StringBuilder[] layers = { new StringBuilder(), new StringBuilder(), new StringBuilder() };
+            for (int r = 0; r < rows.Length; r++)
+            {
+                string row = " " + rows[r] + " ";
+                for (int x = 0; x < rows[r].Length; x++)
+                {
+                    string cell = "," + x + "," + (23 - rows.Length + r) + "</T>";
+                    char c = row[x + 1];
+                    if (c == '#' || c == 'Q')
+                    {
+                        layers[0].Append("<T>1" + cell);
+                        if ("#Q".IndexOf(row[x]) < 0)
+                            layers[1].Append("<T>33" + cell);
+                        else if ("#Q".IndexOf(row[x + 2]) < 0)
+                            layers[1].Append("<T>34" + cell);
+                    }
+                    if (c != '#' && c != ' ')
+                        layers[2].Append("<T>" + (int)c + cell);
+                }
+            }
+            Directory.CreateDirectory(driver.SaveFolder);
+            string path = Path.Combine(driver.SaveFolder, "level.xml");
+            File.WriteAllText(path, "<LEVEL MAPWIDTH=\"40\" MAPHEIGHT=\"23\"><LAYER>" + string.Join("</LAYER><LAYER>", layers.Select(l => l.ToString())) + "</LAYER></LEVEL>");
+
+            driver.StartToMainMenu();
+            driver.Screens.LevelNum = 1;
+            LoadingScreen.Load(driver.Screens, true, PlayerIndex.One, new GameState(path, 1));
+            driver.WaitFor<StartMenuScreen>();
+            driver.Press(Keys.Enter);
+            return Assert.IsType<GameState>(driver.Top);
+        }
+
+        /// <summary>
+        /// Runs frames of exactly one update each (MonoGame would run several to catch up with the
+        /// clock after a slow frame, which makes a busy machine skip what a test waits for).
+        /// </summary>
+        static void Frames(GameDriver driver, int count)
+        {
+            driver.Game.InactiveSleepTime = TimeSpan.Zero;
+            for (int i = 0; i < count; i++)
+            {
+                accumulatedTime.SetValue(driver.Game, driver.Game.TargetElapsedTime);
+                previousTicks.SetValue(driver.Game, ((Stopwatch)clock.GetValue(driver.Game)).Elapsed.Ticks);
+                driver.Game.RunOneFrame();
+            }
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds, for at most ten seconds of game time.
+        /// </summary>
+        static void Until(GameDriver driver, Func<bool> condition)
+        {
+            for (int i = 0; i < 600 && !condition(); i++)
+                Frames(driver, 1);
+            Assert.True(condition());
+        }
+
+        static void PressA(GameDriver driver, VirtualPad pad)
+        {
+            pad.Set(Vector2.Zero, Buttons.A);
+            Frames(driver, 1);
+            pad.Set(Vector2.Zero);
+            Frames(driver, 1);
+        }
+
+        [Fact]
+        public void LevelOneFileBuildsItsFloorStartPieAndFinish()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                driver.StartToMainMenu();
+                GameState game = driver.PlayLevel(1);
+                Level level = ((TileEngine)typeof(GameState).GetField("_tileEngine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game)).level;
+                EnemyManager objects = Objects(game);
+
+                Assert.Equal(new[] { 40, 23 }, new[] { level.mapW, level.mapH });
+                for (int x = 0; x < 40; x++)
+                {
+                    Assert.NotNull(level.tileMap[22, x]);
+                    Assert.Null(level.tileMap[21, x]);
+                }
+                // One static body spans the floor run from the start marker to the end marker.
+                Body floor = level.tileMap[22, 0].body;
+                Assert.Equal(BodyType.Static, floor.BodyType);
+                Assert.Equal(new Vector2(640, 720), floor.Position * 128);
+                Assert.Equal(new Body[] { floor }, floor.World.BodyList.Where(b => b.BodyType == BodyType.Static));
+                Assert.Equal(new Vector2(96, 672), Assert.Single(objects.startPos));
+                PickupObject pie = Assert.IsType<PickupObject>(Assert.Single(objects.sensorList, s => s is PickupObject));
+                Assert.Equal(97, pie.pickUpID);
+                Assert.Equal(new Vector2(656, 688), pie.Fixture.Body.Position * 128);
+                Assert.Equal(1, UserData.GetPiesTotal(1));
+                SensorObject finish = Assert.Single(objects.sensorList, s => s.Fixture.CollisionCategories == Category.Cat6);
+                Assert.Equal(new Vector2(1168, 688), finish.Fixture.Body.Position * 128);
+            }
+        }
+
+        [Fact]
+        public void TheBallLandsOnTheFloorStaysAndRollsWithTheStick()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                VirtualPad pad = new VirtualPad();
+                driver.StartToMainMenu();
+                driver.PlayLevel(1);
+
+                Frames(driver, 30);
+                Vector2 landed = At;
+                Assert.Equal(96, landed.X);
+                Assert.Equal(688, landed.Y, 1.0);
+                Frames(driver, 60);
+                Assert.Equal(landed, At);
+
+                pad.Set(new Vector2(1, 0));
+                Frames(driver, 20);
+                Assert.True(At.X > 128);
+                Assert.Equal(688, At.Y, 0.5);
+                // Rolling, not sliding: the spin matches the speed along the floor.
+                Assert.Equal(Ball.Fixture.Body.AngularVelocity * Ball.radius, Ball.Fixture.Body.LinearVelocity.X, 0.3);
+            }
+        }
+
+        [Fact]
+        public void AJumpsFromTheGroundButNotInTheAir()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                VirtualPad pad = new VirtualPad();
+                driver.StartToMainMenu();
+                driver.PlayLevel(1);
+                Frames(driver, 30);
+                int jumps = UserData.Data.jumpCount;
+
+                PressA(driver, pad);
+                Frames(driver, 5);
+                Assert.True(At.Y < 640);
+                float rising = Ball.Fixture.Body.LinearVelocity.Y;
+                PressA(driver, pad);
+                Assert.True(Ball.Fixture.Body.LinearVelocity.Y > rising);
+                Assert.Equal(jumps + 1, UserData.Data.jumpCount);
+
+                Until(driver, () => At.Y > 687 && Ball.Fixture.Body.LinearVelocity.Y == 0);
+                PressA(driver, pad);
+                Assert.Equal(jumps + 2, UserData.Data.jumpCount);
+            }
+        }
+
+        [Fact]
+        public void FallingBelowTheMapIsADeathThatRestartsAtTheStart()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                VirtualPad pad = new VirtualPad();
+                Play(driver,
+                    "   A",
+                    "##########");
+
+                pad.Set(new Vector2(1, 0));
+                Until(driver, () => At.Y > 700);
+                pad.Set(Vector2.Zero);
+                Until(driver, () => UserData.Data.deathCount == 1);
+
+                Assert.Equal(96, At.X);
+                Assert.Equal(672, At.Y, 1.0);
+                Assert.Equal(100, Ball.hP);
+                Assert.Equal(0, Ball.timer);
+            }
+        }
+
+        [Fact]
+        public void AnEnemyHurtsTheBallWhenTheyPartAndThePadRumbles()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                VirtualPad pad = new VirtualPad();
+                GameState game = Play(driver,
+                    "  Y     A     I",
+                    "########################################");
+                EnemyObject enemy = Assert.Single(Objects(game).enemyList);
+                int hPAtTouch = 0;
+                enemy.Fixture.OnCollision += (own, other, contact) =>
+                {
+                    if (hPAtTouch == 0 && other == Ball.Fixture)
+                        hPAtTouch = Ball.hP;
+                    return true;
+                };
+
+                Assert.Equal(-1, Rumble);
+                Until(driver, () => Ball.hP < 100);
+
+                Assert.Equal(100, hPAtTouch);
+                Assert.Equal(85, Ball.hP);
+                Assert.True(Rumble > 0);
+            }
+        }
+
+        [Fact]
+        public void FinishingLevelOneFirstGivesAKeyAndKeepsTheBestTimeAndThePie()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                VirtualPad pad = new VirtualPad();
+                driver.StartToMainMenu();
+                GameState game = driver.PlayLevel(1);
+                PickupObject pie = Objects(game).sensorList.OfType<PickupObject>().Single();
+                int pieEvents = 0;
+                pie.onPickupColli += (p, fixture) => pieEvents++;
+
+                pad.Set(new Vector2(1, 0));
+                Until(driver, () => Ball.pauseTime);
+                pad.Set(Vector2.Zero);
+                double time = Ball.timer;
+
+                Assert.Equal(1, pieEvents);
+                driver.WaitFor<NewRecordScreen>();
+                driver.Press(Keys.Enter);
+                driver.WaitFor<NewRecordScreen>();
+                driver.Press(Keys.Enter);
+                LevelEndScreen end = driver.WaitFor<LevelEndScreen>();
+                Assert.Equal(1, UserData.Data.credits);
+                Assert.Equal(1, UserData.Data.t1Comp);
+                Assert.Equal(1, UserData.Data.lastComp);
+                Assert.True(UserData.isPlayed(1));
+                Assert.Equal(time, UserData.GetBestTime(1));
+                Assert.Equal(1, UserData.GetPiesCollected(1));
+
+                // Try Again (after the trial's Buy and Next Level), then a slower run.
+                driver.Choose(end, 2);
+                driver.WaitFor<StartMenuScreen>();
+                driver.Press(Keys.Enter);
+                Frames(driver, 60);
+                pad.Set(new Vector2(1, 0));
+                Until(driver, () => Ball.pauseTime);
+                pad.Set(Vector2.Zero);
+
+                Assert.True(Ball.timer > time);
+                driver.WaitFor<LevelEndScreen>();
+                Assert.Equal(time, UserData.GetBestTime(1));
+                Assert.Equal(1, UserData.Data.credits);
+                Assert.Equal(1, UserData.GetPiesCollected(1));
+            }
+        }
+
+        [Fact]
+        public void ACheckpointSavesAndAfterDeathOnSpikesTheBallIsBackThere()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                VirtualPad pad = new VirtualPad();
+                GameState game = Play(driver,
+                    "   A    C      Z",
+                    "########################################");
+                SensorObject checkpoint = Assert.Single(Objects(game).sensorList, s => s.Fixture.CollisionCategories == Category.Cat20);
+
+                pad.Set(new Vector2(1, 0));
+                Until(driver, () => Ball.stateSaved);
+                Assert.Equal(checkpoint.Fixture.FixtureId, Ball.pointSavedAt);
+                Vector2 saved = (Vector2)Ball.sC.l_saved[1] * 128;
+                Assert.Equal(-1, Rumble);
+                Until(driver, () => Ball.hP <= 0);
+                pad.Set(Vector2.Zero);
+                // The death's rumble (500 ms) follows the damage's (250 ms).
+                Assert.True(Rumble > 250);
+
+                Until(driver, () => Ball.hP == 100);
+                Assert.Equal(1, Ball.deathCount);
+                Assert.Equal(saved.X, At.X, 1.0);
+                Assert.Equal(saved.Y, At.Y, 1.0);
+            }
+        }
+
+        [Fact]
+        public void ABounceStripThrowsTheFallingBallBackUp()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                Play(driver,
+                    "      A",
+                    "",
+                    "",
+                    "",
+                    "",
+                    "",
+                    "",
+                    "#####QQ#########");
+
+                Until(driver, () => At.Y > 680);
+                Until(driver, () => At.Y < 560);
+            }
+        }
+
+        [Fact]
+        public void AMovingPlatformCarriesTheBall()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                GameState game = Play(driver,
+                    "         A",
+                    "       UUUL");
+                PlatformObject platform = Assert.Single(Objects(game).platformsList);
+                Frames(driver, 20);
+                Vector2 ballStart = At, platformStart = platform.Fixture.Body.Position * 128;
+
+                Frames(driver, 60);
+
+                Vector2 platformMoved = platform.Fixture.Body.Position * 128 - platformStart;
+                Assert.True(platformMoved.X > 100);
+                Assert.Equal(platformMoved.X, At.X - ballStart.X, 4.0);
+                Assert.Equal(ballStart.Y, At.Y, 1.0);
+            }
+        }
+    }
+}
