@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
@@ -20,6 +22,9 @@ namespace BallSpill.Tests
     sealed class GameDriver : IDisposable
     {
         static readonly FieldInfo pressedKeys = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
+        static readonly FieldInfo accumulatedTime = typeof(Game).GetField("_accumulatedElapsedTime", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly FieldInfo previousTicks = typeof(Game).GetField("_previousTicks", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly FieldInfo clock = typeof(Game).GetField("_gameTimer", BindingFlags.NonPublic | BindingFlags.Instance);
 
         public readonly Game1 Game;
         public readonly ScreenManager Screens;
@@ -35,6 +40,7 @@ namespace BallSpill.Tests
             Game = new Game1();
             Screens = Game.Components.OfType<ScreenManager>().Single();
             Game.RunOneFrame();
+            Game.InactiveSleepTime = TimeSpan.Zero;
         }
 
         public GameScreen Top
@@ -42,10 +48,22 @@ namespace BallSpill.Tests
             get { return Screens.screens[Screens.screens.Count - 1]; }
         }
 
+        /// <summary>
+        /// Runs one frame of exactly one update. MonoGame would wait for the clock, or run several
+        /// updates to catch up after a slow frame, which makes a busy machine skip what a test
+        /// waits for.
+        /// </summary>
+        void Frame()
+        {
+            accumulatedTime.SetValue(Game, Game.TargetElapsedTime);
+            previousTicks.SetValue(Game, ((Stopwatch)clock.GetValue(Game)).Elapsed.Ticks);
+            Game.RunOneFrame();
+        }
+
         public void Frames(int count)
         {
             for (int i = 0; i < count; i++)
-                Game.RunOneFrame();
+                Frame();
         }
 
         /// <summary>
@@ -54,7 +72,7 @@ namespace BallSpill.Tests
         public T WaitFor<T>() where T : GameScreen
         {
             for (int i = 0; i < 300 && !(Top is T); i++)
-                Game.RunOneFrame();
+                Frame();
             return Assert.IsType<T>(Top);
         }
 
@@ -65,7 +83,7 @@ namespace BallSpill.Tests
         {
             List<Keys> keys = (List<Keys>)pressedKeys.GetValue(null);
             keys.Add(key);
-            Game.RunOneFrame();
+            Frame();
             keys.Remove(key);
             Frames(settleFrames);
         }
@@ -111,7 +129,7 @@ namespace BallSpill.Tests
             ((List<Keys>)pressedKeys.GetValue(null)).Clear();
             Game.Dispose();
             // Disposing a game shuts MonoGame's OpenAL down for good; the next game needs it back.
-            typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController")
+            typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController")
                 .GetMethod("EnsureInitialized", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -18,10 +17,6 @@ namespace BallSpill.Tests
     /// </summary>
     public class PlayTests
     {
-        static readonly FieldInfo accumulatedTime = typeof(Game).GetField("_accumulatedElapsedTime", BindingFlags.NonPublic | BindingFlags.Instance);
-        static readonly FieldInfo previousTicks = typeof(Game).GetField("_previousTicks", BindingFlags.NonPublic | BindingFlags.Instance);
-        static readonly FieldInfo clock = typeof(Game).GetField("_gameTimer", BindingFlags.NonPublic | BindingFlags.Instance);
-
         static Player Ball
         {
             get { return GameState.PlayerInstance; }
@@ -86,36 +81,21 @@ namespace BallSpill.Tests
         }
 
         /// <summary>
-        /// Runs frames of exactly one update each (MonoGame would run several to catch up with the
-        /// clock after a slow frame, which makes a busy machine skip what a test waits for).
-        /// </summary>
-        static void Frames(GameDriver driver, int count)
-        {
-            driver.Game.InactiveSleepTime = TimeSpan.Zero;
-            for (int i = 0; i < count; i++)
-            {
-                accumulatedTime.SetValue(driver.Game, driver.Game.TargetElapsedTime);
-                previousTicks.SetValue(driver.Game, ((Stopwatch)clock.GetValue(driver.Game)).Elapsed.Ticks);
-                driver.Game.RunOneFrame();
-            }
-        }
-
-        /// <summary>
         /// Runs frames until the condition holds, for at most ten seconds of game time.
         /// </summary>
         static void Until(GameDriver driver, Func<bool> condition)
         {
             for (int i = 0; i < 600 && !condition(); i++)
-                Frames(driver, 1);
+                driver.Frames(1);
             Assert.True(condition());
         }
 
         static void PressA(GameDriver driver, VirtualPad pad)
         {
             pad.Set(Vector2.Zero, Buttons.A);
-            Frames(driver, 1);
+            driver.Frames(1);
             pad.Set(Vector2.Zero);
-            Frames(driver, 1);
+            driver.Frames(1);
         }
 
         [Fact]
@@ -158,15 +138,15 @@ namespace BallSpill.Tests
                 driver.StartToMainMenu();
                 driver.PlayLevel(1);
 
-                Frames(driver, 30);
+                driver.Frames(30);
                 Vector2 landed = At;
                 Assert.Equal(96, landed.X);
                 Assert.Equal(688, landed.Y, 1.0);
-                Frames(driver, 60);
+                driver.Frames(60);
                 Assert.Equal(landed, At);
 
                 pad.Set(new Vector2(1, 0));
-                Frames(driver, 20);
+                driver.Frames(20);
                 Assert.True(At.X > 128);
                 Assert.Equal(688, At.Y, 0.5);
                 // Rolling, not sliding: the spin matches the speed along the floor.
@@ -182,11 +162,11 @@ namespace BallSpill.Tests
                 VirtualPad pad = new VirtualPad();
                 driver.StartToMainMenu();
                 driver.PlayLevel(1);
-                Frames(driver, 30);
+                driver.Frames(30);
                 int jumps = UserData.Data.jumpCount;
 
                 PressA(driver, pad);
-                Frames(driver, 5);
+                driver.Frames(5);
                 Assert.True(At.Y < 640);
                 float rising = Ball.Fixture.Body.LinearVelocity.Y;
                 PressA(driver, pad);
@@ -282,7 +262,7 @@ namespace BallSpill.Tests
                 driver.Choose(end, 2);
                 driver.WaitFor<StartMenuScreen>();
                 driver.Press(Keys.Enter);
-                Frames(driver, 60);
+                driver.Frames(60);
                 pad.Set(new Vector2(1, 0));
                 Until(driver, () => Ball.pauseTime);
                 pad.Set(Vector2.Zero);
@@ -352,10 +332,10 @@ namespace BallSpill.Tests
                     "         A",
                     "       UUUL");
                 PlatformObject platform = Assert.Single(Objects(game).platformsList);
-                Frames(driver, 20);
+                driver.Frames(20);
                 Vector2 ballStart = At, platformStart = platform.Fixture.Body.Position * 128;
 
-                Frames(driver, 60);
+                driver.Frames(60);
 
                 Vector2 platformMoved = platform.Fixture.Body.Position * 128 - platformStart;
                 Assert.True(platformMoved.X > 100);
