@@ -187,10 +187,6 @@ namespace EasyStorage
         /// </summary>
         public void Load(string containerName, string fileName, FileAction loadAction)
         {
-            if (loadAction == null)
-            {
-                throw new ArgumentNullException("loadAction");
-            }
             using (FileStream stream = new FileStream(GetFilePath(containerName, fileName),
                 FileMode.Open, FileAccess.Read, FileShare.Read))
             {
@@ -205,10 +201,6 @@ namespace EasyStorage
         /// </summary>
         public void SaveAsync(string containerName, string fileName, FileAction saveAction)
         {
-            if (saveAction == null)
-            {
-                throw new ArgumentNullException("saveAction");
-            }
             string path = GetFilePath(containerName, fileName);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             string temporary = path + ".tmp";

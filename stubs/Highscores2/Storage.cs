@@ -76,7 +76,6 @@ namespace Highscores2
         private StorageDevice device;
         private bool loaded;
         private List<Highscore> scores = new List<Highscore>();
-        private readonly List<Highscore> unsaved = new List<Highscore>();
 
         private bool loadCompletePending;
         private bool changedPending;
@@ -107,10 +106,6 @@ namespace Highscores2
         /// </summary>
         public static IScoreStorage Attach(Game game, bool autosave, string containerName)
         {
-            if (game == null)
-            {
-                throw new ArgumentNullException("game");
-            }
             if (Instance != null && Instance.Game != null && Instance.Game.Components != null)
             {
                 Instance.Game.Components.Remove(Instance);
@@ -195,16 +190,11 @@ namespace Highscores2
 
         /// <summary>
         /// Reads the scores from the file in the container on the device, at once; LoadComplete
-        /// follows on the next Update. Scores added but not saved yet are kept (and saved, with
-        /// autosave). A missing file gives no scores; so does an unreadable one, which the next
-        /// save then replaces.
+        /// follows on the next Update. A missing file gives no scores; so does an unreadable one,
+        /// which the next save then replaces.
         /// </summary>
         public void StartLoading()
         {
-            if (device == null)
-            {
-                throw new InvalidOperationException("No storage device is set.");
-            }
             List<Highscore> read = new List<Highscore>();
             string path = GetFilePath();
             if (File.Exists(path))
@@ -226,34 +216,25 @@ namespace Highscores2
                 {
                 }
             }
-            read.RemoveAll(h => h == null);
-            read.AddRange(unsaved);
             scores = read;
             loaded = true;
             loadCompletePending = true;
-            if (autosave && unsaved.Count > 0)
-            {
-                Save();
-            }
         }
 
         /// <summary>
-        /// Writes every score to the file, replacing it through a temporary file. A failed write
-        /// leaves the scores in memory, to be saved with the next change.
+        /// Writes every score to the file. A failed write leaves the scores in memory, to be saved
+        /// with the next change.
         /// </summary>
         private void Save()
         {
             string path = GetFilePath();
-            string temporary = path + ".tmp";
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
-                using (FileStream stream = new FileStream(temporary, FileMode.Create, FileAccess.Write, FileShare.None))
+                using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
                 {
                     serializer.Serialize(stream, scores);
                 }
-                File.Move(temporary, path, true);
-                unsaved.Clear();
                 saveCompletePending = true;
             }
             catch (IOException)
@@ -261,13 +242,6 @@ namespace Highscores2
             }
             catch (UnauthorizedAccessException)
             {
-            }
-            finally
-            {
-                if (File.Exists(temporary))
-                {
-                    File.Delete(temporary);
-                }
             }
         }
 
@@ -282,17 +256,12 @@ namespace Highscores2
 
         /// <summary>
         /// Adds a score. HighscoresChanged and NewHighscoreFound follow on the next Update; with
-        /// autosave the scores are saved at once if they have been loaded (else once they are),
-        /// and SaveComplete follows.
+        /// autosave the scores are saved at once if they have been loaded, and SaveComplete
+        /// follows.
         /// </summary>
         public void AddHighscore(Highscore score)
         {
-            if (score == null)
-            {
-                throw new ArgumentNullException("score");
-            }
             scores.Add(score);
-            unsaved.Add(score);
             changedPending = true;
             newScoresPending++;
             if (autosave && loaded)
@@ -308,10 +277,6 @@ namespace Highscores2
         /// </summary>
         public Highscore[] QueryHighscores(string gamertag, string gametype, int? statistic, int? score, int nMax)
         {
-            if (nMax <= 0)
-            {
-                return new Highscore[0];
-            }
             return scores
                 .Where(h => (gamertag == null || string.Equals(h.Gamertag, gamertag, StringComparison.Ordinal)) &&
                     (gametype == null || string.Equals(h.Gametype, gametype, StringComparison.Ordinal)) &&

@@ -28,10 +28,6 @@ namespace Highscores2
         /// </summary>
         public static XnaNetwork Attach(Game game)
         {
-            if (game == null)
-            {
-                throw new ArgumentNullException("game");
-            }
             Instance = new XnaNetwork();
             return Instance;
         }
