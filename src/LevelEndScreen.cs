@@ -93,12 +93,13 @@ namespace BallSpill
             // The full version keeps every finished run in the global high scores, in the form
             // OnlineLeaderboardManager reads back: the fastest time has the highest score, and the
             // deaths are the statistic.
-            if (screenManager.OnlineLeaderboardManager != null && Gamer.SignedInGamers[playerIndex] != null)
+            SignedInGamer gamer = Gamer.SignedInGamers[playerIndex];
+            if (screenManager.OnlineLeaderboardManager != null && gamer != null)
             {
                 Highscores2.Storage.Instance.AddHighscore(new Highscores2.Highscore
                 {
                     Date = DateTime.Now,
-                    Gamertag = Gamer.SignedInGamers[playerIndex].Gamertag,
+                    Gamertag = gamer.Gamertag,
                     Gametype = "Level" + levelID,
                     Score = int.MaxValue - (int)time,
                     Statistic = deaths

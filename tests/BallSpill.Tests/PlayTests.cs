@@ -90,14 +90,6 @@ namespace BallSpill.Tests
             Assert.True(condition());
         }
 
-        static void PressA(GameDriver driver, VirtualPad pad)
-        {
-            pad.Set(Vector2.Zero, Buttons.A);
-            driver.Frames(1);
-            pad.Set(Vector2.Zero);
-            driver.Frames(1);
-        }
-
         [Fact]
         public void LevelOneFileBuildsItsFloorStartPieAndFinish()
         {
@@ -165,16 +157,16 @@ namespace BallSpill.Tests
                 driver.Frames(30);
                 int jumps = UserData.Data.jumpCount;
 
-                PressA(driver, pad);
+                pad.Tap(driver, Vector2.Zero, 1, Buttons.A);
                 driver.Frames(5);
                 Assert.True(At.Y < 640);
                 float rising = Ball.Fixture.Body.LinearVelocity.Y;
-                PressA(driver, pad);
+                pad.Tap(driver, Vector2.Zero, 1, Buttons.A);
                 Assert.True(Ball.Fixture.Body.LinearVelocity.Y > rising);
                 Assert.Equal(jumps + 1, UserData.Data.jumpCount);
 
                 Until(driver, () => At.Y > 687 && Ball.Fixture.Body.LinearVelocity.Y == 0);
-                PressA(driver, pad);
+                pad.Tap(driver, Vector2.Zero, 1, Buttons.A);
                 Assert.Equal(jumps + 2, UserData.Data.jumpCount);
             }
         }

@@ -24,18 +24,6 @@ namespace BallSpill.Tests
             return (string)typeof(MessageBoxScreen).GetField("message", Private).GetValue(Assert.IsType<MessageBoxScreen>(box));
         }
 
-        /// <summary>
-        /// Holds the stick and buttons on the pad for one frame, releases them, and lets the
-        /// screens settle.
-        /// </summary>
-        static void Tap(GameDriver driver, VirtualPad pad, Vector2 leftStick, params Buttons[] held)
-        {
-            pad.Set(leftStick, held);
-            driver.Frames(1);
-            pad.Set(Vector2.Zero);
-            driver.Frames(2);
-        }
-
         [Fact]
         public void StartOpensTheMainMenuWithLevelsOneToThreeUnlocked()
         {
@@ -180,7 +168,7 @@ namespace BallSpill.Tests
                 driver.Frames(2);
                 Assert.Same(game, driver.WaitFor<GameState>());
 
-                Tap(driver, pad, Vector2.Zero, Buttons.Start);
+                pad.Tap(driver, Vector2.Zero, 2, Buttons.Start);
                 driver.Choose(Assert.IsType<PauseMenuScreen>(driver.Top), 6);
                 Assert.Equal("Are you sure you want to exit this level?", Message(driver.Top));
                 driver.Press(Keys.Enter);
@@ -286,18 +274,18 @@ namespace BallSpill.Tests
                 MainMenuScreen menu = driver.StartToMainMenu();
                 VirtualPad pad = new VirtualPad();
 
-                Tap(driver, pad, Vector2.Zero, Buttons.DPadUp);
-                Tap(driver, pad, Vector2.Zero, Buttons.A);
+                pad.Tap(driver, Vector2.Zero, 2, Buttons.DPadUp);
+                pad.Tap(driver, Vector2.Zero, 2, Buttons.A);
                 Assert.Equal("Buy", Entries(menu)[menu.selectedEntry]);
                 Assert.Same(menu, driver.Top);
 
                 menu.selectedEntry = 3;
-                Tap(driver, pad, Vector2.Zero, Buttons.A);
+                pad.Tap(driver, Vector2.Zero, 2, Buttons.A);
                 BuyScreen buy = Assert.IsType<BuyScreen>(driver.Top);
-                Tap(driver, pad, Vector2.Zero, Buttons.A);
+                pad.Tap(driver, Vector2.Zero, 2, Buttons.A);
                 Assert.Same(buy, driver.Top);
-                Tap(driver, pad, -Vector2.UnitY);
-                Tap(driver, pad, Vector2.Zero, Buttons.A);
+                pad.Tap(driver, -Vector2.UnitY, 2);
+                pad.Tap(driver, Vector2.Zero, 2, Buttons.A);
 
                 Assert.Same(menu, driver.Top);
                 Assert.True(Guide.IsTrialMode);

@@ -64,5 +64,16 @@ namespace BallSpill.Tests
                 setButton(joystick, i, (byte)(Array.IndexOf(held, buttonOrder[i]) >= 0 ? 1 : 0));
             update();
         }
+
+        /// <summary>
+        /// Holds the stick and buttons for one frame, releases them, and lets the game run on.
+        /// </summary>
+        public void Tap(GameDriver driver, Vector2 leftStick, int settleFrames, params Buttons[] held)
+        {
+            Set(leftStick, held);
+            driver.Frames(1);
+            Set(Vector2.Zero);
+            driver.Frames(settleFrames);
+        }
     }
 }
