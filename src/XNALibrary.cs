@@ -1,6 +1,9 @@
 #region Using Directives
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 #endregion
 
 namespace BallSpill
@@ -30,6 +33,12 @@ namespace BallSpill
             }
             catch (Exception e)
             {
+                // MonoGame DesktopGL queues a disposed game's GL context for the next device to
+                // delete, which crashes once its window is gone: drop it and leave it to the
+                // process's end.
+                ((List<IntPtr>)typeof(GraphicsDevice).GetField("_disposeContexts",
+                    BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+
                 // Redirect exceptions to an exception XNA Game instance
                 using (ExceptionGame eg = new ExceptionGame(e))
                 {

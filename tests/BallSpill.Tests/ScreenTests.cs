@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
@@ -309,6 +311,32 @@ namespace BallSpill.Tests
                 driver.Choose(options, 1);
                 Assert.Equal(MediaState.Playing, MediaPlayer.State);
                 Assert.False(MediaPlayer.IsMuted);
+            }
+        }
+
+        [Fact]
+        public void AGameThatFailsStartsTheCrashScreenWithoutCrashing()
+        {
+            // Program starts in a process of its own, from a copy of the game with an asset missing,
+            // so Game1 fails in LoadContent: a second game run in this process would crash in Mesa.
+            string folder = Path.Combine(Path.GetTempPath(), "ballspill-tests", Guid.NewGuid().ToString());
+            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(folder, Path.GetRelativePath(AppContext.BaseDirectory, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            File.Delete(Path.Combine(folder, "Content", "gradient.png"));
+
+            using (Process game = Process.Start(new ProcessStartInfo("dotnet", "BallSpill.dll") { WorkingDirectory = folder }))
+            {
+                bool ended = game.WaitForExit(15000);
+                if (!ended)
+                    game.Kill();
+                game.WaitForExit();
+                Directory.Delete(folder, true);
+
+                Assert.False(ended, "the game ended with exit code " + game.ExitCode);
             }
         }
 
