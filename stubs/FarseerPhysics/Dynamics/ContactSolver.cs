@@ -120,7 +120,7 @@ namespace FarseerPhysics.Dynamics
                 p.RB = p.Point - b.Center0;
                 p.NormalMass = EffectiveMass(a, b, p.RA, p.RB, n);
                 p.TangentMass = EffectiveMass(a, b, p.RA, p.RB, t);
-                float vn = Vector2.Dot(RelativeVelocity(a, b, p.RA, p.RB), n);
+                float vn = Vector2.Dot(Contact.RelativeVelocity(a, b, p.RA, p.RB), n);
                 // A hard hit on a bouncy surface bounces back by the restitution; otherwise a gap
                 // may be closed within this step, and touching shapes stop approaching.
                 p.Target = restitution > 0f && vn < -RestitutionThreshold ? -restitution * vn
@@ -147,13 +147,13 @@ namespace FarseerPhysics.Dynamics
                 }
 
                 // Normal: no approach faster than the target allows, never pulling.
-                float vn = Vector2.Dot(RelativeVelocity(a, b, p.RA, p.RB), n);
+                float vn = Vector2.Dot(Contact.RelativeVelocity(a, b, p.RA, p.RB), n);
                 float total = Math.Max(p.NormalImpulse + p.NormalMass * (p.Target - vn), 0f);
                 ApplyImpulse(a, b, p.RA, p.RB, (total - p.NormalImpulse) * n);
                 p.NormalImpulse = total;
 
                 // Friction: stop sliding, within friction times the normal impulse.
-                float vt = Vector2.Dot(RelativeVelocity(a, b, p.RA, p.RB), t);
+                float vt = Vector2.Dot(Contact.RelativeVelocity(a, b, p.RA, p.RB), t);
                 float limit = c.Friction * p.NormalImpulse;
                 total = MathHelper.Clamp(p.TangentImpulse - p.TangentMass * vt, -limit, limit);
                 ApplyImpulse(a, b, p.RA, p.RB, (total - p.TangentImpulse) * t);
@@ -192,11 +192,6 @@ namespace FarseerPhysics.Dynamics
                     b.SolverAngle += b.SolverInvI * Fixture.Cross(p.RB, push);
                 }
             }
-        }
-
-        private static Vector2 RelativeVelocity(Body a, Body b, Vector2 ra, Vector2 rb)
-        {
-            return b.LinVel + Contact.Spin(b.AngVel, rb) - a.LinVel - Contact.Spin(a.AngVel, ra);
         }
 
         private static float EffectiveMass(Body a, Body b, Vector2 ra, Vector2 rb, Vector2 direction)

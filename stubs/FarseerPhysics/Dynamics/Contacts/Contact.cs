@@ -97,8 +97,8 @@ namespace FarseerPhysics.Dynamics.Contacts
                 touching = false;
                 for (int i = 0; i < PointCount; i++)
                 {
-                    Vector2 dv = bodyB.LinVel + Spin(bodyB.AngVel, Points[i].Point - bodyB.WorldCenter)
-                        - bodyA.LinVel - Spin(bodyA.AngVel, Points[i].Point - bodyA.WorldCenter);
+                    Vector2 dv = RelativeVelocity(bodyA, bodyB, Points[i].Point - bodyA.WorldCenter,
+                        Points[i].Point - bodyB.WorldCenter);
                     float approach = Vector2.Dot(dv, Normal) * dt;
                     bool closes = Points[i].Separation + (approach < 0f ? approach : 0f) < LinearSlop;
                     Points[i].Waiting = false;
@@ -187,6 +187,14 @@ namespace FarseerPhysics.Dynamics.Contacts
         internal static Vector2 Spin(float w, Vector2 r)
         {
             return new Vector2(-w * r.Y, w * r.X);
+        }
+
+        /// <summary>
+        /// Velocity of B's point at offset rb relative to A's point at offset ra.
+        /// </summary>
+        internal static Vector2 RelativeVelocity(Body a, Body b, Vector2 ra, Vector2 rb)
+        {
+            return b.LinVel + Spin(b.AngVel, rb) - a.LinVel - Spin(a.AngVel, ra);
         }
     }
 }
