@@ -26,10 +26,10 @@ namespace FarseerPhysics.Dynamics
         /// </summary>
         public OnSeparationEventHandler OnSeparation;
 
-        // Shape in body coordinates: a circle (LocalPoints null) or a convex polygon whose
-        // corners have a positive signed area, with the outward normal of each edge i -> i+1.
+        // Shape in body coordinates: a circle about the origin (LocalPoints null) or a convex
+        // polygon whose corners have a positive signed area, with the outward normal of each edge
+        // i -> i+1.
         internal readonly float Radius;
-        internal readonly Vector2 CircleCenter;
         internal readonly Vector2[] LocalPoints;
         internal readonly Vector2[] LocalNormals;
 
@@ -55,9 +55,8 @@ namespace FarseerPhysics.Dynamics
         {
             Radius = radius;
             Area = MathHelper.Pi * radius * radius;
-            CircleCenter = Vector2.Zero;
-            Centroid = CircleCenter;
-            UnitInertia = Area * (0.5f * radius * radius + CircleCenter.LengthSquared());
+            Centroid = Vector2.Zero;
+            UnitInertia = Area * (0.5f * radius * radius);
             Attach();
         }
 
@@ -208,7 +207,7 @@ namespace FarseerPhysics.Dynamics
         {
             if (IsCircle)
             {
-                Vector2 c = Body.GetWorldPoint(CircleCenter);
+                Vector2 c = Body.Origin;
                 MinX = c.X - Radius;
                 MaxX = c.X + Radius;
                 MinY = c.Y - Radius;

@@ -35,10 +35,10 @@ namespace FarseerPhysics.Dynamics.Contacts
             int countA = a.IsCircle ? 0 : a.ToWorld(ref _pointsA, ref _normalsA);
             if (b.IsCircle)
             {
-                Vector2 centerB = b.Body.GetWorldPoint(b.CircleCenter);
+                Vector2 centerB = b.Body.Origin;
                 if (a.IsCircle)
                 {
-                    return CircleCircle(c, a.Body.GetWorldPoint(a.CircleCenter), a.Radius, centerB, b.Radius, wantPoints);
+                    return CircleCircle(c, a.Body.Origin, a.Radius, centerB, b.Radius, wantPoints);
                 }
                 return PolygonCircle(c, countA, centerB, b.Radius, wantPoints);
             }
