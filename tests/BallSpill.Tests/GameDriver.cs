@@ -77,6 +77,16 @@ namespace BallSpill.Tests
         }
 
         /// <summary>
+        /// Runs frames until the condition holds, for at most ten seconds of game time.
+        /// </summary>
+        public void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 600 && !condition(); i++)
+                Frame();
+            Assert.True(condition());
+        }
+
+        /// <summary>
         /// Holds the key for one frame, releases it, and lets the screens settle.
         /// </summary>
         public void Press(Keys key, int settleFrames = 2)

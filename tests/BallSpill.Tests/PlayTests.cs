@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -80,16 +79,6 @@ namespace BallSpill.Tests
             return Assert.IsType<GameState>(driver.Top);
         }
 
-        /// <summary>
-        /// Runs frames until the condition holds, for at most ten seconds of game time.
-        /// </summary>
-        static void Until(GameDriver driver, Func<bool> condition)
-        {
-            for (int i = 0; i < 600 && !condition(); i++)
-                driver.Frames(1);
-            Assert.True(condition());
-        }
-
         [Fact]
         public void LevelOneFileBuildsItsFloorStartPieAndFinish()
         {
@@ -165,7 +154,7 @@ namespace BallSpill.Tests
                 Assert.True(Ball.Fixture.Body.LinearVelocity.Y > rising);
                 Assert.Equal(jumps + 1, UserData.Data.jumpCount);
 
-                Until(driver, () => At.Y > 687 && Ball.Fixture.Body.LinearVelocity.Y == 0);
+                driver.Until(() => At.Y > 687 && Ball.Fixture.Body.LinearVelocity.Y == 0);
                 pad.Tap(driver, Vector2.Zero, 1, Buttons.A);
                 Assert.Equal(jumps + 2, UserData.Data.jumpCount);
             }
@@ -182,9 +171,9 @@ namespace BallSpill.Tests
                     "##########");
 
                 pad.Set(new Vector2(1, 0));
-                Until(driver, () => At.Y > 700);
+                driver.Until(() => At.Y > 700);
                 pad.Set(Vector2.Zero);
-                Until(driver, () => UserData.Data.deathCount == 1);
+                driver.Until(() => UserData.Data.deathCount == 1);
 
                 Assert.Equal(96, At.X);
                 Assert.Equal(672, At.Y, 1.0);
@@ -212,7 +201,7 @@ namespace BallSpill.Tests
                 };
 
                 Assert.Equal(-1, Rumble);
-                Until(driver, () => Ball.hP < 100);
+                driver.Until(() => Ball.hP < 100);
 
                 Assert.Equal(100, hPAtTouch);
                 Assert.Equal(85, Ball.hP);
@@ -233,7 +222,7 @@ namespace BallSpill.Tests
                 pie.onPickupColli += (p, fixture) => pieEvents++;
 
                 pad.Set(new Vector2(1, 0));
-                Until(driver, () => Ball.pauseTime);
+                driver.Until(() => Ball.pauseTime);
                 pad.Set(Vector2.Zero);
                 double time = Ball.timer;
 
@@ -256,7 +245,7 @@ namespace BallSpill.Tests
                 driver.Press(Keys.Enter);
                 driver.Frames(60);
                 pad.Set(new Vector2(1, 0));
-                Until(driver, () => Ball.pauseTime);
+                driver.Until(() => Ball.pauseTime);
                 pad.Set(Vector2.Zero);
 
                 Assert.True(Ball.timer > time);
@@ -279,16 +268,16 @@ namespace BallSpill.Tests
                 SensorObject checkpoint = Assert.Single(Objects(game).sensorList, s => s.Fixture.CollisionCategories == Category.Cat20);
 
                 pad.Set(new Vector2(1, 0));
-                Until(driver, () => Ball.stateSaved);
+                driver.Until(() => Ball.stateSaved);
                 Assert.Equal(checkpoint.Fixture.FixtureId, Ball.pointSavedAt);
                 Vector2 saved = (Vector2)Ball.sC.l_saved[1] * 128;
                 Assert.Equal(-1, Rumble);
-                Until(driver, () => Ball.hP <= 0);
+                driver.Until(() => Ball.hP <= 0);
                 pad.Set(Vector2.Zero);
                 // The death's rumble (500 ms) follows the damage's (250 ms).
                 Assert.True(Rumble > 250);
 
-                Until(driver, () => Ball.hP == 100);
+                driver.Until(() => Ball.hP == 100);
                 Assert.Equal(1, Ball.deathCount);
                 Assert.Equal(saved.X, At.X, 1.0);
                 Assert.Equal(saved.Y, At.Y, 1.0);
@@ -310,8 +299,8 @@ namespace BallSpill.Tests
                     "",
                     "#####QQ#########");
 
-                Until(driver, () => At.Y > 680);
-                Until(driver, () => At.Y < 560);
+                driver.Until(() => At.Y > 680);
+                driver.Until(() => At.Y < 560);
             }
         }
 

@@ -91,8 +91,7 @@ namespace BallSpill.Tests
         static LevelEndScreen RollToFinish(GameDriver driver, VirtualPad pad)
         {
             pad.Set(new Vector2(1, 0));
-            for (int i = 0; i < 600 && !driver.Screens.screens.Any(s => s is LevelEndScreen); i++)
-                driver.Frames(1);
+            driver.Until(() => driver.Screens.screens.Any(s => s is LevelEndScreen));
             pad.Set(Vector2.Zero);
             for (int i = 0; i < 5; i++)
             {
