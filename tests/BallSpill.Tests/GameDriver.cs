@@ -138,7 +138,14 @@ namespace BallSpill.Tests
         {
             ((List<Keys>)pressedKeys.GetValue(null)).Clear();
             Game.Dispose();
-            // Disposing a game shuts MonoGame's OpenAL down for good; the next game needs it back.
+            RestoreAudio();
+        }
+
+        /// <summary>
+        /// Disposing a game shuts MonoGame's OpenAL down for good; the next game needs it back.
+        /// </summary>
+        public static void RestoreAudio()
+        {
             typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController")
                 .GetMethod("EnsureInitialized", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
         }

@@ -350,9 +350,7 @@ namespace BallSpill.Tests
 
                 Assert.True((bool)typeof(ExceptionGame).GetField("displayException", Private).GetValue(game));
             }
-            // As GameDriver.Dispose: the next game needs MonoGame's OpenAL back.
-            typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController")
-                .GetMethod("EnsureInitialized", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+            GameDriver.RestoreAudio();
         }
     }
 }
