@@ -44,14 +44,19 @@ namespace BallSpill
              controlsTexture = content.Load<Texture2D>("Grafikk\\controls");
          }
 
+         public override void UnloadContent()
+         {
+             content.Unload();
+         }
+
          public override void Draw(GameTime gameTime)
          {
              SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
              spriteBatch.Begin();
-             MenuEntries[0].Draw(this, true, gameTime, MenuLayout.List, 0);
-             // Drawn after the Back entry without depth sorting, so the image is painted over
-             // anything in the same area.
+             // Drawn before the Back entry without depth sorting, so the entry is painted over
+             // the image.
              spriteBatch.Draw(controlsTexture, Vector2.Zero, Color.White);
+             MenuEntries[0].Draw(this, true, gameTime, MenuLayout.List, 0);
              spriteBatch.End();
          }
 

@@ -433,6 +433,7 @@ namespace BallSpill
 
         public override void UnloadContent()
         {
+            content.Unload();
         }
 
         ContentManager content;
@@ -649,10 +650,12 @@ namespace BallSpill
             // 60×30 tile map gives 1920×960 − 1280×720 = 640×240.
             maxOffset = new Vector2(_tileEngine.level.mapW * TILE_SIZE, _tileEngine.level.mapH * TILE_SIZE) - new Vector2(1280, 720);
             
-            // A map shorter than the screen gets a vertical limit of 0, so the camera stays pinned
-            // to the top.
+            // A map shorter or narrower than the screen gets a limit of 0 on that axis, so the
+            // camera stays pinned to the top or the left.
             if (maxOffset.Y < 0)
                 maxOffset.Y = 0;
+            if (maxOffset.X < 0)
+                maxOffset.X = 0;
 
             //Find the players position
             offset.X = (int)(player.Fixture.Body.Position.X * SCALE) - 640;

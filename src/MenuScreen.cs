@@ -217,7 +217,7 @@ namespace BallSpill
 
                 bool isSelected = IsActive && (i == selectedEntry);
 
-                menuEntry.Draw(this, isSelected, gameTime, menuLayout, 0);
+                menuEntry.Draw(this, isSelected, gameTime, menuLayout, (ushort)(i + 1));
             }
 
             // Make the menu slide into place during transitions, using a

@@ -34,7 +34,7 @@ namespace BallSpill
         public event EventHandler<PlayerIndexEventArgs> Cancelled;
         #endregion
         #region Initialization
-        public NewRecordScreen(string message, string award, string message2 = null, string message3 = null)
+        public NewRecordScreen(string message, string award, string message2 = "", string message3 = null)
         {
             // message3 is drawn only when it is not null.
             this.message3 = message3;

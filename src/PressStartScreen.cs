@@ -24,6 +24,8 @@ namespace BallSpill
 
         PlayerIndex index;
 
+        ContentManager content;
+
         public PressStartScreen() : base("")
         {
             startMenuEntry = new MenuEntry("Start",null);
@@ -46,11 +48,16 @@ namespace BallSpill
         {
             base.LoadContent();
 
-            var content = new ContentManager(ScreenManager.Game.Services, "Content");
+            content = new ContentManager(ScreenManager.Game.Services, "Content");
 
             aTexture = content.Load<Texture2D>("Grafikk\\Buttons\\xboxControllerButtonA");
             logo = content.Load<Texture2D>("Grafikk\\logo");
             gggLogo = content.Load<Texture2D>("Grafikk\\banner");
+        }
+
+        public override void UnloadContent()
+        {
+            content.Unload();
         }
 
         private void PromptMe(PlayerIndex playerindex)

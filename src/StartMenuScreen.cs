@@ -93,6 +93,11 @@ namespace BallSpill
             statPos1 = new Vector2(800, 60 * 7);
         }
 
+        public override void UnloadContent()
+        {
+            content.Unload();
+        }
+
         
 
 

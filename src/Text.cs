@@ -96,6 +96,8 @@ namespace BallSpill
             }
 
             string tidsStreng = "";
+            // Rounded to hundredths first, so 995 ms or more carries into the next second.
+            time = Math.Round(time / 10d) * 10d;
 
             // Hours and minutes are shown only when they are not zero. Example: 83456 ms gives "1m
             // 23.46s".
@@ -109,9 +111,8 @@ namespace BallSpill
                 tidsStreng += TimeSpan.FromMilliseconds(time).Minutes + "m ";
             }
 
-            // The milliseconds are rounded to hundredths. A single-digit value is padded with a
-            // leading 0, so 50 ms gives ".05". A value of 995 ms or more rounds up to "100", which
-            // gives three digits.
+            // The milliseconds are shown as hundredths. A single-digit value is padded with a
+            // leading 0, so 50 ms gives ".05".
             string hundredths = Math.Round(TimeSpan.FromMilliseconds(time).Milliseconds / 10d).ToString();
 
             tidsStreng += TimeSpan.FromMilliseconds(time).Seconds + (hundredths.Length < 2 ? ".0" : ".") + hundredths + "s";

@@ -86,18 +86,18 @@ namespace BallSpill
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             spriteBatch.Begin();
 
+            // Back has no picture; its index 6 is past the array, so nothing is drawn for it.
+            if(selectedEntry < tutTexture.Length) {
+                // The picture is drawn at the origin before the entries, in the same batch, so
+                // they are drawn over it.
+                spriteBatch.Draw(tutTexture[selectedEntry], Vector2.Zero, Color.White);
+            }
+
             for (int i = 0; MenuEntries.Count > i; i++)
             {
                 MenuEntry menuEntry = MenuEntries[i];
 
                     menuEntry.Draw(this, i == selectedEntry, gameTime, MenuLayout.List, 0);
-            }
-
-            // Back has no picture; its index 6 is past the array, so nothing is drawn for it.
-            if(selectedEntry < tutTexture.Length) {
-                // The picture is drawn at the origin after the entries, in the same batch, so it
-                // may cover them.
-                spriteBatch.Draw(tutTexture[selectedEntry], Vector2.Zero, Color.White);
             }
             spriteBatch.End();
         }

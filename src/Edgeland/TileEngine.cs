@@ -117,9 +117,11 @@ namespace Edgeland
             }
             catch (Exception ex)
             {
-                // A failed load leaves loaded null, and the next access then throws.
+                // A failed load is printed and thrown on, so the crash screen shows the load
+                // error itself.
                 loaded = null;
                 Console.Write("Error" + ex.Message);
+                throw;
             }
 
             var layers = loaded.Elements("LEVEL").Elements("LAYER").ToList();

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Xunit;
@@ -176,6 +177,7 @@ namespace BallSpill.Tests
                 driver.Press(Keys.Enter);
                 driver.WaitFor<LevelMenuScreen>();
                 Assert.DoesNotContain(game, driver.Screens.screens);
+                Assert.True(((SpriteFont)typeof(GameState).GetField("infoFont", Private).GetValue(game)).Texture.IsDisposed);
 
                 driver.Frames(30);
                 driver.Press(Keys.Escape);
@@ -265,6 +267,29 @@ namespace BallSpill.Tests
                     driver.Choose(screen, Entries(screen).Length - 1);
                     Assert.Same(menu, driver.Top);
                 }
+            }
+        }
+
+        [Fact]
+        public void TheControlsBackEntryIsDrawnOverAFullScreenPicture()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                driver.Choose(driver.StartToMainMenu(), 2);
+                ControlsMenuScreen controls = Assert.IsType<ControlsMenuScreen>(driver.Top);
+                GraphicsDevice device = driver.Game.GraphicsDevice;
+                Texture2D picture = new Texture2D(device, 1280, 720);
+                picture.SetData(Enumerable.Repeat(Color.Blue, 1280 * 720).ToArray());
+                typeof(ControlsMenuScreen).GetField("controlsTexture", Private).SetValue(controls, picture);
+
+                RenderTarget2D target = new RenderTarget2D(device, 1280, 720);
+                device.SetRenderTarget(target);
+                controls.Draw(new GameTime());
+                device.SetRenderTarget(null);
+
+                Color[] backEntry = new Color[200 * 40];
+                target.GetData(0, new Rectangle(120, 600, 200, 40), backEntry, 0, backEntry.Length);
+                Assert.Contains(backEntry, c => c != Color.Blue);
             }
         }
 
