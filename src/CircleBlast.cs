@@ -49,13 +49,14 @@ namespace BallSpill
         }
 
         /// <summary>
-        /// Grows the circle by a third; the old fixture is always disposed, and false means the
+        /// Grows the circle by a third; the old body always leaves the world, and false means the
         /// blast is over, once the radius tops maxRadius pixels after about 11 steps.
         /// </summary>
         internal bool UpdateIfAlive(World physicsWorld)
         {
             _radius *= 1.33f;
             Fixture.Dispose();
+            physicsWorld.RemoveBody(body);
             if (_radius * 128 > maxRadius)
                 return false;
             // The circle is rebuilt at the first position, not at where the body has moved.

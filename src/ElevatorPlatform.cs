@@ -88,11 +88,13 @@ namespace BallSpill
             // SaveState.
             startet = (bool)sC.l_saved[0];
             Fixture.Body.ResetDynamics();
+            // A platform saved while moving moves on, since Start runs only once.
+            Fixture.Body.LinearVelocity = (Vector2)sC.l_saved[1];
         }
 
         public override void SaveState()
         {
-            sC.l_saved = new List<object> { startet };
+            sC.l_saved = new List<object> { startet, Fixture.Body.LinearVelocity };
             sC.startet = startet;
             sC.pos = Fixture.Body.Position;
             sC.direction = direction;

@@ -162,6 +162,9 @@ namespace BallSpill
             this.Fixture.Body.Rotation = (float)this.sC.l_saved[4];
             this.sleeping = (bool)this.sC.l_saved[5];
             this.dieAniDone = (bool)this.sC.l_saved[6];
+            // WakeUp brings back the cached velocities, so the cache takes the saved ones.
+            this.linVelocity = (Vector2)this.sC.l_saved[2];
+            this.angVelocity = (float)this.sC.l_saved[3];
             this.WakeUp();
         }
         /// <summary>
@@ -172,6 +175,7 @@ namespace BallSpill
             this.hP = 100;
             this.isRemoved = false;
             this.Fixture.Body.LinearVelocity = Vector2.Zero;
+            this.Fixture.Body.AngularVelocity = 0.0f;
             this.Fixture.Body.Rotation = 0.0f;
             this.sleeping = false;
 

@@ -178,9 +178,8 @@ namespace BallSpill
 
         public override void ResetToSaved()
         {
-            // Saved state is applied only when it belongs to this hazard, matched by start
-            // position.
-            if (startPos == sC.pos)
+            // Saved state is applied only once SaveState has run, wherever the hazard was then.
+            if (sC.l_saved != null)
             {
                 timer = sC.timer;
                 Fixture.Body.Position = sC.pos;

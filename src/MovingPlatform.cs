@@ -20,12 +20,14 @@ namespace BallSpill
         public Vector2 velovcity = new Vector2(1.25f, 1.25f);
         List<Vector2> drawPosisions = new List<Vector2>();
         Vector2 direction = Vector2.Zero;
+        Vector2 orgDirection = Vector2.Zero;
 
         public MovingPlatform(World physicsWorld, Vector2 pos, float wTiles, float hTiles, Vector2 direction, Microsoft.Xna.Framework.Graphics.Texture2D texture)
         {
             // The longer side, in pixels, measured in tiles.
             totalLength = (hTiles < wTiles ? wTiles : hTiles) * 32;
             this.direction = direction;
+            this.orgDirection = direction;
             Texture = texture;
             objectSize = new Vector2(32 * wTiles, 32 * hTiles);
             body = new Body(physicsWorld);
@@ -70,12 +72,14 @@ namespace BallSpill
         public override void ReversOrStop()
         {
             Fixture.Body.LinearVelocity *= -1;
+            direction *= -1;
         }
 
         public override void ResetToStart()
         {
             Fixture.Body.Position = startPos;
             Fixture.Body.ResetDynamics();
+            direction = orgDirection;
             Fixture.Body.LinearVelocity = direction * velovcity;
         }
 

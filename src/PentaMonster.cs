@@ -96,7 +96,7 @@ namespace BallSpill
                     new TriangleBot(physicsWorld, new Vector2(-100, 580), eventHandler, splintsTexture, null, null, false)
                     );
 
-                if (Texture.Width > 32)
+                if (splintsTexture.Width > 32)
                 {
                     // Shards take frames from a three-frame strip in turn when the texture is wide
                     // enough.

@@ -201,7 +201,7 @@ namespace BallSpill
             jumpSensorFix.Body.CollidesWith = Category.All & ~(Category.Cat2 | Category.Cat3 | Category.Cat5 | Category.Cat6 | Category.Cat12 | Category.Cat16 | Category.Cat20 | Category.Cat24);
 
             // SPIKES / SHIELD
-            spikesSensorBody = BodyFactory.CreateCircle(physicsWorldRef, radius * 2, density, startPos / 128f);
+            spikesSensorBody = new Body(physicsWorldRef);
             spikesSensorFix = FixtureFactory.AttachCircle(radius * 2, 1, spikesSensorBody);
             spikesSensorFix.Body.Position = Fixture.Body.Position;
             spikesSensorFix.IsSensor = true;
@@ -402,7 +402,8 @@ namespace BallSpill
             // MAGMA MAGMA
             if (fixtureB.CollisionCategories == Category.Cat17)
             {
-                if (!spikesOn && !shieldOn)
+                // Until four updates have run there is no linVelList[3], so the ball just lands.
+                if (!spikesOn && !shieldOn && linVelList.Count > 3)
                 {
                     AudioManager.PlaySound("Geysir");
 

@@ -101,12 +101,14 @@ namespace BallSpill
         public override void SaveState()
         {
             base.SaveState();
+            sC.l_saved.Add(goingLeft);
         }
 
         public override void ResetToSaved()
         {
             base.ResetToSaved();
-            // Spin direction is restored from goingLeft, since the saved state does not carry it.
+            // Spin direction is restored from goingLeft as it was saved, after the base slots.
+            goingLeft = (bool)sC.l_saved[7];
             Fixture.Body.AngularVelocity = goingLeft ? -4f : 4f;
         }
 

@@ -115,9 +115,9 @@ namespace BallSpill
 
             if (playerRef.isBlastAvailable)
             {
-                // The blast icon is drawn at full opacity only when the cooldown counter is above
-                // the limit, and is dimmed to 30% otherwise.
-                spriteBatch.Draw(guiTexture[0], new Vector2(1120, 586), null, _pauseTeller > _firePause ? Color.White : Color.White * 0.3f, 0f, new Vector2(0, 0), 1.0f, 0, 1);
+                // The blast icon is drawn at full opacity only when the cooldown counter has
+                // reached the limit, as FireBlast needs, and is dimmed to 30% otherwise.
+                spriteBatch.Draw(guiTexture[0], new Vector2(1120, 586), null, _pauseTeller >= _firePause ? Color.White : Color.White * 0.3f, 0f, new Vector2(0, 0), 1.0f, 0, 1);
                 antall += 1;
             }
 

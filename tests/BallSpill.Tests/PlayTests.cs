@@ -39,13 +39,24 @@ namespace BallSpill.Tests
             return (EnemyManager)typeof(GameState).GetField("_enemyManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
         }
 
+        static WeaponManager Weapons(GameState game)
+        {
+            return (WeaponManager)typeof(GameState).GetField("_weaponManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+        }
+
+        static GameState Play(GameDriver driver, params string[] rows)
+        {
+            return Play(driver, 40, rows);
+        }
+
         /// <summary>
-        /// Writes a 40×23 level whose bottom rows are the given ones, '#' a tile (each run of them
-        /// one body) and 'Q' a bounce tile, any other character an object by its code (A start, C
-        /// checkpoint, Y TriangleBot, Z spikes, U platform, I and L pull down and right); loads it
+        /// Writes a level of the given width and 23 rows whose bottom rows are the given ones, '#'
+        /// a tile (each run of them one body) and 'Q' a bounce tile, any other character an object
+        /// by its code (A start, C checkpoint, M reversing block, U platform, W elevator, Y
+        /// TriangleBot, Z spikes, [ falling spike, b blast, I and L pull down and right); loads it
         /// as level 1 the way the level menu does, and closes its start menu.
         /// </summary>
-        static GameState Play(GameDriver driver, params string[] rows)
+        static GameState Play(GameDriver driver, int width, params string[] rows)
         {
             StringBuilder[] layers = { new StringBuilder(), new StringBuilder(), new StringBuilder() };
             for (int r = 0; r < rows.Length; r++)
@@ -69,7 +80,7 @@ namespace BallSpill.Tests
             }
             Directory.CreateDirectory(driver.SaveFolder);
             string path = Path.Combine(driver.SaveFolder, "level.xml");
-            File.WriteAllText(path, "<LEVEL MAPWIDTH=\"40\" MAPHEIGHT=\"23\"><LAYER>" + string.Join("</LAYER><LAYER>", layers.Select(l => l.ToString())) + "</LAYER></LEVEL>");
+            File.WriteAllText(path, "<LEVEL MAPWIDTH=\"" + width + "\" MAPHEIGHT=\"23\"><LAYER>" + string.Join("</LAYER><LAYER>", layers.Select(l => l.ToString())) + "</LAYER></LEVEL>");
 
             driver.StartToMainMenu();
             driver.Screens.LevelNum = 1;
@@ -322,6 +333,172 @@ namespace BallSpill.Tests
                 Assert.True(platformMoved.X > 100);
                 Assert.Equal(platformMoved.X, At.X - ballStart.X, 4.0);
                 Assert.Equal(ballStart.Y, At.Y, 1.0);
+            }
+        }
+
+        [Fact]
+        public void TheCameraStaysAtTheLeftOfAMapNarrowerThanTheScreen()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                GameState game = Play(driver, 30,
+                    "                         A",
+                    "##############################");
+                driver.Frames(30);
+
+                Vector2 offset = (Vector2)typeof(GameState).GetField("offset", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+                Assert.Equal(0, offset.X);
+            }
+        }
+
+        [Fact]
+        public void ABlastFiredWithTheRightTriggerGrowsAndThenLeavesTheWorld()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                VirtualPad pad = new VirtualPad();
+                GameState game = Play(driver,
+                    "   A",
+                    "   b",
+                    "##########");
+                WeaponManager weapons = Weapons(game);
+                driver.Until(() => Ball.isBlastAvailable);
+                driver.Frames(60);
+                World world = Ball.Fixture.Body.World;
+                int bodies = world.BodyList.Count;
+
+                pad.Tap(driver, Vector2.Zero, 1, Buttons.RightTrigger);
+                CircleBlast blast = Assert.Single(weapons._aliveBlasts);
+                driver.Frames(3);
+                Assert.True(blast._radius > 1f / 8f);
+                Assert.Equal(bodies + 1, world.BodyList.Count);
+                driver.Until(() => weapons._aliveBlasts.Count == 0);
+
+                Assert.Equal(bodies, world.BodyList.Count);
+            }
+        }
+
+        [Fact]
+        public void APlatformThatTurnedBeforeTheCheckpointMovesTheSameWayAfterDeath()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                VirtualPad pad = new VirtualPad();
+                GameState game = Play(driver,
+                    "       UUUL   M",
+                    "",
+                    "",
+                    "",
+                    "   A   C",
+                    "########################################");
+                PlatformObject platform = Assert.Single(Objects(game).platformsList);
+                driver.Until(() => platform.Fixture.Body.LinearVelocity.X < 0);
+
+                pad.Set(new Vector2(1, 0));
+                driver.Until(() => Ball.stateSaved);
+                pad.Set(Vector2.Zero);
+                pad.Tap(driver, Vector2.Zero, 1, Buttons.Y);
+                driver.Until(() => Ball.deathCount == 1);
+
+                Assert.True(platform.Fixture.Body.LinearVelocity.X < 0);
+            }
+        }
+
+        [Fact]
+        public void AnElevatorSavedWhileMovingMovesOnAfterDeath()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                VirtualPad pad = new VirtualPad();
+                GameState game = Play(driver,
+                    "   A",
+                    "           C",
+                    "  WWWL",
+                    "",
+                    "##########");
+                PlatformObject elevator = Assert.Single(Objects(game).platformsList);
+                driver.Until(() => Ball.stateSaved);
+                Vector2 moving = elevator.Fixture.Body.LinearVelocity;
+                Assert.True(moving.X > 0);
+
+                pad.Tap(driver, Vector2.Zero, 1, Buttons.Y);
+                driver.Until(() => Ball.deathCount == 1);
+
+                Assert.Equal(moving, elevator.Fixture.Body.LinearVelocity);
+            }
+        }
+
+        [Fact]
+        public void AFallingSpikeSavedInTheAirFallsAgainAfterDeath()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                VirtualPad pad = new VirtualPad();
+                GameState game = Play(driver,
+                    "          [",
+                    "",
+                    "",
+                    "",
+                    "",
+                    "",
+                    "",
+                    "   A        C       Z",
+                    "########################################");
+                FallingDeathSensor spike = Assert.Single(Objects(game).sensorList.OfType<FallingDeathSensor>());
+
+                pad.Set(new Vector2(1, 0));
+                driver.Until(() => Ball.stateSaved);
+                Assert.True(spike.timer >= 0 && !spike.crashed);
+                driver.Until(() => spike.crashed);
+                driver.Until(() => Ball.deathCount == 1);
+                pad.Set(Vector2.Zero);
+
+                Assert.False(spike.crashed);
+                Assert.True(spike.Fixture.Body.Position.Y * 128 < 688);
+            }
+        }
+
+        [Fact]
+        public void AnEnemyThatTurnedAfterTheCheckpointTurnsBackAfterDeath()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                VirtualPad pad = new VirtualPad();
+                GameState game = Play(driver,
+                    "                  A",
+                    "  Y      M        C   I",
+                    "########################################");
+                EnemyObject enemy = Assert.Single(Objects(game).enemyList);
+                driver.Until(() => Ball.stateSaved);
+                Assert.True(enemy.Fixture.Body.AngularVelocity > 0);
+                driver.Until(() => enemy.Fixture.Body.AngularVelocity < 0);
+
+                pad.Tap(driver, Vector2.Zero, 1, Buttons.Y);
+                driver.Until(() => Ball.deathCount == 1);
+
+                Assert.True(enemy.Fixture.Body.AngularVelocity > 0);
+            }
+        }
+
+        [Fact]
+        public void AnEnemyRestoredAfterSleepingTakesTheSavedVelocities()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                GameState game = Play(driver,
+                    "  Y     A     I",
+                    "########################################");
+                EnemyObject enemy = Assert.Single(Objects(game).enemyList);
+                enemy.Fixture.Body.LinearVelocity = new Vector2(2, 0);
+                enemy.Sleep();
+                enemy.WakeUp();
+                enemy.Fixture.Body.LinearVelocity = new Vector2(-1, 0);
+                enemy.Fixture.Body.AngularVelocity = -3;
+
+                enemy.SaveState();
+                enemy.ResetToSaved();
+
+                Assert.Equal(new Vector2(-1, 0), enemy.Fixture.Body.LinearVelocity);
             }
         }
     }

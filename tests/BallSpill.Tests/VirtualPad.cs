@@ -52,14 +52,14 @@ namespace BallSpill.Tests
         }
 
         /// <summary>
-        /// Sets the left stick (x right, y up, -1 to 1) and holds the given buttons.
+        /// Sets the left stick (x right, y up, -1 to 1) and holds the given buttons and triggers.
         /// </summary>
         public void Set(Vector2 leftStick, params Buttons[] held)
         {
             setAxis(joystick, 0, (short)(leftStick.X * 32767));
             setAxis(joystick, 1, (short)(-leftStick.Y * 32767));
-            setAxis(joystick, 4, -32768);
-            setAxis(joystick, 5, -32768);
+            setAxis(joystick, 4, (short)(Array.IndexOf(held, Buttons.LeftTrigger) >= 0 ? 32767 : -32768));
+            setAxis(joystick, 5, (short)(Array.IndexOf(held, Buttons.RightTrigger) >= 0 ? 32767 : -32768));
             for (int i = 0; i < buttonOrder.Length; i++)
                 setButton(joystick, i, (byte)(Array.IndexOf(held, buttonOrder[i]) >= 0 ? 1 : 0));
             update();

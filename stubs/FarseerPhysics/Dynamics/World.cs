@@ -71,6 +71,19 @@ namespace FarseerPhysics.Dynamics
         }
 
         /// <summary>
+        /// Takes the body and its fixtures out of the world; their contacts end without
+        /// separation handlers.
+        /// </summary>
+        public void RemoveBody(Body body)
+        {
+            foreach (Fixture f in body.FixtureList.ToArray())
+            {
+                f.Dispose();
+            }
+            BodyList.Remove(body);
+        }
+
+        /// <summary>
         /// Drops the forces gathered for the next step on every body.
         /// </summary>
         public void ClearForces()
