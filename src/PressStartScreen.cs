@@ -38,10 +38,12 @@ namespace BallSpill
         {
             drawButton = false;
             startMenuEntry.text = "Loading...";
-            // Repeated Start presses after loading has begun only relabel the entry; the device
-            // prompt is opened once per load.
-            if (!loaded)
+            // Repeated Start presses after loading has begun only relabel the entry; the save
+            // device is made once, and a press before it is selected asks the same device again.
+            if (saveDevice == null)
                 PromptMe(e.PlayerIndex);
+            else if (!loaded)
+                ScreenManager.sharedSaveDevice.PromptForDevice();
         }
 
         public override void LoadContent()
@@ -80,8 +82,9 @@ namespace BallSpill
             ScreenManager.sharedSaveDevice.DeviceSelected += (s, e) =>
             {
                 Global.SaveDevice = (SaveDevice)s;
-                //Loads all the gamedata if the gamestatescreen(this object in here) is active.
-                if (this.ScreenState == ScreenState.Active)
+                //Loads all the gamedata if the gamestatescreen(this object in here) is active or
+                //still fading in.
+                if (this.ScreenState == ScreenState.Active || this.ScreenState == ScreenState.TransitionOn)
                 {
                     if (!loaded)
                     {

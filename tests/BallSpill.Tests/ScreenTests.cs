@@ -34,7 +34,10 @@ namespace BallSpill.Tests
             {
                 Assert.IsType<PressStartScreen>(driver.Top);
 
-                driver.StartToMainMenu();
+                // Start is pressed while the start screen still fades in.
+                driver.Press(Keys.Enter, 3);
+
+                Assert.IsType<MainMenuScreen>(driver.Top);
 
                 Assert.True(UserData.isUnlocked(3));
                 Assert.False(UserData.isUnlocked(4));
