@@ -141,8 +141,9 @@ namespace BallSpill
             this.sC.l_saved = new List<Object>();
             this.sC.l_saved.Add(this.isRemoved);
             this.sC.l_saved.Add(this.Fixture.Body.Position);
-            this.sC.l_saved.Add(this.Fixture.Body.LinearVelocity);
-            this.sC.l_saved.Add(this.Fixture.Body.AngularVelocity);
+            // A sleeping body stands still; its motion is the one kept by Sleep.
+            this.sC.l_saved.Add(this.sleeping ? this.linVelocity : this.Fixture.Body.LinearVelocity);
+            this.sC.l_saved.Add(this.sleeping ? this.angVelocity : this.Fixture.Body.AngularVelocity);
             this.sC.l_saved.Add(this.Fixture.Body.Rotation);
             this.sC.l_saved.Add(this.sleeping);
             this.sC.l_saved.Add(this.dieAniDone);

@@ -499,6 +499,13 @@ namespace BallSpill.Tests
                 enemy.ResetToSaved();
 
                 Assert.Equal(new Vector2(-1, 0), enemy.Fixture.Body.LinearVelocity);
+
+                // Saved while asleep, it takes the motion it had when it fell asleep.
+                enemy.Sleep();
+                enemy.SaveState();
+                enemy.ResetToSaved();
+
+                Assert.Equal(new Vector2(-1, 0), enemy.Fixture.Body.LinearVelocity);
             }
         }
     }
