@@ -188,10 +188,10 @@ namespace BallSpill
         private void FindEyePos()
         {
             eyeRotation = 0.0f;
-            float jumpHeight = 0.0f;
+            float offset = 0.0f;
             float eyesOffset = 0.0f;
             eyeOffset.Y = eyesOffset;
-            eyeOffset.X = jumpHeight;
+            eyeOffset.X = offset;
 
             // Eyes turn to match the gravity direction; downward gravity keeps rotation 0. Both
             // offsets are always zero here.
@@ -199,19 +199,19 @@ namespace BallSpill
             {
                 eyeRotation = -(float)Math.PI / 2.0f;
                 eyeOffset.X = eyesOffset;
-                eyeOffset.Y = -jumpHeight;
+                eyeOffset.Y = -offset;
             }
             else if (objectGravity.X < 0 && objectGravity.Y == 0)
             {
                 eyeRotation = (float)Math.PI / 2.0f;
                 eyeOffset.X = -eyesOffset;
-                eyeOffset.Y = -jumpHeight;
+                eyeOffset.Y = -offset;
             }
             else if (objectGravity.X == 0 && objectGravity.Y < 0)
             {
                 eyeRotation = (float)Math.PI;
                 eyeOffset.Y = -eyesOffset;
-                eyeOffset.X = -jumpHeight;
+                eyeOffset.X = -offset;
             }
 
             if(!noSensor)
@@ -303,7 +303,7 @@ namespace BallSpill
         }
 
         // invertes the bodys direction and rotation, as well as the objects graphical value
-        public override void Revers()
+        public override void Reverse()
         {
             // No turning while chasing the ball.
             if (inRange) return;

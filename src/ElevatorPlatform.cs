@@ -8,14 +8,14 @@ using FarseerPhysics.Factories;
 namespace BallSpill
 {
     /// <summary>
-    /// A kinematic platform that starts moving once on Start and stops on ReversOrStop.
+    /// A kinematic platform that starts moving once on Start and stops on ReverseOrStop.
     /// </summary>
     public class ElevatorPlatform : PlatformObject
     {
         bool startet = false;
         public ElevatorEventHandler onColli;
-        public Vector2 velovcity = new Vector2(1, 1);
-        List<Vector2> drawPosisions = new List<Vector2>();
+        public Vector2 velocity = new Vector2(1, 1);
+        List<Vector2> drawPositions = new List<Vector2>();
         Vector2 direction = Vector2.Zero;
         Vector2 orgDirection = Vector2.Zero;
         
@@ -55,16 +55,16 @@ namespace BallSpill
             {
                 if (hTiles > 1)
                 {
-                    drawPosisions.Add(new Vector2(-objectSize.X / 2, (i - hTiles / 2) * 32));
+                    drawPositions.Add(new Vector2(-objectSize.X / 2, (i - hTiles / 2) * 32));
                 }
                 else
                 {
-                    drawPosisions.Add(new Vector2((i - wTiles / 2) * 32, -objectSize.Y / 2));
+                    drawPositions.Add(new Vector2((i - wTiles / 2) * 32, -objectSize.Y / 2));
                 }
             }
         }
 
-        public override void ReversOrStop()
+        public override void ReverseOrStop()
         {
             Fixture.Body.LinearVelocity = Vector2.Zero;
         }
@@ -74,8 +74,8 @@ namespace BallSpill
             if (!startet)
             {
                 startet = true;
-                // Component-wise product, so velovcity scales each axis of direction separately.
-                Fixture.Body.LinearVelocity = direction * velovcity;
+                // Component-wise product, so velocity scales each axis of direction separately.
+                Fixture.Body.LinearVelocity = direction * velocity;
             }
         }
 
@@ -116,13 +116,13 @@ namespace BallSpill
 
         public override void Draw(SpriteBatch spriteBatch, Vector2 offset)
         {
-            foreach (Vector2 p in drawPosisions)
+            foreach (Vector2 p in drawPositions)
             {
                 spriteBatch.Draw(Texture, p + Fixture.Body.Position * 128 - offset, null, Color.White,
                     0, Vector2.Zero, 1, SpriteEffects.None, 0.0005f);
             }
         }
-        #region farsreer
+        #region Farseer
         public bool OnCollision(Fixture fixtureA, Fixture fixtureB, Contact contact)
         {
             // Every contact is reported to the handler, and the contact is always kept.

@@ -25,7 +25,7 @@ namespace BallSpill
         public const int BALL_R = 16;
 
         public const float MAX_LINEAR_VELOCITY = 7f;
-        public const float MAX_ANGUALR_VELOCITY = 40f;
+        public const float MAX_ANGULAR_VELOCITY = 40f;
 
         public static Vector2 GRAVITY = new Vector2(0, 9.8f); // jordas gravitasjonsakselerasjon
 

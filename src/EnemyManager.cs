@@ -458,7 +458,7 @@ namespace BallSpill
         /// The player is reset first, then platforms, enemies and sensors, each back to its start
         /// state.
         /// </summary>
-        public void ResetSoStart()
+        public void ResetToStart()
         {
             playerRef.ResetToStart();
             foreach (PlatformObject po in platformsList)
@@ -469,7 +469,7 @@ namespace BallSpill
                 sO.ResetToStart();
         }
 
-        public void ResetSoSaved()
+        public void ResetToSaved()
         {
             // In level 33 the saved start is picked at random among all start tiles. It is divided
             // by 128 to turn pixels into physics units, and startPos must not be empty.
@@ -690,7 +690,7 @@ namespace BallSpill
                 if (s.Fixture.CollisionCategories == Category.Cat12) // push obstacle moving
                 {                   
                     if (getEnemyByID(dynObj.FixtureId) != null)
-                        getEnemyByID(dynObj.FixtureId).Revers();
+                        getEnemyByID(dynObj.FixtureId).Reverse();
                     else if (getPlatformByID(dynObj.FixtureId) != null)
                     {
                         PlatformObject p = getPlatformByID(dynObj.FixtureId);
@@ -702,7 +702,7 @@ namespace BallSpill
                             if (Math.Abs(s.Fixture.Body.Position.X - p.Fixture.Body.Position.X) * 128f > p.totalLength / 2)
                                 return;
 
-                        p.ReversOrStop();
+                        p.ReverseOrStop();
                         // If the player is riding the platform, the player gets the platform's new
                         // vertical speed, or its horizontal push when it reverses toward the
                         // player.

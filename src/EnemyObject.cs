@@ -64,7 +64,7 @@ namespace BallSpill
 
         }
 
-        public virtual void Revers()
+        public virtual void Reverse()
         {
 
         }

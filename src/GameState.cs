@@ -81,7 +81,7 @@ namespace BallSpill
             // The world is emptied before the level builds its bodies, so bodies from an earlier
             // run don't remain.
             _physicsManager._physicsWorld.Clear();
-            _tileEngine.CreatLevel(_tileEngine.level, _physicsManager._physicsWorld);
+            _tileEngine.CreateLevel(_tileEngine.level, _physicsManager._physicsWorld);
             _enemyManager = new EnemyManager();
             _weaponManager = new WeaponManager(_physicsManager._physicsWorld, player, _blastTexture, wGUITextures);
 			_tileEngine.level.bgSpeed = 0.8f;
@@ -97,7 +97,7 @@ namespace BallSpill
         {
             _physicsManager._physicsWorld.ClearForces();
             #region enemies
-            _enemyManager.ResetSoStart();
+            _enemyManager.ResetToStart();
             #endregion
 
             ResetClouds();
@@ -110,7 +110,7 @@ namespace BallSpill
             // level restarts from the beginning.
             if (player.stateSaved)
             {
-                _enemyManager.ResetSoSaved();
+                _enemyManager.ResetToSaved();
             }
             else
             {
@@ -373,8 +373,8 @@ namespace BallSpill
             // Scale so the background covers the screen plus the distance it scrolls under
             // parallax. Example: maxOffset.Y = 480 and _bgSpeed = 0.4 give 720 + 480 × 0.6 = 1008
             // px; a 504 px tall texture then gets scale 2.
-            float yHeight = ((720 + maxOffset.Y * (1 - _bgSpeed))) / _bgTexture.Height;
-            float xWidth = ((1280 + maxOffset.X * (1 - _bgSpeed))) / _bgTexture.Width;
+            float yScale = ((720 + maxOffset.Y * (1 - _bgSpeed))) / _bgTexture.Height;
+            float xScale = ((1280 + maxOffset.X * (1 - _bgSpeed))) / _bgTexture.Width;
 
             // Clouds
             if (!_tileEngine.level.autofill)
@@ -406,7 +406,7 @@ namespace BallSpill
             }
 
             int texW = _bgTexture.Width, texH = _bgTexture.Height;
-            _bgScale = new Vector2(xWidth, yHeight);
+            _bgScale = new Vector2(xScale, yScale);
 
             bgX = 1; bgY = 1;
             // The scale is halved and the tile count doubled until the scale is at most 2, so the
@@ -479,7 +479,7 @@ namespace BallSpill
             #endregion
             // The message box reference is cleared once the box is no longer active. While it is
             // set, Update returns early, so physics, timer and input all stay frozen.
-            player.isCoverd = coveredByOtherScreen;
+            player.isCovered = coveredByOtherScreen;
             if (!coveredByOtherScreen)
             {
                 if ((ks.IsKeyDown(Keys.Escape) && prevKs.IsKeyUp(Keys.Escape)) ||
@@ -540,7 +540,7 @@ namespace BallSpill
                         _physicsManager.UpdatePhysics(gameTime);
                         _enemyManager.Update(gameTime, player.Fixture.Body.Position, _physicsManager._physicsWorld, _weaponManager._aliveBlasts, offset);
                         _weaponManager.Update(_enemyManager.enemyList, _physicsManager._physicsWorld, gameTime.ElapsedGameTime.TotalMilliseconds);
-                        player.isCoverd = coveredByOtherScreen;
+                        player.isCovered = coveredByOtherScreen;
                         player.Update();
                         player.UpdateAni(gameTime.ElapsedGameTime.TotalMilliseconds);
                     }
@@ -591,7 +591,7 @@ namespace BallSpill
 
             // Input reaches the player only while the screen is uncovered and the player is alive.
             // A negative timer is passed on as a flag.
-            if(!player.isCoverd && player.hP > 0)
+            if(!player.isCovered && player.hP > 0)
                 player.HandleInput(offset, _physicsManager, _weaponManager, input, player.timer < 0, ControllingPlayer);
             #endregion
         }
@@ -736,7 +736,7 @@ namespace BallSpill
             }
             if (ScreenManager.drawGUI)
             {
-                if (!player.isCoverd)
+                if (!player.isCovered)
                     _weaponManager.Draw(spriteBatch, offset);
                 //Draw player
                 player.Draw(spriteBatch, offset);
@@ -744,7 +744,7 @@ namespace BallSpill
                 //Draw objects
                 _enemyManager.Draw(spriteBatch, offset);
                 _tileEngine.DrawTiles(spriteBatch, offset);
-                if(ScreenManager.drawGUI && !player.isCoverd)
+                if(ScreenManager.drawGUI && !player.isCovered)
                 {
                     player.DrawInfo(spriteBatch, offset, playerFont);
                     // Medal thresholds against the author time for this level, with levelID

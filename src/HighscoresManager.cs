@@ -196,7 +196,7 @@ namespace BallSpill
                 hiscoreText.Add(new Text(new Vector2(260, 100 + (30 * j)), h.Gamertag));
                 // Score is stored as int.MaxValue minus the time in ms, so shorter times rank
                 // higher; this reverses that to show the time.
-                hiscoreText.Add(new Text(new Vector2(660, 100 + (30 * j)), Converter.ClockStringFormMS(int.MaxValue - h.Score)));
+                hiscoreText.Add(new Text(new Vector2(660, 100 + (30 * j)), Converter.ClockStringFromMS(int.MaxValue - h.Score)));
                 hiscoreText.Add(new Text(new Vector2(850, 100 + (30 * j)), h.Statistic.ToString()));
             }
         }

@@ -38,7 +38,7 @@ namespace BallSpill
 			Pickup_Blast = (int)'b',
 			Pickup_Spikes = (int)'c',
 			Pickup_Health = (int)'d',
-			Pickup_Sheild = (int)'e',
+			Pickup_Shield = (int)'e',
 			Image1 = (int)'i',
 			Image2 = (int)'j',
 			Image3 = (int)'k',

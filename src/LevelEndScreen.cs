@@ -34,13 +34,13 @@ namespace BallSpill
         #region Constructor
 
         public LevelEndScreen(ScreenManager screenManager, double time, ushort levelID, List<ushort> takenPies, ushort totalPies, PlayerIndex playerIndex, int deaths)
-            : base("Time: " + Converter.ClockStringFormMS(time))
+            : base("Time: " + Converter.ClockStringFromMS(time))
         {
             dontAcceptBack = true;
             menuLayout = MenuLayout.List;
             this.levelID = levelID;
             // Seeded with the level number, so each level always shows the same tip.
-            gameTips = Text2.GameTips[new Random((int)screenManager.LevelNum).Next(0, Text2.GameTips.Length)];
+            gameTips = Tips.GameTips[new Random((int)screenManager.LevelNum).Next(0, Tips.GameTips.Length)];
             if (!UserData.isPlayed(levelID))
             {
                 UserData.FirstTimeThrough(levelID);
@@ -53,7 +53,7 @@ namespace BallSpill
             {
                 popupNewRecord = true;
                 message = "New Best Time!";
-                message2 = "New: " + Converter.ClockStringFormMS(time - 0 * .25);
+                message2 = "New: " + Converter.ClockStringFromMS(time - 0 * .25);
                 // Read back by ScreenManager.LevelNum, taken to be the same level as levelID.
                 double newBest = UserData.GetBestTime(screenManager.LevelNum);
 
@@ -81,7 +81,7 @@ namespace BallSpill
                 }
                 // Int32.MaxValue marks a level with no earlier time, so no old time is shown.
                 if (oldBest != (double)Int32.MaxValue)
-                    message3 = "Old: " + Converter.ClockStringFormMS(oldBest);
+                    message3 = "Old: " + Converter.ClockStringFromMS(oldBest);
             }
             UserData.RegNewPies(levelID, takenPies);
             // The all-pies popup shows only when this run took at least one pie.
@@ -161,17 +161,17 @@ namespace BallSpill
             if (popupNewRecord)
             {
                 popupNewRecord = false;
-                var t = new NewRecordScreen(message, medal, message2, message3);
-                t.Accepted += PopupExit;
-                ScreenManager.AddScreen(t, ControllingPlayer);
+                var popup = new NewRecordScreen(message, medal, message2, message3);
+                popup.Accepted += PopupExit;
+                ScreenManager.AddScreen(popup, ControllingPlayer);
                 update = false;
             }
             else if (popupAllPies)
             {
                 update = false;
                 popupAllPies = false;
-                var t = new NewRecordScreen(message4, "AllPies", "", null);
-                ScreenManager.AddScreen(t, ControllingPlayer);
+                var popup = new NewRecordScreen(message4, "AllPies", "", null);
+                ScreenManager.AddScreen(popup, ControllingPlayer);
             }
         }
 
@@ -280,14 +280,14 @@ namespace BallSpill
             // Center the text in the viewport.
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 
-            Color color2 = Color.Wheat * this.TransitionAlpha;
+            Color color = Color.Wheat * this.TransitionAlpha;
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             SpriteFont font = ScreenManager.Font;
 
             spriteBatch.Begin();
 
-            spriteBatch.DrawString(font, gameTips, new Vector2(viewport.Width / 2 - font.MeasureString(gameTips).X / 2, 500), color2);
+            spriteBatch.DrawString(font, gameTips, new Vector2(viewport.Width / 2 - font.MeasureString(gameTips).X / 2, 500), color);
 
 
             spriteBatch.End();

@@ -58,7 +58,7 @@ namespace BallSpill
         /// <summary>
         /// Best time of the level being drawn; int.MaxValue means no recorded time.
         /// </summary>
-        double t;
+        double bestTime;
         Vector2 medSenter;
         ushort piesCol;
         ushort piesTot;
@@ -345,7 +345,7 @@ namespace BallSpill
 
 
 
-                    time += Converter.ClockStringFormMS(UserData.GetBestTime((ushort)(i + 1))).ToString() + "\n";
+                    time += Converter.ClockStringFromMS(UserData.GetBestTime((ushort)(i + 1))).ToString() + "\n";
                     // Stopwatch and pie count are shown only when a best time exists.
                     if (UserData.GetBestTime((ushort)(i + 1)) != int.MaxValue)
                     {
@@ -375,7 +375,7 @@ namespace BallSpill
 
 
                     //Level description
-                    spriteBatch.DrawString(ScreenManager.TipsFont, (UserData.isUnlockable((ushort)(i + 1)) ? "Tip: \n" + Text2.LevelTips[i] : HowToUnlock(i + 1)), new Vector2(620f, 430), Color.Wheat);
+                    spriteBatch.DrawString(ScreenManager.TipsFont, (UserData.isUnlockable((ushort)(i + 1)) ? "Tip: \n" + Tips.LevelTips[i] : HowToUnlock(i + 1)), new Vector2(620f, 430), Color.Wheat);
 
                     if (i < lvlPics.Count)
                     {
@@ -414,26 +414,26 @@ namespace BallSpill
                 else if(i != MenuEntries.Count - 1)
                 {
                     // Draw Achievements
-                    t = UserData.GetBestTime((ushort)(i + 1));
+                    bestTime = UserData.GetBestTime((ushort)(i + 1));
                     // Medals compare against the author time T: below T author, below 1.2T gold,
                     // below 1.6T silver, below 3T bronze, otherwise none. With T = 100: 119 is
                     // gold, 159 silver, 299 bronze and 300 none.
-                    if (t < AuthorTimes.Times[i] * 1)
+                    if (bestTime < AuthorTimes.Times[i] * 1)
                     {
                         //author
                         spriteBatch.Draw(authorTex, new Rectangle((int)menuEntry.Position.X, (int)menuEntry.Position.Y, (int)((isSelected ? 1.1f : 0.9f) * 48), (int)((isSelected ? 1.1f : 0.9f) * 48)), null, Color.White, 0f, medSenter, SpriteEffects.None, 0.9999999f);
                     }
-                    else if(t < AuthorTimes.Times[i] * 1.2f)
+                    else if(bestTime < AuthorTimes.Times[i] * 1.2f)
                     {
                         //gold
                         spriteBatch.Draw(goldTex, new Rectangle((int)menuEntry.Position.X, (int)menuEntry.Position.Y, (int)((isSelected ? 1.1f : 0.9f) * 48), (int)((isSelected ? 1.1f : 0.9f) * 48)), null, Color.White, 0f, medSenter, SpriteEffects.None, 0.9999999f);
                     }
-                    else if( t < AuthorTimes.Times[i] * 1.6f)
+                    else if( bestTime < AuthorTimes.Times[i] * 1.6f)
                     {
                         //silver
                         spriteBatch.Draw(silverTex, new Rectangle((int)menuEntry.Position.X, (int)menuEntry.Position.Y, (int)((isSelected ? 1.1f : 0.9f) * 48), (int)((isSelected ? 1.1f : 0.9f) * 48)), null, Color.White, 0f, medSenter, SpriteEffects.None, 0.9999999f);
                     }
-                    else if (t < AuthorTimes.Times[i] * 3)
+                    else if (bestTime < AuthorTimes.Times[i] * 3)
                     {
                         //bronze
                         spriteBatch.Draw(bronzeTex, new Rectangle((int)menuEntry.Position.X, (int)menuEntry.Position.Y, (int)((isSelected ? 1.1f : 0.9f) * 48), (int)((isSelected ? 1.1f : 0.9f) * 48)), null, Color.White, 0f, medSenter, SpriteEffects.None, 0.9999999f);

@@ -7,7 +7,7 @@ using FarseerPhysics.Dynamics.Joints;
 namespace BallSpill
 {
     /// <summary>
-    /// Kinematic block that moves at a constant velocity along its direction. ReversOrStop flips
+    /// Kinematic block that moves at a constant velocity along its direction. ReverseOrStop flips
     /// that velocity.
     /// </summary>
     class MovingPlatform : PlatformObject
@@ -17,8 +17,8 @@ namespace BallSpill
         Fixture spikeSFix;
         Body spikesSBody;
 
-        public Vector2 velovcity = new Vector2(1.25f, 1.25f);
-        List<Vector2> drawPosisions = new List<Vector2>();
+        public Vector2 velocity = new Vector2(1.25f, 1.25f);
+        List<Vector2> drawPositions = new List<Vector2>();
         Vector2 direction = Vector2.Zero;
         Vector2 orgDirection = Vector2.Zero;
 
@@ -36,13 +36,13 @@ namespace BallSpill
             Fixture.Body.IgnoreGravity = true;
             // The velocity is multiplied per component, so direction (1,0) gives 1.25 units/s,
             // which is 160 px/s.
-            Fixture.Body.LinearVelocity = direction * velovcity;
+            Fixture.Body.LinearVelocity = direction * velocity;
 
-            float wold = 1.0f - hTiles / 2.0f;
+            float start = 1.0f - hTiles / 2.0f;
             // The horizontal offset centres the body on its width. For vertical platforms (hTiles
             // > 1) the y offset is 1 - hTiles/2 tiles; for example, hTiles=4 gives -1, which is
             // -32 px.
-            Fixture.Body.Position = (pos + new Vector2(-wTiles * 16, (hTiles > 1 ? wold : 0.5f) * 32)) / 128f;
+            Fixture.Body.Position = (pos + new Vector2(-wTiles * 16, (hTiles > 1 ? start : 0.5f) * 32)) / 128f;
 
 
             startPos = Fixture.Body.Position;
@@ -58,18 +58,18 @@ namespace BallSpill
             {
                 if (hTiles > 1)
                 {
-                    drawPosisions.Add(new Vector2(-objectSize.X / 2, (i - (hTiles / 2)) * 32));
+                    drawPositions.Add(new Vector2(-objectSize.X / 2, (i - (hTiles / 2)) * 32));
                 }
                 else
                 {
-                    drawPosisions.Add(new Vector2((i - (wTiles / 2)) * 32, -objectSize.Y / 2));
+                    drawPositions.Add(new Vector2((i - (wTiles / 2)) * 32, -objectSize.Y / 2));
                 }
             }
         }
 
 
 
-        public override void ReversOrStop()
+        public override void ReverseOrStop()
         {
             Fixture.Body.LinearVelocity *= -1;
             direction *= -1;
@@ -80,7 +80,7 @@ namespace BallSpill
             Fixture.Body.Position = startPos;
             Fixture.Body.ResetDynamics();
             direction = orgDirection;
-            Fixture.Body.LinearVelocity = direction * velovcity;
+            Fixture.Body.LinearVelocity = direction * velocity;
         }
 
         public override void ResetToSaved()
@@ -90,7 +90,7 @@ namespace BallSpill
             direction = sC.direction;
             Fixture.Body.ResetDynamics();
             // Velocity is rebuilt from the saved direction, because SaveState records no velocity.
-            Fixture.Body.LinearVelocity = direction * velovcity;
+            Fixture.Body.LinearVelocity = direction * velocity;
         }
 
         public override void SaveState()
@@ -114,7 +114,7 @@ namespace BallSpill
 
         public override void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Vector2 offset)
         {
-            foreach (Vector2 drawTile in drawPosisions)
+            foreach (Vector2 drawTile in drawPositions)
             {
                 spriteBatch.Draw(Texture, drawTile + Fixture.Body.Position * 128 - offset, null, Color.White, 0, Vector2.Zero, 1f, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0.0004f);
             }

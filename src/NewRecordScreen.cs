@@ -153,9 +153,9 @@ namespace BallSpill
 
             string text = "Continue";
 
-            Vector2 fpsPos = new Vector2(0f, 260.0f);
+            Vector2 promptOffset = new Vector2(0f, 260.0f);
             // The prompt is centred, then moved 260 pixels below the middle.
-            Vector2 pos = fpsPos + ((viewportSize - font.MeasureString(text)) / 2);
+            Vector2 pos = promptOffset + ((viewportSize - font.MeasureString(text)) / 2);
 
             double time = gameTime.TotalGameTime.TotalSeconds;
             // pulsate runs from 0 to 2 with a period of about 1.05 s, so scale moves between 0.6

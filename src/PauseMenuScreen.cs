@@ -129,11 +129,11 @@ namespace BallSpill
             {
                 if (UserData.Data.credits > 0 && UserData.isUnlockable(triedID))
                 {
-                    MessageBoxScreen confirmunlockMessageBox = new MessageBoxScreen("Unlock?", "Unlock", "Cancel");
+                    MessageBoxScreen confirmUnlockMessageBox = new MessageBoxScreen("Unlock?", "Unlock", "Cancel");
 
-                    confirmunlockMessageBox.Accepted += ConfirmUnlockMessageBoxAccepted;
+                    confirmUnlockMessageBox.Accepted += ConfirmUnlockMessageBoxAccepted;
 
-                    ScreenManager.AddScreen(confirmunlockMessageBox, e.PlayerIndex);
+                    ScreenManager.AddScreen(confirmUnlockMessageBox, e.PlayerIndex);
                 }
                 else
                 {
@@ -207,7 +207,7 @@ namespace BallSpill
             // Gold, silver and bronze are laid out 250 pixels apart around the centre, each with a
             // medal and a stopwatch icon.
             Vector2 relPosGold = relOrigin + new Vector2(-250, 0);
-            Vector2 relPosSil = relOrigin + new Vector2(250, 0);
+            Vector2 relPosBronze = relOrigin + new Vector2(250, 0);
 
             spriteBatch.Draw(goldTex, new Rectangle((int)relPosGold.X - 100, (int)relPosGold.Y, 64, 64), Color.White);
             spriteBatch.Draw(stopwatchTexture, new Rectangle((int)relPosGold.X - 35, (int)relBorderOrigin.Y, 32, 32), Color.White);
@@ -215,14 +215,14 @@ namespace BallSpill
             spriteBatch.Draw(silverTex, new Rectangle((int)relOrigin.X - 100, (int)relOrigin.Y, 64, 64), Color.White);
             spriteBatch.Draw(stopwatchTexture, new Rectangle((int)relOrigin.X - 35, (int)relBorderOrigin.Y, 32, 32), Color.White);
 
-            spriteBatch.Draw(bronzeTex, new Rectangle((int)relPosSil.X - 100, (int)relPosSil.Y, 64, 64), Color.White);
-            spriteBatch.Draw(stopwatchTexture, new Rectangle((int)relPosSil.X - 35, (int)relBorderOrigin.Y, 32, 32), Color.White);
+            spriteBatch.Draw(bronzeTex, new Rectangle((int)relPosBronze.X - 100, (int)relPosBronze.Y, 64, 64), Color.White);
+            spriteBatch.Draw(stopwatchTexture, new Rectangle((int)relPosBronze.X - 35, (int)relBorderOrigin.Y, 32, 32), Color.White);
 
             // Targets are the level's author time times a factor: with an author time of 60 s,
             // gold is 72 s, silver 96 s and bronze 180 s. LevelNum is 1-based, hence the -1 index.
-            spriteBatch.DrawString(font, Converter.ClockStringFormMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.GOLD), new Vector2((int)relPosGold.X, (int)position.Y), Color.Gold);
-            spriteBatch.DrawString(font, Converter.ClockStringFormMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.SILVER), new Vector2(relOrigin.X, (int)position.Y), Color.Silver);
-            spriteBatch.DrawString(font, Converter.ClockStringFormMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.BRONZE), new Vector2(relPosSil.X, (int)position.Y), new Color(140, 120, 83));
+            spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.GOLD), new Vector2((int)relPosGold.X, (int)position.Y), Color.Gold);
+            spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.SILVER), new Vector2(relOrigin.X, (int)position.Y), Color.Silver);
+            spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.BRONZE), new Vector2(relPosBronze.X, (int)position.Y), new Color(140, 120, 83));
 
             spriteBatch.End();
   

@@ -61,9 +61,9 @@ namespace BallSpill
 			// The five vertices lie on a circle of radius sideLength/128, with the first vertex at
 			// the top.
 			for(float i = 0; i < 5; i++){
-				double div = Math.PI/2 + (i*2*Math.PI)/5;
-				float x = (float)(Math.Cos(div));
-				float y = (float)(Math.Sin(div));
+				double angle = Math.PI/2 + (i*2*Math.PI)/5;
+				float x = (float)(Math.Cos(angle));
+				float y = (float)(Math.Sin(angle));
 				x *= (float)sideLength / 128; 
 				y *= (float)sideLength / 128;
 				Vector2 v = new Vector2(x,y);
@@ -179,7 +179,7 @@ namespace BallSpill
 
             if (eyeRotation == -1)
             {
-                FingEyePos();
+                FindEyePos();
             }
 
             if (isExploded)
@@ -261,7 +261,7 @@ namespace BallSpill
             timer = 0;
             updateAnyway = true;
             isExploded = true;
-            double div = 0;
+            double angle = 0;
             for (int i = 0; i < 5; i++)
             {
                 triangleList[i].Fixture.Body.Awake = true;
@@ -269,12 +269,12 @@ namespace BallSpill
 
                 // Each shard gets a unit impulse along one of five evenly spaced directions, 72°
                 // apart.
-                div = (i) * 2 * Math.PI / 5;
+                angle = (i) * 2 * Math.PI / 5;
                 triangleList[i].Fixture.Body.Position = Fixture.Body.Position;
                 triangleList[i].objectGravity = objectGravity / 2;
                 triangleList[i].Fixture.Body.AngularVelocity *= 5;
                 triangleList[i].Fixture.Body.Friction = 0;
-                triangleList[i].Fixture.Body.ApplyLinearImpulse(new Vector2((float)Math.Cos(div), (float)Math.Sin(div)));
+                triangleList[i].Fixture.Body.ApplyLinearImpulse(new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)));
 
             }
         }
@@ -292,7 +292,7 @@ namespace BallSpill
 
         public override void ApplyG()
         {
-            // The list keeps the last four velocities, newest first. Revers uses the oldest one.
+            // The list keeps the last four velocities, newest first. Reverse uses the oldest one.
             if (prevVelList.Count >= 4) // Prev Vel
             {
                 prevVelList.RemoveAt(3);
@@ -303,7 +303,7 @@ namespace BallSpill
 
         }
 
-        public override void Revers()
+        public override void Reverse()
         {
             if (prevVelList.Count > 3)
             {
@@ -316,7 +316,7 @@ namespace BallSpill
 
         }
 
-        void FingEyePos()
+        void FindEyePos()
         {
             eyeRotation = 0;
 

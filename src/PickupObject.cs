@@ -31,11 +31,11 @@ namespace BallSpill
         public bool animated;
         public Microsoft.Xna.Framework.Rectangle sourceRec;
 
-        public PickupObject(World physicsWorld, Vector2 pos, ushort pickUpID, PickupEventHandler eventHandler, int gLayerID, Texture2D texture, bool animated, ushort pieID = 999, ushort levelID = 0, bool coverd = false)
+        public PickupObject(World physicsWorld, Vector2 pos, ushort pickUpID, PickupEventHandler eventHandler, int gLayerID, Texture2D texture, bool animated, ushort pieID = 999, ushort levelID = 0, bool covered = false)
         {
             this.animated = animated;
             this.levelID = levelID;
-            this.coverd = coverd;
+            this.covered = covered;
             this.pieID = pieID; // the id of a eatable pie, 999 for no pie
             this.pickUpID = pickUpID; //a unieke id
             this.rotation = 0.0f;
@@ -104,7 +104,7 @@ namespace BallSpill
             // 999 means no pie, so only real pie ids look up whether that pie was already taken in
             // this level.
             if (this.pieID < 999)
-                this.coverd = UserData.GetTakenPies(this.levelID)[this.pieID];
+                this.covered = UserData.GetTakenPies(this.levelID)[this.pieID];
         }
 
         public override void Draw(SpriteBatch spriteBatch, Vector2 offset)

@@ -20,7 +20,7 @@ namespace BallSpill
         {
             return false;
         }
-        public virtual void ReversOrStop() { }
+        public virtual void ReverseOrStop() { }
         public virtual void Draw(SpriteBatch spriteBatch, Vector2 offset)
         {
         }

@@ -35,8 +35,8 @@ namespace BallSpill
         float shieldScale;
 
         bool possibleToJump = false;
-        bool onFlatt = true;
-        public bool isCoverd;
+        bool onFlat = true;
+        public bool isCovered;
 
         public bool pauseTime = false;
         public double timer = 0;
@@ -89,20 +89,20 @@ namespace BallSpill
         SimpleAni lavaBounce;
 
         ushort levelID;
-        ushort levelTire;
+        ushort levelTier;
 
         public void Init(List<Texture2D> textures, World physicsWorld, UInt16 levelID)
         {
             this.levelID = levelID;
 
             // Levels 1–10 and 31 are tier 1, 11–20 and 32 are tier 2, and 21–30 and 33 are tier 3.
-            // Any other ID keeps the old levelTire value.
+            // Any other ID keeps the old levelTier value.
             if (levelID <= 10 || levelID == 31)
-                levelTire = 1;
+                levelTier = 1;
             else if (levelID <= 20 || levelID == 32)
-                levelTire = 2;
+                levelTier = 2;
             else if (levelID <= 30 || levelID == 33)
-                levelTire = 3;
+                levelTier = 3;
 
             // Picks a random start from startPosAlt. The list must not be empty, or the index
             // throws.
@@ -172,7 +172,7 @@ namespace BallSpill
             // ROLLING "AREA"
 
             rollSensorBody = new Body(physicsWorld);
-            // A thin 28 px strip 16 px below the centre. Any Cat1 contact with it clears onFlatt.
+            // A thin 28 px strip 16 px below the centre. Any Cat1 contact with it clears onFlat.
             rollSensorFix = FixtureFactory.AttachRectangle(28.0f / 128.0f, 0.25f / 32.0f, 1, new Vector2(0, 16.0f) / 128.0f, rollSensorBody);
             rollSensorFix.Body.Position = Fixture.Body.Position;
             rollSensorFix.IsSensor = true;
@@ -269,16 +269,16 @@ namespace BallSpill
 
 
             returnIfOn = null;
-            // onFlatt and possibleToJump still hold the values the sensor callbacks set since the
+            // onFlat and possibleToJump still hold the values the sensor callbacks set since the
             // last call. They are read here before being reset below. If the ball is grounded, not
             // steering and not on a flat-breaking contact, its spin is stopped so it does not roll
             // on.
-            if (!rotating && onFlatt == true)
+            if (!rotating && onFlat == true)
             {
                 if (possibleToJump && onSlippery == false)
                     body.AngularVelocity = 0f;
             }
-            onFlatt = true;
+            onFlat = true;
 
             rotating = false;
 
@@ -388,7 +388,7 @@ namespace BallSpill
 
         public bool OnCollisionRollSensor(Fixture fixtureA, Fixture fixtureB, Contact contact)
         {
-            onFlatt = false;
+            onFlat = false;
 
             return false;
         }
@@ -451,7 +451,7 @@ namespace BallSpill
                     {
                         // The sound name depends on the tier, for example "t2breakwall". Tier 2
                         // plays at 0.6 volume.
-                        AudioManager.PlaySound("t" + levelTire + "breakwall", false, (levelTire == 2 ? 0.6f : 1f));
+                        AudioManager.PlaySound("t" + levelTier + "breakwall", false, (levelTier == 2 ? 0.6f : 1f));
                         fixtureB.IsSensor = true;
                         return false;
                     }
@@ -647,7 +647,7 @@ namespace BallSpill
                 if (levelID <= 20 || levelID == 31 || levelID == 32)
                     c = Color.Black;
 
-                string s = Converter.ClockStringFormMS(timer - 0);
+                string s = Converter.ClockStringFromMS(timer - 0);
                 spriteBatch.Draw(stopwatchTexture, new Vector2(115, 80), null, Color.White, 0, Vector2.Zero, 1f, SpriteEffects.None, 1f);
                 spriteBatch.DrawString(statFont, s, new Vector2(160, 75), c, 0, Vector2.Zero, 1f, SpriteEffects.None, 1f);
 

@@ -62,7 +62,7 @@ namespace BallSpill
             content.Unload();
         }
 
-        private void PromptMe(PlayerIndex playerindex)
+        private void PromptMe(PlayerIndex playerIndex)
         {
             EasyStorageSettings.SetSupportedLanguages(Language.English);
 
@@ -102,7 +102,7 @@ namespace BallSpill
                                 ScreenManager.Game, ScreenManager.sharedSaveDevice.storageDevice);
                             ScreenManager.Game.Components.Add(ScreenManager.OnlineLeaderboardManager);
                         }
-                        ScreenManager.AddScreen(new MainMenuScreen(), playerindex);
+                        ScreenManager.AddScreen(new MainMenuScreen(), playerIndex);
                         ExitScreen();
                     }
                 }

@@ -375,20 +375,20 @@ namespace BallSpill
         internal static double TotalProgress()
         {
             double timeComp = 0;
-            double toalPies = 0;
+            double totalPies = 0;
             for(ushort i = 1; i <= 33; i++)
             {
                 if(isPlayed(i))
                 {
                     // A played level whose PiesTotal is 0 gives 0/0, which is NaN and makes the
                     // whole result NaN.
-                    toalPies += (double)GetPiesCollected(i) / GetPiesTotal(i);
+                    totalPies += (double)GetPiesCollected(i) / GetPiesTotal(i);
                     timeComp += 1d / 33;
                 }
             }
             // Averages completion share and pie share as a percentage, e.g. all 33 played with no
             // pies gives 50.
-            return Math.Round((timeComp + (toalPies / 33)) / 2 * 100, 2);
+            return Math.Round((timeComp + (totalPies / 33)) / 2 * 100, 2);
         }
 
         public static bool MusicOn

@@ -406,7 +406,7 @@ namespace BallSpill
             {
                 Color color = times[i] != int.MaxValue ? Color.Wheat : Color.Gray;
                 spriteBatch.DrawString(spriteFont, "Level " + (i + 1) + ": " + 
-                    (UserData.isUnlocked((ushort)(i+1)) ? Converter.ClockStringFormMS(times[i]) : "Not Unlocked!" ),
+                    (UserData.isUnlocked((ushort)(i+1)) ? Converter.ClockStringFromMS(times[i]) : "Not Unlocked!" ),
                     positions[i], color, 0, Vector2.Zero, 0.7f, SpriteEffects.None, 1);
 
                 if (times[i] != int.MaxValue)

@@ -29,7 +29,7 @@ namespace BallSpill {
 		/// <summary>
 		/// A pie already taken in the save; it is drawn faded.
 		/// </summary>
-		public bool coverd;
+		public bool covered;
 		public Vector2 rotOrigin;
 		public Rectangle sourceRectangle;
 
@@ -75,7 +75,7 @@ namespace BallSpill {
 				return;
 			spriteBatch.Draw(Texture, Fixture.Body.Position * SCALE - offset,
 				sourceRectangle == Rectangle.Empty ? (Rectangle?)null : sourceRectangle,
-				coverd ? Color.White * 0.4f : Color.White, rotation == -1f ? 0f : rotation,
+				covered ? Color.White * 0.4f : Color.White, rotation == -1f ? 0f : rotation,
 				rotOrigin, 1f, SpriteEffects.None, 0.8f);
 		}
 	}

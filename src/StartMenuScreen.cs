@@ -136,7 +136,7 @@ namespace BallSpill
 
             // An unfinished level is expected to store Int32.MaxValue, which the converter prints
             // as "Not Completed!".
-            string totTime = Converter.ClockStringFormMS(UserData.GetBestTime(ScreenManager.LevelNum)).ToString();
+            string totTime = Converter.ClockStringFromMS(UserData.GetBestTime(ScreenManager.LevelNum)).ToString();
 
             spriteBatch.Draw(pieTexture, statPos1 + new Vector2(-40, 0), Color.Wheat);
             spriteBatch.DrawString(font, totPiesCollected, statPos1, Color.Wheat);
@@ -146,14 +146,14 @@ namespace BallSpill
 
             // LevelNum is 1-based while the tips array is 0-based, so level 1 uses LevelTips[0]; a
             // level number beyond the array length throws.
-            tipsPos.X = viewport.Width / 2 - tipsFont.MeasureString(Text2.LevelTips[ScreenManager.LevelNum-1]).X / 2;
-            spriteBatch.DrawString(tipsFont, "Tip: \n" + Text2.LevelTips[ScreenManager.LevelNum - 1], tipsPos, Color.Wheat);
+            tipsPos.X = viewport.Width / 2 - tipsFont.MeasureString(Tips.LevelTips[ScreenManager.LevelNum-1]).X / 2;
+            spriteBatch.DrawString(tipsFont, "Tip: \n" + Tips.LevelTips[ScreenManager.LevelNum - 1], tipsPos, Color.Wheat);
 
-            double time2 = gameTime.TotalGameTime.TotalSeconds;
+            double time = gameTime.TotalGameTime.TotalSeconds;
 
             // Sin ranges from -1 to 1, so pulsate runs 0 to 2 and the scale swings 0.6 to 0.7,
             // about once a second at a rate of 6 radians per second.
-            float pulsate = (float)Math.Sin(time2 * 6) + 1;
+            float pulsate = (float)Math.Sin(time * 6) + 1;
 
             float scale = 0.6f + pulsate * 0.05f;
                                     
@@ -201,9 +201,9 @@ namespace BallSpill
             
             // These multipliers must match the ones in the medal checks above, or the shown
             // targets disagree with the medal awarded.
-            spriteBatch.DrawString(font, Converter.ClockStringFormMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * 1.2f), new Vector2(650, 230), Color.Gold, 0, Vector2.Zero, 1, 0, 0);
-            spriteBatch.DrawString(font, Converter.ClockStringFormMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * 1.6f), new Vector2(650, 300), Color.Silver, 0, Vector2.Zero, 1, 0, 0);
-           	spriteBatch.DrawString(font, Converter.ClockStringFormMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * 3.0), new Vector2(650, 370), new Color(140, 120, 83), 0, Vector2.Zero, 1, 0, 0);
+            spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * 1.2f), new Vector2(650, 230), Color.Gold, 0, Vector2.Zero, 1, 0, 0);
+            spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * 1.6f), new Vector2(650, 300), Color.Silver, 0, Vector2.Zero, 1, 0, 0);
+           	spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * 3.0), new Vector2(650, 370), new Color(140, 120, 83), 0, Vector2.Zero, 1, 0, 0);
        
             
             spriteBatch.End();

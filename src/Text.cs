@@ -2,7 +2,7 @@ using System;
 
 namespace BallSpill
 {
-    public static class Text2
+    public static class Tips
     {
         public static string[] GameTips = { "Don't try to collect every pie in a level in a single run-through. \n" +
                 "Most of the time that isn't even possible!",
@@ -87,7 +87,7 @@ namespace BallSpill
 
     public static class Converter
     {
-        public static string ClockStringFormMS(double time)
+        public static string ClockStringFromMS(double time)
         {
             // Int32.MaxValue marks a level that has never been finished.
             if (time == Int32.MaxValue)

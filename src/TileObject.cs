@@ -109,7 +109,7 @@ namespace BallSpill
         /// shape, then adds border tiles; call once per tile, as borders add up in lBorders on
         /// every call.
         /// </summary>
-        public void UpdateBorders(TileObject[,] tileMap, Texture2D bordersTexture, int mapW, int mapH, bool topOnly, int levelTire)
+        public void UpdateBorders(TileObject[,] tileMap, Texture2D bordersTexture, int mapW, int mapH, bool topOnly, int levelTier)
         {
 
             float rotation = 0;
@@ -236,24 +236,24 @@ namespace BallSpill
 
             // Counts the open sides, 0 to 4; it picks the border cell, one open side using cell 0
             // and four using cell 3.
-            int thisNum = 0;
+            int openSides = 0;
 
             for (int yy = 0; yy <= 2; yy++)
             {
                 for (int xx = 0; xx <= 2; xx++)
                 {
 
-                    thisNum+= nM[xx, yy];
+                    openSides+= nM[xx, yy];
                 }
             }
 
-            if (orgTileID <= 30 && thisNum > 0)
+            if (orgTileID <= 30 && openSides > 0)
             {
 
                 // For 1 and 3 open sides the rotation turns one base piece to face the right way;
                 // with none of the checked sides matching, the rotation stays 0.
-                TileToDraw = thisNum - 1;
-                if (thisNum == 1)
+                TileToDraw = openSides - 1;
+                if (openSides == 1)
                 {
                     if (nM[1 + 1, 1] == 1)
                     {
@@ -272,7 +272,7 @@ namespace BallSpill
                     }
                 }
                 else
-                    if (thisNum == 2)
+                    if (openSides == 2)
                     {
                         if (nM[1 + 1, 1] + nM[1 - 1, 1] == 2)
                         {
@@ -300,7 +300,7 @@ namespace BallSpill
                         
                     } 
                     else
-                        if (thisNum == 3)
+                        if (openSides == 3)
                         {
 
                             if (nM[1+1, 1] == 0)
@@ -330,19 +330,19 @@ namespace BallSpill
             }
             // NEW BORDER SYSTEM
 
-            if (levelTire == 2 && nM[1, 2] == 1)
+            if (levelTier == 2 && nM[1, 2] == 1)
             {
                 return;
             }
             int[] floorTiles = { 11, 12, 13, 14, 17, 25, 20, 28, 3, 4 };
-            if (levelTire == 2 && floorTiles.Contains(tileID))
+            if (levelTier == 2 && floorTiles.Contains(tileID))
             {
                 return;
             }
             // True on the right and top map edges, where looking one cell further would leave the
             // array.
-            bool hasRight = x == mapW - 1;
-            bool hasUp = y == 0;
+            bool atRightEdge = x == mapW - 1;
+            bool atTopEdge = y == 0;
 
             // This check and the ones for ids 4, 9, 16, 17, 18, 19 and 20 read a neighbour without
             // an edge check, so those ids must not sit on the matching map edge.
@@ -359,7 +359,7 @@ namespace BallSpill
 
                 lBorders.Add(BT);
             }
-            else if (!hasUp && tileID == 3 && tileMap[y - 1, x] != null && tileMap[y - 1, x].tileID == 1)
+            else if (!atTopEdge && tileID == 3 && tileMap[y - 1, x] != null && tileMap[y - 1, x].tileID == 1)
             {
                 BorderTile BT = new BorderTile(4, MathHelper.Pi, tileType);
                 BT.Texture = bordersTexture;
@@ -376,7 +376,7 @@ namespace BallSpill
                 BT.position.Y = -32;
                 lBorders.Add(BT);
             }
-            else if (!hasRight && tileID == 5 && tileMap[y, x + 1] != null && tileMap[y, x + 1].tileID == 1)
+            else if (!atRightEdge && tileID == 5 && tileMap[y, x + 1] != null && tileMap[y, x + 1].tileID == 1)
             {
                 BorderTile BT = new BorderTile(4, MathHelper.Pi, tileType);
                 BT.Texture = bordersTexture;
@@ -396,7 +396,7 @@ namespace BallSpill
                 BT.layerDepth -= 0.0005f;
                 lBorders.Add(BT);
             }
-            else if (!hasUp && tileID == 11 && tileMap[y - 1, x] != null && tileMap[y - 1, x].tileID == 1)
+            else if (!atTopEdge && tileID == 11 && tileMap[y - 1, x] != null && tileMap[y - 1, x].tileID == 1)
             {
                 BorderTile BT = new BorderTile(5, MathHelper.Pi, tileType);
                 BT.Texture = bordersTexture;
@@ -404,7 +404,7 @@ namespace BallSpill
                 BT.position.Y = -32;
                 lBorders.Add(BT);
             }
-            else if (!hasUp && tileID == 14 && tileMap[y - 1, x] != null && tileMap[y - 1, x].tileID == 1)
+            else if (!atTopEdge && tileID == 14 && tileMap[y - 1, x] != null && tileMap[y - 1, x].tileID == 1)
             {
                 BorderTile BT = new BorderTile(5, 0, tileType);
                 BT.Texture = bordersTexture;

@@ -132,7 +132,7 @@ namespace BallSpill
         public override void Update(Vector2 ballPos, Double time)
         {
             if (eyeRotation  == -1f)
-                FingEyePos();
+                FindEyePos();
         }
 
         public override void Remove()
@@ -158,7 +158,7 @@ namespace BallSpill
             Fixture.Body.ApplyForce((objectGravity) / 20);
         }
 
-        public override void Revers()
+        public override void Reverse()
         {
             goingLeft = !goingLeft;
             // Reverses using an older velocity, which avoids using one already changed by the
@@ -220,7 +220,7 @@ namespace BallSpill
         /// Turns and offsets the eyes 4 pixels to face away from gravity; gravity on a diagonal
         /// keeps the default upright placement.
         /// </summary>
-        void FingEyePos() 
+        void FindEyePos() 
         {
             eyeRotation = 0;
 

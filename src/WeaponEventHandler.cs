@@ -5,5 +5,5 @@ namespace BallSpill
 	/// <summary>
 	/// Raised by a CircleBlast for the fixture fB that it hits.
 	/// </summary>
-	public delegate void WeaponEventHandler(CircleBlast creep, Fixture fB);
+	public delegate void WeaponEventHandler(CircleBlast blast, Fixture fB);
 }

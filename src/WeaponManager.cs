@@ -63,7 +63,7 @@ namespace BallSpill
                 _pauseTeller += time;
             }
 
-            UpdateBlastes(physicsWorld, enemyListRef);
+            UpdateBlasts(physicsWorld, enemyListRef);
         }
 
 
@@ -77,7 +77,7 @@ namespace BallSpill
             return null;
         }
 
-        private void UpdateBlastes(World physicsWorld, List<EnemyObject> _enemyListRef)
+        private void UpdateBlasts(World physicsWorld, List<EnemyObject> _enemyListRef)
         {
             // When a blast is removed, n and i both step back so the element that shifts into slot
             // i is not skipped.

@@ -27,7 +27,7 @@ namespace Edgeland
     {
         public Level level;
         /// <summary>
-        /// Scratch fields shared by FindLengt and CreateTile; this makes those calls non-reentrant.
+        /// Scratch fields shared by FindLength and CreateTile; this makes those calls non-reentrant.
         /// </summary>
         public int levelNum = 9;
         private int tempTeller;
@@ -61,11 +61,11 @@ namespace Edgeland
 
 
         // Init Create level and load in all 
-        public void InitNewLevel(Texture2D tilset, Texture2D borders, World physicsWorld, string XMLPath, int levelID, BallSpill.LevelData levelData = new BallSpill.LevelData()){
-            // Only prepares layer data; CreatLevel must be called afterwards to build tiles and
+        public void InitNewLevel(Texture2D tileset, Texture2D borders, World physicsWorld, string XMLPath, int levelID, BallSpill.LevelData levelData = new BallSpill.LevelData()){
+            // Only prepares layer data; CreateLevel must be called afterwards to build tiles and
             // bodies.
             level = new Level();
-            level.tilesetTexture = tilset;
+            level.tilesetTexture = tileset;
             level.bordersTexture = borders;
             level.levelID = levelID;
 
@@ -87,7 +87,7 @@ namespace Edgeland
                     arr = new int[levelData.mapH, levelData.mapW];
                     foreach (var item in layer)
                     {
-                        // Each entry is {tileId, x, y}; the array is indexed [row, column], so y
+                        // Each entry is {physicsTileID, x, y}; the array is indexed [row, column], so y
                         // comes first.
                         arr[item[2], item[1]] = item[0];
                     }
@@ -155,7 +155,7 @@ namespace Edgeland
 
         // Create all Tiles
 
-        public void CreatLevel(Level _level, World physicsWorld)
+        public void CreateLevel(Level _level, World physicsWorld)
         {
             _level.walkableTileID = 0;
             _level.tileMap = new TileObject[_level.mapH, _level.mapW];
@@ -178,9 +178,9 @@ namespace Edgeland
 
                         // Physics ids are stored offset by 32; subtracting it gives the shape ids
                         // used below, e.g. 49 becomes 17.
-                        var tileId	  = _level.layersFromXML[GameSettings.PHYSIC_LAYER ][y, x];
-                        if (tileId > 0)
-                            tileId -= 32;
+                        var physicsTileID	  = _level.layersFromXML[GameSettings.PHYSIC_LAYER ][y, x];
+                        if (physicsTileID > 0)
+                            physicsTileID -= 32;
                         tileID        = _level.layersFromXML[GameSettings.GRAPHIC_LAYER ][y, x]; 
                         orgTileID = tileID;
 
@@ -226,11 +226,11 @@ namespace Edgeland
                         
                         // Only start markers produce a body; end markers and other ids map to Null
                         // and are skipped.
-                        if (tileId != 0) { 
+                        if (physicsTileID != 0) { 
 
                             var tileShape = TileShape.Null;
 
-                            switch (tileId)
+                            switch (physicsTileID)
                             {
                                 // Square Tile Horizontal / lenght flexisble
                                 case 1: tileShape = TileShape.FullH; break;
@@ -255,7 +255,7 @@ namespace Edgeland
                             _level.tileMap[y, x].Texture = _level.tilesetTexture; 
 
                             if (tileShape != TileShape.Null) 
-                                this.CreateTile(physicsWorld, _level.tileMap[y, x], this.FindLengt(x, y, tileId,_level),position, tileShape);
+                                this.CreateTile(physicsWorld, _level.tileMap[y, x], this.FindLength(x, y, physicsTileID,_level),position, tileShape);
                         }
                     }
                     c++;
@@ -293,7 +293,7 @@ namespace Edgeland
 
 
         //      Try find diagonal Length 
-        private int FindLengt(int _x, int _y,int _id, Level l) {
+        private int FindLength(int _x, int _y,int _id, Level l) {
             
             // Walks from a start marker in step until the matching end marker (lookingFor + 32 in
             // the physics layer). Returns the span in steps, e.g. start at x 2 and end at x 5
