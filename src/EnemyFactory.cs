@@ -64,7 +64,7 @@ namespace BallSpill
             v2 = new Vector2(width, 0)/GameSettings.SCALE + offset;
             // The apex sits at half the width and width·√3/2 along Y, so all three sides equal
             // width; for width 32 the apex is at (0.125, 0.2165) from offset.
-            v3 = new Vector2((float)width / 2f, width * (float)(Math.Sqrt(3)/2)) / GameSettings.SCALE + offset;
+            v3 = new Vector2(width / 2f, width * (float)(Math.Sqrt(3)/2)) / GameSettings.SCALE + offset;
 
             vert.Add(v1);
             vert.Add(v2);

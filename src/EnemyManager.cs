@@ -475,8 +475,7 @@ namespace BallSpill
             // by 128 to turn pixels into physics units, and startPos must not be empty.
             if (levelRef.levelID == 33)
             {
-                ushort ran = (ushort)rand.Next(0, startPos.Count);
-                playerRef.sC.l_saved[1] = startPos[ran] / 128;
+                playerRef.sC.l_saved[1] = startPos[rand.Next(0, startPos.Count)] / 128;
             }
             playerRef.ResetToSaved();
             foreach (PlatformObject po in platformsList)
@@ -766,7 +765,7 @@ namespace BallSpill
         {
             if (fB.FixtureId == playerRef.Fixture.FixtureId)
             {
-                playerRef.TakeDamage(enemy.damage); ;
+                playerRef.TakeDamage(enemy.damage);
                 if (enemy.hitSound != String.Empty)
                     AudioManager.PlaySound(enemy.hitSound);
 

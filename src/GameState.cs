@@ -307,8 +307,7 @@ namespace BallSpill
 
                 // Ten slots, filled by theme. Ice loads 0–2 and 5–8, stone 0–4 and 5–9, lava 0–4
                 // and 5–8. Slots not loaded stay null.
-                int c = 10;
-                images = new Texture2D[c];
+                images = new Texture2D[10];
                 for (int i = 0; i < (_ti == 2 ? 3 : 5); i++)
                 {
                     images[i] = content.Load<Texture2D>("Grafikk\\Static\\" + _ti + "\\" + (i + 1));
@@ -333,7 +332,6 @@ namespace BallSpill
         private void LoadBg()
         {
             isHorizontal = _tileEngine.level.mapH < _tileEngine.level.mapW;
-            int w = _tileEngine.level.mapW, h = _tileEngine.level.mapH;
             int id = _tileEngine.level.levelID;
 
             if (!_tileEngine.level.autofill)
@@ -405,7 +403,6 @@ namespace BallSpill
                 }
             }
 
-            int texW = _bgTexture.Width, texH = _bgTexture.Height;
             _bgScale = new Vector2(xScale, yScale);
 
             bgX = 1; bgY = 1;

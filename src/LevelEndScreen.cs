@@ -40,7 +40,7 @@ namespace BallSpill
             menuLayout = MenuLayout.List;
             this.levelID = levelID;
             // Seeded with the level number, so each level always shows the same tip.
-            gameTips = Tips.GameTips[new Random((int)screenManager.LevelNum).Next(0, Tips.GameTips.Length)];
+            gameTips = Tips.GameTips[new Random(screenManager.LevelNum).Next(0, Tips.GameTips.Length)];
             if (!UserData.isPlayed(levelID))
             {
                 UserData.FirstTimeThrough(levelID);
@@ -80,7 +80,7 @@ namespace BallSpill
                     medal = "None";
                 }
                 // Int32.MaxValue marks a level with no earlier time, so no old time is shown.
-                if (oldBest != (double)Int32.MaxValue)
+                if (oldBest != Int32.MaxValue)
                     message3 = "Old: " + Converter.ClockStringFromMS(oldBest);
             }
             UserData.RegNewPies(levelID, takenPies);

@@ -323,7 +323,7 @@ namespace BallSpill
 
             for (int i = 0; i < MenuEntries.Count; i++)
             {
-                MenuEntry menuEntry = MenuEntries[(int)i];
+                MenuEntry menuEntry = MenuEntries[i];
 
                 // Nothing counts as selected while another screen has focus.
                 bool isSelected = IsActive && (i == selectedEntry);

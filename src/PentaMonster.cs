@@ -66,8 +66,7 @@ namespace BallSpill
 				float y = (float)(Math.Sin(angle));
 				x *= (float)sideLength / 128; 
 				y *= (float)sideLength / 128;
-				Vector2 v = new Vector2(x,y);
-				vertices.Add(v);
+				vertices.Add(new Vector2(x,y));
 			}
 
 			Fixture = FixtureFactory.AttachPolygon(vertices, 0f, body);

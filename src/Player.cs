@@ -296,11 +296,9 @@ namespace BallSpill
                 rotating = true;
                 // On slippery ground the stick adds no push, only spin, so the ball cannot steer
                 // across ice.
-                Fixture.Body.LinearVelocity += new Vector2(onSlippery ? -0 : gs.ThumbSticks.Left.X * pushPower, 0);
+                Fixture.Body.LinearVelocity += new Vector2(onSlippery ? 0 : gs.ThumbSticks.Left.X * pushPower, 0);
                 Fixture.Body.AngularVelocity += (gs.ThumbSticks.Left.X * 1.5f);
             }
-
-            GamePadButtons buttons = gs.Buttons;
 
             // If A is pressed, apply force up corresponding to the jump power. Prevent "infinite" jump.
             if (gs.Buttons.A == ButtonState.Pressed && prevGs.Buttons.A == ButtonState.Released && possibleToJump)
@@ -514,8 +512,6 @@ namespace BallSpill
                         // toward a point offset by radius/2, minus a quarter of gravity, so it
                         // hangs there.
                         Fixture.Body.ApplyForce(-(new Vector2(0, Fixture.Body.Position.Y - fixtureB.Body.Position.Y)) * 128f / 8);
-                        float xd = Math.Abs(Fixture.Body.LinearVelocity.X) / Fixture.Body.LinearVelocity.X;
-                        BodyType a = fixtureB.Body.BodyType;
                         Fixture.Body.AngularVelocity = 0;
                     }
                     else if (fixtureB.IsSensor)

@@ -370,8 +370,7 @@ namespace BallSpill
             foreach (LevelSaveData data in UserData.LevelData)
             { 
                 // LevelID is 1-based, so it must lie between 1 and 33 or the indexer throws.
-                Int32 levelID = data.LevelID - 1;
-                times[ levelID] = UserData.GetBestTime(data.LevelID);
+                times[data.LevelID - 1] = UserData.GetBestTime(data.LevelID);
             }
 
             TransitionOffTime = TimeSpan.Zero;
@@ -393,7 +392,6 @@ namespace BallSpill
         public override void Draw(GameTime gameTime)
         {
 
-            GraphicsDevice graphics = ScreenManager.GraphicsDevice;
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             SpriteFont spriteFont = ScreenManager.Font;
             spriteBatch.Begin();
@@ -439,8 +437,6 @@ namespace BallSpill
 
                 }
             }
-
-            float t = (float)Math.Pow(TransitionPosition, 2);
 
             spriteBatch.End();
         }

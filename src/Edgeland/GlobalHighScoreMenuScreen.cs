@@ -159,7 +159,6 @@ namespace Edgeland
         /// </summary>
         public override void Draw(GameTime gameTime)
         {
-            GraphicsDevice graphics = ScreenManager.GraphicsDevice;
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             SpriteFont spriteFont = ScreenManager.Font;
             spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);

@@ -421,13 +421,13 @@ namespace Edgeland
 
                 this.v = new Vertices(4);
                 this.p1 = new Vector2(0, 0);			// Top left corner of first 1x1 tile
-                this.p2 = new Vector2(32, 0) / SCALE;; // top right corner if first tile 
-                this.p3 = new Vector2(0, 32) / SCALE;; // bottom left 
-                this.p4 = new Vector2(32,64) / SCALE;;
-                this.p5 = new Vector2(64, 0) / SCALE;;
-                this.p6 = new Vector2(64, 32) / SCALE;;
-                this.p7 = new Vector2(0, 64) / SCALE;;
-                this.p8 = new Vector2(32, -64) / SCALE;;
+                this.p2 = new Vector2(32, 0) / SCALE; // top right corner if first tile 
+                this.p3 = new Vector2(0, 32) / SCALE; // bottom left 
+                this.p4 = new Vector2(32,64) / SCALE;
+                this.p5 = new Vector2(64, 0) / SCALE;
+                this.p6 = new Vector2(64, 32) / SCALE;
+                this.p7 = new Vector2(0, 64) / SCALE;
+                this.p8 = new Vector2(32, -64) / SCALE;
                 // Double diagonals advance two columns per row, so the end corner is 2*length*32
                 // pixels across.
                 this.p9 = new Vector2(2*length * 32,-32*(length - 1)) / SCALE;	// right corner of end tile
