@@ -321,7 +321,7 @@ namespace BallSpill
             this.drawPos.Y = (this.Fixture.Body.Position.Y * 128.0f) - offset.Y;
 
             if ((this.drawPos.X > -this.objectSize.X * 2 && this.drawPos.Y > -this.objectSize.Y * 2 &&
-                this.drawPos.X < 1280 + this.objectSize.X && this.drawPos.Y < 720 + this.objectSize.Y) || (!dieAniDone && this.hP <= 0))
+                this.drawPos.X < GameSettings.SCREEN_WIDTH + this.objectSize.X && this.drawPos.Y < GameSettings.SCREEN_HEIGHT + this.objectSize.Y) || (!dieAniDone && this.hP <= 0))
             {
                 if (hP > 0)
                 {

@@ -105,7 +105,7 @@ namespace BallSpill
             drawPos.Y = startPos.Y - offset.Y + (horizontal ? 3 : 0);
 
             // Culls tiles well outside the 1280x720 view.
-            if(drawIt && drawPos.X > -(objectSize.X * 2) && drawPos.Y > -(objectSize.Y * 2) && drawPos.X < 1280 + objectSize.X && drawPos.Y < 720 + objectSize.Y)
+            if(drawIt && drawPos.X > -(objectSize.X * 2) && drawPos.Y > -(objectSize.Y * 2) && drawPos.X < GameSettings.SCREEN_WIDTH + objectSize.X && drawPos.Y < GameSettings.SCREEN_HEIGHT + objectSize.Y)
             spriteBatch.Draw(Texture, drawPos, SourceRec, Color.White,
                 rotation, new Vector2(objectSize.X / 2, objectSize.Y / 2),
                 1, SpriteEffects.None, .013f);

@@ -81,7 +81,7 @@ namespace BallSpill
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
             Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
             // Fixed at 1280x720, the back buffer size the game requests.
-            Rectangle bgOverlayRect = new Rectangle(0, 0, 1280, 720);
+            Rectangle bgOverlayRect = new Rectangle(0, 0, GameSettings.SCREEN_WIDTH, GameSettings.SCREEN_HEIGHT);
 
 
             spriteBatch.Begin();
@@ -90,7 +90,7 @@ namespace BallSpill
             //draw bg            
             spriteBatch.Draw(gradientTexture, bgOverlayRect, Color.Black*0.8f);
             //draw credits
-            spriteBatch.Draw(creditsTexture, new Vector2(0,0), Color.White);
+            spriteBatch.Draw(creditsTexture, Vector2.Zero, Color.White);
 
 
 

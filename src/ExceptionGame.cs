@@ -44,8 +44,8 @@ namespace BallSpill
         public ExceptionGame(Exception e)
         {
             GraphicsDeviceManager graphics = new GraphicsDeviceManager(this);
-            graphics.PreferredBackBufferWidth = 1280;
-            graphics.PreferredBackBufferHeight = 720;
+            graphics.PreferredBackBufferWidth = GameSettings.SCREEN_WIDTH;
+            graphics.PreferredBackBufferHeight = GameSettings.SCREEN_HEIGHT;
 
             exception = e;
             Content.RootDirectory = "Content";

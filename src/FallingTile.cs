@@ -185,7 +185,7 @@ namespace BallSpill
             // Culls against a 1280x720 screen. The sprite is drawn around its centre, so the
             // margins leave room for it to be partly visible.
             if (drawPos.X > -objectSize.X * 2 && drawPos.Y > -objectSize.Y * 2 &&
-                drawPos.X < 1280 + objectSize.X && drawPos.Y < 720 + objectSize.Y)
+                drawPos.X < GameSettings.SCREEN_WIDTH + objectSize.X && drawPos.Y < GameSettings.SCREEN_HEIGHT + objectSize.Y)
             {
                 /* Rotate it */
                 spriteBatch.Draw(Texture, drawPos, sourceRect, Color.White, Fixture.Body.Rotation, new Vector2(16, 16), 1.0f, SpriteEffects.None, layerDepth);

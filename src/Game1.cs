@@ -98,8 +98,8 @@ namespace BallSpill
             // Xbox 360 multisamples 4 times, which is asked for instead.
             graphics.PreparingDeviceSettings += (s, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
 
-            graphics.PreferredBackBufferWidth = 1280;
-            graphics.PreferredBackBufferHeight = 720;
+            graphics.PreferredBackBufferWidth = GameSettings.SCREEN_WIDTH;
+            graphics.PreferredBackBufferHeight = GameSettings.SCREEN_HEIGHT;
 
             // Background is added before the press-start screen so it sits beneath it in the
             // screen stack.

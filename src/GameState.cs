@@ -371,8 +371,8 @@ namespace BallSpill
             // Scale so the background covers the screen plus the distance it scrolls under
             // parallax. Example: maxOffset.Y = 480 and _bgSpeed = 0.4 give 720 + 480 × 0.6 = 1008
             // px; a 504 px tall texture then gets scale 2.
-            float yScale = ((720 + maxOffset.Y * (1 - _bgSpeed))) / _bgTexture.Height;
-            float xScale = ((1280 + maxOffset.X * (1 - _bgSpeed))) / _bgTexture.Width;
+            float yScale = ((GameSettings.SCREEN_HEIGHT + maxOffset.Y * (1 - _bgSpeed))) / _bgTexture.Height;
+            float xScale = ((GameSettings.SCREEN_WIDTH + maxOffset.X * (1 - _bgSpeed))) / _bgTexture.Width;
 
             // Clouds
             if (!_tileEngine.level.autofill)
@@ -390,8 +390,8 @@ namespace BallSpill
                     _clouds[i].speed = _rand.Next(1, 4)/10f;
                     _clouds[i].velocity = new Vector2(_rand.Next(3, 12) / 10f, 0);
                     _clouds[i].maxPos = new Vector2(
-                        1280 + maxOffset.X * (1 - _clouds[i].speed),
-                        720 + maxOffset.Y * (1 - _clouds[i].speed));
+                        GameSettings.SCREEN_WIDTH + maxOffset.X * (1 - _clouds[i].speed),
+                        GameSettings.SCREEN_HEIGHT + maxOffset.Y * (1 - _clouds[i].speed));
                     _clouds[i].pos = new Vector2((float)_rand.NextDouble() * _clouds[i].maxPos.X,
                         (float)_rand.NextDouble() * (_clouds[i].maxPos.Y / 2));
                     _clouds[i].alpha = (float)(_rand.Next(2, 10) / 10.0);
@@ -599,7 +599,7 @@ namespace BallSpill
             {
                 // The end screen is added only while no message box is open. Pies are then reset
                 // so the next round starts empty.
-                ScreenManager.AddScreen(new LevelEndScreen(ScreenManager, player.timer, levelID, player.piesThisRound, _tileEngine.level.totalPies, ControllingPlayer.HasValue ? ControllingPlayer.Value : 0, player.deathCount), ControllingPlayer);
+                ScreenManager.AddScreen(new LevelEndScreen(ScreenManager, player.timer, levelID, player.piesThisRound, _tileEngine.level.totalPies, ControllingPlayer.HasValue ? ControllingPlayer.Value : PlayerIndex.One, player.deathCount), ControllingPlayer);
                 player.piesThisRound = new List<ushort>();
             }
         }
@@ -645,7 +645,7 @@ namespace BallSpill
 
             // The largest camera offset is the map size in pixels minus the 1280×720 screen. A
             // 60×30 tile map gives 1920×960 − 1280×720 = 640×240.
-            maxOffset = new Vector2(_tileEngine.level.mapW * TILE_SIZE, _tileEngine.level.mapH * TILE_SIZE) - new Vector2(1280, 720);
+            maxOffset = new Vector2(_tileEngine.level.mapW * TILE_SIZE, _tileEngine.level.mapH * TILE_SIZE) - new Vector2(GameSettings.SCREEN_WIDTH, GameSettings.SCREEN_HEIGHT);
             
             // A map shorter or narrower than the screen gets a limit of 0 on that axis, so the
             // camera stays pinned to the top or the left.
@@ -709,7 +709,7 @@ namespace BallSpill
                     bgPos = _bgSpeed * offset - offset + new Vector2(_bgTexture.Width * (i-1) * _bgScale.X, _bgTexture.Height * (j - 1) * _bgScale.Y);
                     // Tiles lying entirely outside the 1280×720 screen are skipped.
                     if (bgPos.X > -_bgTexture.Width*_bgScale.X && bgPos.Y > -_bgTexture.Height * _bgScale.Y && 
-                        bgPos.Y < 720 && bgPos.X < 1280)
+                        bgPos.Y < GameSettings.SCREEN_HEIGHT && bgPos.X < GameSettings.SCREEN_WIDTH)
                     {
                         seV = SpriteEffects.None; seH = SpriteEffects.None;
                         // Every second tile is mirrored, so neighbouring copies meet on matching
@@ -747,15 +747,15 @@ namespace BallSpill
                     // Medal thresholds against the author time for this level, with levelID
                     // counted from 1: under 1.2× is gold, under 1.6× silver, under 3× bronze. With
                     // an author time of 60000 the cut-offs are 72000, 96000 and 180000.
-                    if (player.timer < AuthorTimes.Times[levelID - 1] * 1.2f)
+                    if (player.timer < AuthorTimes.Times[levelID - 1] * GameSettings.GOLD)
                     {
                         spriteBatch.Draw(goldTex, new Vector2(70, 77), null, Color.White, 0.0f, Vector2.Zero, 0.8f, SpriteEffects.None, 1);
                     }
-                    else if (player.timer < AuthorTimes.Times[levelID - 1] * 1.6f)
+                    else if (player.timer < AuthorTimes.Times[levelID - 1] * GameSettings.SILVER)
                     {
                         spriteBatch.Draw(silverTex, new Vector2(70, 77), null, Color.White, 0.0f, Vector2.Zero, 0.8f, SpriteEffects.None, 1);
                     }
-                    else if (player.timer < AuthorTimes.Times[levelID - 1] * 3)
+                    else if (player.timer < AuthorTimes.Times[levelID - 1] * GameSettings.BRONZE)
                     {
                         spriteBatch.Draw(bronzeTex, new Vector2(70, 77), null, Color.White, 0.0f, Vector2.Zero, 0.8f, SpriteEffects.None, 1);
                     }

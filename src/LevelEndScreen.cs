@@ -49,7 +49,7 @@ namespace BallSpill
             double oldBest = UserData.GetBestTime(levelID);
             // TestBestTime is evaluated first and may store the time; the record popup shows only
             // within three times the author time.
-            if (UserData.TestBestTime(levelID, time - 0 * .25) && (time - (0 * .25)) < AuthorTimes.Times[levelID - 1] * 3)
+            if (UserData.TestBestTime(levelID, time - 0 * .25) && (time - (0 * .25)) < AuthorTimes.Times[levelID - 1] * GameSettings.BRONZE)
             {
                 popupNewRecord = true;
                 message = "New Best Time!";
@@ -59,19 +59,19 @@ namespace BallSpill
 
                 // Medal cut-offs: 1, 1.2, 1.6 and 3 times the author time, e.g. a 60 s author time
                 // gives Gold up to 72 s.
-                if (AuthorTimes.Times[screenManager.LevelNum - 1] * 1 >= newBest)
+                if (AuthorTimes.Times[screenManager.LevelNum - 1] * GameSettings.AUTHOR >= newBest)
                 {
                     medal = "Author";
                 }
-                else if (AuthorTimes.Times[screenManager.LevelNum - 1] * (1.2f) >= newBest)
+                else if (AuthorTimes.Times[screenManager.LevelNum - 1] * GameSettings.GOLD >= newBest)
                 {
                     medal = "Gold";
                 }
-                else if (AuthorTimes.Times[screenManager.LevelNum - 1] * (1.6f) >= newBest)
+                else if (AuthorTimes.Times[screenManager.LevelNum - 1] * GameSettings.SILVER >= newBest)
                 {
                     medal = "Silver";
                 }
-                else if (AuthorTimes.Times[screenManager.LevelNum - 1] * (3f) >= newBest)
+                else if (AuthorTimes.Times[screenManager.LevelNum - 1] * GameSettings.BRONZE >= newBest)
                 {
                     medal = "Bronze";
                 }

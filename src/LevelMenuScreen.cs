@@ -418,22 +418,22 @@ namespace BallSpill
                     // Medals compare against the author time T: below T author, below 1.2T gold,
                     // below 1.6T silver, below 3T bronze, otherwise none. With T = 100: 119 is
                     // gold, 159 silver, 299 bronze and 300 none.
-                    if (bestTime < AuthorTimes.Times[i] * 1)
+                    if (bestTime < AuthorTimes.Times[i] * GameSettings.AUTHOR)
                     {
                         //author
                         spriteBatch.Draw(authorTex, new Rectangle((int)menuEntry.Position.X, (int)menuEntry.Position.Y, (int)((isSelected ? 1.1f : 0.9f) * 48), (int)((isSelected ? 1.1f : 0.9f) * 48)), null, Color.White, 0f, medSenter, SpriteEffects.None, 0.9999999f);
                     }
-                    else if(bestTime < AuthorTimes.Times[i] * 1.2f)
+                    else if(bestTime < AuthorTimes.Times[i] * GameSettings.GOLD)
                     {
                         //gold
                         spriteBatch.Draw(goldTex, new Rectangle((int)menuEntry.Position.X, (int)menuEntry.Position.Y, (int)((isSelected ? 1.1f : 0.9f) * 48), (int)((isSelected ? 1.1f : 0.9f) * 48)), null, Color.White, 0f, medSenter, SpriteEffects.None, 0.9999999f);
                     }
-                    else if( bestTime < AuthorTimes.Times[i] * 1.6f)
+                    else if( bestTime < AuthorTimes.Times[i] * GameSettings.SILVER)
                     {
                         //silver
                         spriteBatch.Draw(silverTex, new Rectangle((int)menuEntry.Position.X, (int)menuEntry.Position.Y, (int)((isSelected ? 1.1f : 0.9f) * 48), (int)((isSelected ? 1.1f : 0.9f) * 48)), null, Color.White, 0f, medSenter, SpriteEffects.None, 0.9999999f);
                     }
-                    else if (bestTime < AuthorTimes.Times[i] * 3)
+                    else if (bestTime < AuthorTimes.Times[i] * GameSettings.BRONZE)
                     {
                         //bronze
                         spriteBatch.Draw(bronzeTex, new Rectangle((int)menuEntry.Position.X, (int)menuEntry.Position.Y, (int)((isSelected ? 1.1f : 0.9f) * 48), (int)((isSelected ? 1.1f : 0.9f) * 48)), null, Color.White, 0f, medSenter, SpriteEffects.None, 0.9999999f);

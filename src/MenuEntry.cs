@@ -133,14 +133,14 @@ namespace BallSpill
 
                 // Levels that cannot be unlocked are drawn as a dark silhouette. The selected tile
                 // gets a higher layer depth so it sorts relative to its neighbours while enlarged.
-                spriteBatch.Draw(texture, position, null, unlockable ? Color.White : Color.Black * 0.8f, 0, new Vector2(texture.Width, texture.Height) / 2, (isSelected ? 1.1f : 1), 0, (isSelected ? 0.999992f : 0.9998f));
+                spriteBatch.Draw(texture, position, null, unlockable ? Color.White : Color.Black * 0.8f, 0, new Vector2(texture.Width, texture.Height) / 2, (isSelected ? 1.1f : 1), SpriteEffects.None, (isSelected ? 0.999992f : 0.9998f));
 
                 // Label depth 0.999993 sits just above the selected tile's 0.999992.
-                spriteBatch.DrawString(font, text, position + new Vector2(-10, 0), textColor, 0, origin, isSelected?1.2f : 1f, 0, 0.999993f);
+                spriteBatch.DrawString(font, text, position + new Vector2(-10, 0), textColor, 0, origin, isSelected?1.2f : 1f, SpriteEffects.None, 0.999993f);
             }
             // Draw text, centered on the middle of each line
             else
-                spriteBatch.DrawString(font, text, position, dark? Color.Wheat*0.5f:  color, 0, origin, scale, 0, 0);
+                spriteBatch.DrawString(font, text, position, dark? Color.Wheat*0.5f:  color, 0, origin, scale, SpriteEffects.None, 0);
         }
 
         /// <summary>

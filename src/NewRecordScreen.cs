@@ -118,7 +118,7 @@ namespace BallSpill
             // The headline sits 250 pixels above the vertical centre.
             textPosition.Y -= 250;
             // This is fixed at 1280x720, while the text is centred on the actual viewport.
-            Rectangle fullscreen = new Rectangle(0, 0, 1280, 720);
+            Rectangle fullscreen = new Rectangle(0, 0, GameSettings.SCREEN_WIDTH, GameSettings.SCREEN_HEIGHT);
             Vector2 textSize2 = font.MeasureString(message2);
             Vector2 textPosition2 = (viewportSize - textSize2) / 2;
             Rectangle awardRectangle = new Rectangle();

@@ -357,7 +357,7 @@ namespace BallSpill
 
             // Drawing is skipped outside a 1280×720 view plus a margin, unless the death animation
             // is still playing.
-            if ((drawPos.X > -objectSize.X * 2 && drawPos.Y > -objectSize.Y * 2 && drawPos.X < 1280 + objectSize.X && drawPos.Y < 720 + objectSize.Y) || (!dieAniDone && hP <= 0))
+            if ((drawPos.X > -objectSize.X * 2 && drawPos.Y > -objectSize.Y * 2 && drawPos.X < GameSettings.SCREEN_WIDTH + objectSize.X && drawPos.Y < GameSettings.SCREEN_HEIGHT + objectSize.Y) || (!dieAniDone && hP <= 0))
             {
                 if (hP > 0)
                 {

@@ -15,7 +15,7 @@ namespace BallSpill
         public PhysicsManager()
         {
             // Positive Y points down the screen, so 9.8 pulls bodies toward the bottom.
-            _gravity = new Vector2(0, 9.8f);
+            _gravity = GameSettings.GRAVITY;
             _physicsWorld = new World(_gravity);
         }
 

@@ -123,7 +123,7 @@ namespace BallSpill
 
                 // Culls against a 1280x720 view with a margin of one to two sprite sizes.
                 if (this.drawPos.X > -this.objectSize.X * 2 && this.drawPos.Y > -this.objectSize.Y * 2 &&
-                    this.drawPos.X < 1280 + this.objectSize.X && this.drawPos.Y < 720 + this.objectSize.Y)
+                    this.drawPos.X < GameSettings.SCREEN_WIDTH + this.objectSize.X && this.drawPos.Y < GameSettings.SCREEN_HEIGHT + this.objectSize.Y)
                 {
                     spriteBatch.Draw(texture : this.Texture,
                  position : this.drawPos,

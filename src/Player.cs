@@ -238,18 +238,18 @@ namespace BallSpill
 
             // Caps speed at 7 units per step (896 px). Hitting the cap also restarts the eyes
             // animation at stage 0.
-            if (Fixture.Body.LinearVelocity.Length() > 7)
+            if (Fixture.Body.LinearVelocity.Length() > GameSettings.MAX_LINEAR_VELOCITY)
             {
                 Vector2 v = Fixture.Body.LinearVelocity;
                 v.Normalize();
-                Fixture.Body.LinearVelocity = v * 7;
+                Fixture.Body.LinearVelocity = v * GameSettings.MAX_LINEAR_VELOCITY;
 
                 aniTimer = 0;
                 currentStage = 0;
             }
             // Keeps the sign and caps the spin at 40 rad/s.
-            if (Math.Abs(Fixture.Body.AngularVelocity) > 40)
-                Fixture.Body.AngularVelocity = ((Fixture.Body.AngularVelocity / Math.Abs(Fixture.Body.AngularVelocity)) * 40);
+            if (Math.Abs(Fixture.Body.AngularVelocity) > GameSettings.MAX_ANGULAR_VELOCITY)
+                Fixture.Body.AngularVelocity = ((Fixture.Body.AngularVelocity / Math.Abs(Fixture.Body.AngularVelocity)) * GameSettings.MAX_ANGULAR_VELOCITY);
 
         }
 

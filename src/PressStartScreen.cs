@@ -161,12 +161,12 @@ namespace BallSpill
             float scale = 0.6f + pulsate * 0.05f;
             if(drawButton)
                 spriteBatch.Draw(aTexture, MenuEntries[0].Position + new Vector2(-40,0), null, Color.White, 0,
-                new Vector2(aTexture.Width, aTexture.Height) / 2, scale, 0, 1);
+                new Vector2(aTexture.Width, aTexture.Height) / 2, scale, SpriteEffects.None, 1);
 
             spriteBatch.Draw(logo, logoPos, null, Color.White, 0,
-                Vector2.Zero, 1, 0, 1);
+                Vector2.Zero, 1, SpriteEffects.None, 1);
             spriteBatch.Draw(gggLogo, gggLogoPos, null, Color.White, 0,
-                Vector2.Zero, 1, 0, 1);
+                Vector2.Zero, 1, SpriteEffects.None, 1);
             spriteBatch.End();
         }
     }

@@ -416,15 +416,15 @@ namespace BallSpill
 
                     // Medal thresholds are multiples of the author time: under 1x author, under
                     // 1.2x gold, under 1.6x silver, under 3x bronze, and no medal otherwise.
-                    if (bestTime < AuthorTimes.Times[i] * 1)
+                    if (bestTime < AuthorTimes.Times[i] * GameSettings.AUTHOR)
                         medalTex = authorTex;
-                    else if (bestTime < AuthorTimes.Times[i] * 1.2f)
+                    else if (bestTime < AuthorTimes.Times[i] * GameSettings.GOLD)
                         medalTex = goldTex;
                     else
-                        if (bestTime < AuthorTimes.Times[i] * 1.6f)
+                        if (bestTime < AuthorTimes.Times[i] * GameSettings.SILVER)
                             medalTex = silverTex;
                         else
-                            if (bestTime < AuthorTimes.Times[i] * 3.0)
+                            if (bestTime < AuthorTimes.Times[i] * GameSettings.BRONZE)
                                 medalTex = bronzeTex;
 
                     if (medalTex != null)
@@ -433,7 +433,7 @@ namespace BallSpill
                     if (UserData.isAllPiesCollected((ushort)(i + 1)))
                         spriteBatch.Draw(allPiesTexture, positions[i] + new Vector2(10, 30), Color.White);
 
-                    spriteBatch.DrawString(spriteFont, "Pies: " + UserData.GetPiesCollected((ushort)(i+1)) +" of " + UserData.GetPiesTotal((ushort)(i + 1)), positions[i] + new Vector2(50, 30), color, 0, new Vector2(0,0),0.5f,SpriteEffects.None,1);
+                    spriteBatch.DrawString(spriteFont, "Pies: " + UserData.GetPiesCollected((ushort)(i+1)) +" of " + UserData.GetPiesTotal((ushort)(i + 1)), positions[i] + new Vector2(50, 30), color, 0, Vector2.Zero,0.5f,SpriteEffects.None,1);
 
                 }
             }

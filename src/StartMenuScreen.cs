@@ -159,7 +159,7 @@ namespace BallSpill
                                     
             spriteBatch.Draw(aTexture, MenuEntries[0].Position + new Vector2(120, 0), null,
                                      Color.White, 0, new Vector2(aTexture.Width, aTexture.Height) / 2,
-                                     scale, 0, 1);
+                                     scale, SpriteEffects.None, 1);
 
 
 
@@ -169,19 +169,19 @@ namespace BallSpill
             // time.
             Texture2D timeMedal = null;
 
-            if (AuthorTimes.Times[ScreenManager.LevelNum - 1] * 1.0 >= UserData.GetBestTime(ScreenManager.LevelNum))
+            if (AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.AUTHOR >= UserData.GetBestTime(ScreenManager.LevelNum))
             {
                 timeMedal = authorTex;
             }
-            else if (AuthorTimes.Times[ScreenManager.LevelNum - 1] * 1.2f >= UserData.GetBestTime(ScreenManager.LevelNum) )
+            else if (AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.GOLD >= UserData.GetBestTime(ScreenManager.LevelNum) )
             {
                 timeMedal = goldTex;
             }
-            else if (AuthorTimes.Times[ScreenManager.LevelNum - 1] * 1.6f >= UserData.GetBestTime(ScreenManager.LevelNum) )
+            else if (AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.SILVER >= UserData.GetBestTime(ScreenManager.LevelNum) )
             {
                 timeMedal = silverTex;
             }
-            else if (AuthorTimes.Times[ScreenManager.LevelNum - 1] * 3.0 >= UserData.GetBestTime(ScreenManager.LevelNum) )
+            else if (AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.BRONZE >= UserData.GetBestTime(ScreenManager.LevelNum) )
             {
                 timeMedal = bronzeTex;
             }
@@ -201,9 +201,9 @@ namespace BallSpill
             
             // These multipliers must match the ones in the medal checks above, or the shown
             // targets disagree with the medal awarded.
-            spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * 1.2f), new Vector2(650, 230), Color.Gold, 0, Vector2.Zero, 1, 0, 0);
-            spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * 1.6f), new Vector2(650, 300), Color.Silver, 0, Vector2.Zero, 1, 0, 0);
-           	spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * 3.0), new Vector2(650, 370), new Color(140, 120, 83), 0, Vector2.Zero, 1, 0, 0);
+            spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.GOLD), new Vector2(650, 230), Color.Gold, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
+            spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.SILVER), new Vector2(650, 300), Color.Silver, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
+           	spriteBatch.DrawString(font, Converter.ClockStringFromMS(AuthorTimes.Times[ScreenManager.LevelNum - 1] * GameSettings.BRONZE), new Vector2(650, 370), new Color(140, 120, 83), 0, Vector2.Zero, 1, SpriteEffects.None, 0);
        
             
             spriteBatch.End();

@@ -202,8 +202,8 @@ namespace BallSpill
                 }
             }
 
-            // Compares the enum with 0; any type but the first loses the upper side.
-            if (tileType != 0)
+            // Any type but Normal loses the upper side.
+            if (tileType != TileType.Normal)
             {
                 nM[1, 0] = 0;
             }

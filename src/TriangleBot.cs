@@ -194,7 +194,7 @@ namespace BallSpill
 
             // Off-screen culling against a 1280x720 view; a dying enemy is still drawn until its
             // animation finishes.
-            if (drawPos.X > -objectSize.X*2 && drawPos.Y > -objectSize.Y*2 && drawPos.X < 1280 + objectSize.X && drawPos.Y < 720 + objectSize.Y || (!dieAniDone && hP < 0))
+            if (drawPos.X > -objectSize.X*2 && drawPos.Y > -objectSize.Y*2 && drawPos.X < GameSettings.SCREEN_WIDTH + objectSize.X && drawPos.Y < GameSettings.SCREEN_HEIGHT + objectSize.Y || (!dieAniDone && hP < 0))
             {
                 if (hP > 0)
                 {

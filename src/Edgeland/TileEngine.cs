@@ -519,9 +519,9 @@ namespace Edgeland
             // map are skipped.
             Point bgTilePos = new Point((int)(offset.X / 32f), (int)(offset.Y / 32f));
             
-            for (int i = 0; i < 41; i++)   // x 
+            for (int i = 0; i < GameSettings.SCREEN_WIDTH_TILES; i++)   // x 
             {    
-                for (int j = 0; j < 24; j++)  // y
+                for (int j = 0; j < GameSettings.SCREEN_HEIGHT_TILES; j++)  // y
                 {
                     if (level.mapH > j + bgTilePos.Y && level.mapW > i + bgTilePos.X)
                         if (bgTilePos.Y >= 0 && bgTilePos.X >= 0 && level.tileMap[j + bgTilePos.Y, i + bgTilePos.X] != null)
