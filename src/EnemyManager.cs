@@ -78,130 +78,130 @@ namespace BallSpill
 
                     switch (objectId)
                     {
-                        case 89: // Static Triangle
-                            enemyList.Add(new TriangleBot(physicsWorld, fullWorldPos, new EnemyEventHandler(EnemyManager_Event), objectTextures[0], objectTextures[7],objectTextures[24], true));
+                        case IDRegisterObjects.TriangleBot: // Static Triangle
+                            enemyList.Add(new TriangleBot(physicsWorld, fullWorldPos, new EnemyEventHandler(EnemyManager_Event), objectTextures[(int)ObjectTextureID.TriangleBot], objectTextures[(int)ObjectTextureID.TriangleBotEyes],objectTextures[(int)ObjectTextureID.TriEnDeath], true));
                             break;
-                        case 92: // Alt Triangle
-                            enemyList.Add(new AttackSquare(physicsWorld, fullWorldPos, new EnemyEventHandler(EnemyManager_Event), objectTextures[9], objectTextures[17], objectTextures[22], false));
+                        case IDRegisterObjects.AttackSquare: // Alt Triangle
+                            enemyList.Add(new AttackSquare(physicsWorld, fullWorldPos, new EnemyEventHandler(EnemyManager_Event), objectTextures[(int)ObjectTextureID.AttackSquare], objectTextures[(int)ObjectTextureID.AttackSquareEyes], objectTextures[(int)ObjectTextureID.AttackSquareDeath], false));
                             break;
-                        case 93: // Penta
-                            enemyList.Add(new PentaMonster(physicsWorld, fullWorldPos, new EnemyEventHandler(EnemyManager_Event), objectTextures[10], objectTextures[20], objectTextures[19], objectTextures[23]));
+                        case IDRegisterObjects.PentaMonster: // Penta
+                            enemyList.Add(new PentaMonster(physicsWorld, fullWorldPos, new EnemyEventHandler(EnemyManager_Event), objectTextures[(int)ObjectTextureID.PentaMonster], objectTextures[(int)ObjectTextureID.PentaSplints], objectTextures[(int)ObjectTextureID.PentaEyes], objectTextures[(int)ObjectTextureID.PentaDeath]));
                             break;
-                        case 81: // Diagonal
+                        case IDRegisterObjects.BounceSensor: // Diagonal
                             AddBounce(mapW, mapH, objectMap, physicsWorld, fullWorldPos);
                             break;
-                        case 82: // Spikes
+                        case IDRegisterObjects.SpikesSensor: // Spikes
                             sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat15, new SensorEventHandler(Sensor_Event), BodyType.Kinematic, graphicMap[mapH, mapW]));
                             break;
-                        case 77: // Saw Static
+                        case IDRegisterObjects.ReturnSensor: // Saw Static
                             sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat12, new SensorEventHandler(Sensor_Event), BodyType.Dynamic, graphicMap[mapH, mapW]));
                             break;
-                        case 98: // BlastPickup
-                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, 98, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[11], false));
+                        case IDRegisterObjects.Pickup_Blast: // BlastPickup
+                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, IDRegisterObjects.Pickup_Blast, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[(int)ObjectTextureID.Pickup_Blast], false));
                             break;
-                        case 101: // ShieldPickup
-                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, 101, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[15], false));
+                        case IDRegisterObjects.Pickup_Shield: // ShieldPickup
+                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, IDRegisterObjects.Pickup_Shield, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[(int)ObjectTextureID.Pickup_Shield], false));
                             break;
-                        case 99: // SpikesPickup
-                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, 99, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[12], false));
+                        case IDRegisterObjects.Pickup_Spikes: // SpikesPickup
+                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, IDRegisterObjects.Pickup_Spikes, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[(int)ObjectTextureID.Pickup_Spikes], false));
                             break;
-                        case 100: // Health
-                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, 100, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[13], true));
+                        case IDRegisterObjects.Pickup_Health: // Health
+                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, IDRegisterObjects.Pickup_Health, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[(int)ObjectTextureID.Pickup_Health], true));
                             break;
-                        case 90: // Menu
-                            sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat5, new SensorEventHandler(Sensor_Event), BodyType.Kinematic, graphicMap[mapH, mapW], objectTextures[rand.NextDouble() > 0.5 ? 1 : 2]));
+                        case IDRegisterObjects.DeathSensor: // Menu
+                            sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat5, new SensorEventHandler(Sensor_Event), BodyType.Kinematic, graphicMap[mapH, mapW], objectTextures[rand.NextDouble() > 0.5 ? (int)ObjectTextureID.Spike1 : (int)ObjectTextureID.Spike2]));
                             break;
-                        case 91: // Falling Death
+                        case IDRegisterObjects.FallingDeathSensor: // Falling Death
                             // AddFallingDeathSensor always appends exactly one sensor, so the last
                             // entry is the one just made.
                             AddFallingDeathSensor(objectMap, mapW, mapH, _level.mapH, physicsWorld, fullWorldPos);
                             aniBlox.Add((I_AnimatedObject)sensorList[sensorList.Count - 1]);
                             break;
-                        case 78: // Push Static
+                        case IDRegisterObjects.MomentumSensor: // Push Static
                             sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat8, new SensorEventHandler(Sensor_Event), BodyType.Dynamic, graphicMap[mapH, mapW]));
                             break;
-                        case 86: // Push Static
+                        case IDRegisterObjects.SlipperySensor: // Push Static
                             sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat19, new SensorEventHandler(Sensor_Event), BodyType.Dynamic, graphicMap[mapH, mapW]));
                             break;
-                        case 66: // Debug
-                            sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat6, new SensorEventHandler(Sensor_Event), BodyType.Kinematic, graphicMap[mapH, mapW], objectTextures[14]));
+                        case IDRegisterObjects.FinishSensor: // Debug
+                            sensorList.Add(new MultiSensor(physicsWorld, fullWorldPos, Category.Cat6, new SensorEventHandler(Sensor_Event), BodyType.Kinematic, graphicMap[mapH, mapW], objectTextures[(int)ObjectTextureID.Finis32x32]));
                             break;
-                        case 67: // Checkpoint
+                        case IDRegisterObjects.CheckpointSensor: // Checkpoint
                             AddCheckpoint(mapW, mapH, objectMap, physicsWorld, fullWorldPos);
                             break;
-                        case 97: // Pies
-                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, 97, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[8], false,
+                        case IDRegisterObjects.Pie: // Pies
+                            sensorList.Add(new PickupObject(physicsWorld, fullWorldPos, IDRegisterObjects.Pie, new PickupEventHandler(Pickup_Event), graphicMap[mapH, mapW], objectTextures[(int)ObjectTextureID.Pie], false,
                                 pID, (ushort)levelRef.levelID, UserData.isPlayed((ushort)levelRef.levelID) ? UserData.GetTakenPies((ushort)levelRef.levelID)[pID] : false));
                             pID++;
                             break;
-                        case 105: // Static Background 1
+                        case IDRegisterObjects.Image1: // Static Background 1
                             staticList.Add(new StaticObject(fullWorldPos, images[0], 0f, 0.8f, true));
                             break;
-                        case 106: // Static Background 2
+                        case IDRegisterObjects.Image2: // Static Background 2
                             staticList.Add(new StaticObject(fullWorldPos, images[1], 0f, 0.8f, true));
                             break;
-                        case 107: // Static Background 3
+                        case IDRegisterObjects.Image3: // Static Background 3
                             staticList.Add(new StaticObject(fullWorldPos, images[2], 0f, 0.8f, true));
                             break;
-                        case 108: // Static Background 4
+                        case IDRegisterObjects.Image4: // Static Background 4
                             staticList.Add(new StaticObject(fullWorldPos, images[3], 0f, 0.8f, true));
                             break;
-                        case 109: // Static Background 5
+                        case IDRegisterObjects.Image5: // Static Background 5
                             staticList.Add(new StaticObject(fullWorldPos, images[4], 0f, 0.8f, true));
                             break;
-                        case 113: // Static Rock 1
+                        case IDRegisterObjects.ObjImage1: // Static Rock 1
                             // Rocks are anchored bottom-centre on the cell: x + 16 - width/2 and y
                             // + 32 - height. A 64x40 image at cell (0,0) is drawn at (-16, -8).
                             // Depth and flip are chosen at random for each rock.
                             staticList.Add(new StaticObject(fullWorldPos + new Vector2(16, 32) - new Vector2(images[5].Width / 2, images[5].Height), images[5], 0f, rand.NextDouble() <= 0.5 ? 0.002f : 0.9f, false, rand.NextDouble() <= 0.5 ? false : true));
                             break;
-                        case 114: // Static Rock 2
+                        case IDRegisterObjects.ObjImage2: // Static Rock 2
                             staticList.Add(new StaticObject(fullWorldPos + new Vector2(16, 32) - new Vector2(images[6].Width / 2, images[6].Height), images[6], 0f, rand.NextDouble() <= 0.5 ? 0.002f : 0.9f, false, rand.NextDouble() <= 0.5 ? false : true));
                             break;
-                        case 115: // Static Rock 3
+                        case IDRegisterObjects.ObjImage3: // Static Rock 3
                             staticList.Add(new StaticObject(fullWorldPos + new Vector2(16, 32) - new Vector2(images[7].Width / 2, images[7].Height), images[7], 0f, rand.NextDouble() <= 0.5 ? 0.002f : 0.9f, false, rand.NextDouble() <= 0.5 ? false : true));
                             if (levelType == LevelType.Lava)
                                 staticList[staticList.Count - 1].position += new Vector2(0, 3);
                             break;
-                        case 116: // Static Rock 4
+                        case IDRegisterObjects.ObjImage4: // Static Rock 4
                             staticList.Add(new StaticObject(fullWorldPos + new Vector2(16, 32) - new Vector2(images[8].Width / 2, images[8].Height), images[8], 0f, rand.NextDouble() <= 0.5 ? 0.002f : 0.9f, false, rand.NextDouble() <= 0.5 ? false : true));
                             if (levelType == LevelType.Lava)
                                 staticList[staticList.Count - 1].position += new Vector2(0, 3);
                             break;
-                        case 117: // Static Flake
+                        case IDRegisterObjects.ObjImage5: // Static Flake
                             if (images[9] != null)
                                 staticList.Add(new StaticObject(fullWorldPos + new Vector2(16, 47) - new Vector2(images[9].Width / 2, images[9].Height), images[9], 0f, 0.9f, false, rand.NextDouble() <= 0.5 ? false : true));
                             break;
-                        case 83: // Falling tile
-                            platformsList.Add(new FallingTile(physicsWorld, fullWorldPos, objectTextures[18]));
+                        case IDRegisterObjects.FallingTile: // Falling tile
+                            platformsList.Add(new FallingTile(physicsWorld, fullWorldPos, objectTextures[(int)ObjectTextureID.FallingTile]));
                             break;
-                        case 88: // Breakable Tile
+                        case IDRegisterObjects.BreakableTile: // Breakable Tile
                             
                             float rot;
                             bool isInCorner = this.isInCorner(mapW, mapH, objectMap, out rot);
                             // This checks both horizontal neighbours, so a breakable tile in
                             // column 0 or in the last column indexes outside the map.
-                            platformsList.Add(new BreakableTile(physicsWorld, fullWorldPos, player, objectTextures[isInCorner ? 21:16], objectId == objectMap[mapH, mapW - 1] || objectId == objectMap[mapH, mapW + 1], false, levelType));
+                            platformsList.Add(new BreakableTile(physicsWorld, fullWorldPos, player, objectTextures[isInCorner ? (int)ObjectTextureID.BreakableTileCorner : (int)ObjectTextureID.BreakableTile], objectId == objectMap[mapH, mapW - 1] || objectId == objectMap[mapH, mapW + 1], false, levelType));
                             if (isInCorner)
                                 platformsList[platformsList.Count - 1].rotation = rot;
                             aniBlox.Add((I_AnimatedObject)platformsList[platformsList.Count - 1]);
                             break;
-                        case 73: // Down Pull   
+                        case IDRegisterObjects.DownArrow: // Down Pull   
                             ApplyDirection(Directon.Down, mapW, mapH, objectMap, physicsWorld, fullWorldPos, enemiesOnly);
                             break;
-                        case 74: // Up Pull
+                        case IDRegisterObjects.UpArrow: // Up Pull
                             ApplyDirection(Directon.Up, mapW, mapH, objectMap, physicsWorld, fullWorldPos, enemiesOnly);
                             break;
-                        case 75: // Left Pull
+                        case IDRegisterObjects.LeftArrow: // Left Pull
                             ApplyDirection(Directon.Left, mapW, mapH, objectMap, physicsWorld, fullWorldPos, enemiesOnly);
                             break;
-                        case 76: // Right Pull
+                        case IDRegisterObjects.RightArrow: // Right Pull
                             ApplyDirection(Directon.Right, mapW, mapH, objectMap, physicsWorld, fullWorldPos, enemiesOnly);
                             break;
-                        case 65: // Start Pos
+                        case IDRegisterObjects.StartPosition: // Start Pos
                             startPos.Add(fullWorldPos);
                             break;
-                        case 79: // End Pos
+                        case IDRegisterObjects.FallingDeathRange: // End Pos
                             endPos = fullWorldPos;
                             break;
                         default:
@@ -227,7 +227,7 @@ namespace BallSpill
         private bool isInCorner(int x, int y, int[,] m, out float rot)
         {
             rot = 0f;
-            int objectId = 88;
+            int objectId = IDRegisterObjects.BreakableTile;
             if (m[y - 1, x] == objectId && m[y, x + 1] == objectId)//top left
             {
                 rot = 0f;return true;
@@ -254,7 +254,7 @@ namespace BallSpill
         /// </summary>
         private void AddCheckpoint(int x, int y, int[,] objectMap, World physicsWorld, Vector2 fullWorldPos)
         {
-            if (objectMap[y, x + 1] != 67 && objectMap[y + 1, x] != 67) //Top left corner
+            if (objectMap[y, x + 1] != IDRegisterObjects.CheckpointSensor && objectMap[y + 1, x] != IDRegisterObjects.CheckpointSensor) //Top left corner
             {
                 int testX = x - 1;
                 int testY = y - 1;
@@ -263,14 +263,14 @@ namespace BallSpill
                 float hDivider = 1f;
                 while (testX >= 0)
                 {
-                    if (objectMap[y, testX] != 67)
+                    if (objectMap[y, testX] != IDRegisterObjects.CheckpointSensor)
                         break;
                     wDivider++;
                     testX--;
                 }
                 while (testY >= 0)
                 {
-                    if (objectMap[testY, x] != 67)
+                    if (objectMap[testY, x] != IDRegisterObjects.CheckpointSensor)
                         break;
                     hDivider++;
                     testY--;
@@ -290,7 +290,7 @@ namespace BallSpill
             int testY = y + 1;
             float yDistance = 0;
 
-            while (testY < mapH && objectMap[testY, x] != 79) //79 == endpos
+            while (testY < mapH && objectMap[testY, x] != IDRegisterObjects.FallingDeathRange) //79 == endpos
             {
                 testY++;
                 yDistance++;
@@ -304,7 +304,7 @@ namespace BallSpill
             {
                 iceVariation = r.Next(1, 5);
             }
-            sensorList.Add(new FallingDeathSensor(physicsWorld, yDistance * 32 / 128, fullWorldPos, new SensorEventHandler(Sensor_Event), objectTextures[25 + iceVariation], levelType, iceVariation > 0 ? objectTextures[25] : null));
+            sensorList.Add(new FallingDeathSensor(physicsWorld, yDistance * 32 / 128, fullWorldPos, new SensorEventHandler(Sensor_Event), objectTextures[(int)ObjectTextureID.FallingSpike + iceVariation], levelType, iceVariation > 0 ? objectTextures[(int)ObjectTextureID.FallingSpike] : null));
 
         }
 
@@ -314,12 +314,12 @@ namespace BallSpill
         /// </summary>
         private void AddBounce(int x, int y, int[,] objectMap, World pw, Vector2 pos)
         {
-            if (objectMap[y, x + 1] != 81) //Top left corner
+            if (objectMap[y, x + 1] != IDRegisterObjects.BounceSensor) //Top left corner
             {
                 int testX = x - 1;
 
                 int wDivider = 1;
-                while (objectMap[y, testX] == 81)
+                while (objectMap[y, testX] == IDRegisterObjects.BounceSensor)
                 {
                     wDivider++;
                     testX--;
@@ -359,7 +359,7 @@ namespace BallSpill
             // The width counts only the cells of 85 to the left, starting at 0. A platform whose
             // tiles sit only above therefore gets width 0, which is raised to 1 below. The height
             // starts at 1 and counts up column x-1.
-            if (objectMap[y, x - 1] == 85 || objectMap[y - 1, x] == 85)
+            if (objectMap[y, x - 1] == IDRegisterObjects.MovingPlatform || objectMap[y - 1, x] == IDRegisterObjects.MovingPlatform)
             {
                 Vector2 dir = Vector2.Zero;
                 int testX = x - 1;
@@ -367,12 +367,12 @@ namespace BallSpill
 
                 float wDivider = 0f;
                 float hDivider = 1f;
-                while (testX >= 0 && objectMap[y, testX] == 85)
+                while (testX >= 0 && objectMap[y, testX] == IDRegisterObjects.MovingPlatform)
                 {
                     testX--;
                     wDivider++;
                 }
-                while (testY >= 0 && objectMap[testY, x - 1] == 85)
+                while (testY >= 0 && objectMap[testY, x - 1] == IDRegisterObjects.MovingPlatform)
                 {
                     testY--;
                     hDivider++;
@@ -393,9 +393,9 @@ namespace BallSpill
                 else if (d == Directon.Right)
                     dir = new Vector2(1, 0);
 
-                platformsList.Add(new MovingPlatform(pw, pos, wDivider, hDivider, dir, objectTextures[4]));
+                platformsList.Add(new MovingPlatform(pw, pos, wDivider, hDivider, dir, objectTextures[(int)ObjectTextureID.MovingTile]));
             }
-            else if (objectMap[y, x - 1] == 87 || objectMap[y - 1, x] == 87)
+            else if (objectMap[y, x - 1] == IDRegisterObjects.ElevatorPlatform || objectMap[y - 1, x] == IDRegisterObjects.ElevatorPlatform)
             {
                 int testX = x - 1;
                 int testY = y - 1;
@@ -404,12 +404,12 @@ namespace BallSpill
                 float hDivider = 1f;
                 Vector2 dir = Vector2.Zero;
                 // This leftward scan has no testX >= 0 guard, unlike the moving-platform branch.
-                while (objectMap[y, testX] == 87)
+                while (objectMap[y, testX] == IDRegisterObjects.ElevatorPlatform)
                 {
                     testX--;
                     wDivider++;
                 }
-                while (testY >= 0 && objectMap[testY, x - 1] == 87)
+                while (testY >= 0 && objectMap[testY, x - 1] == IDRegisterObjects.ElevatorPlatform)
                 {
                     testY--;
                     hDivider++;
@@ -430,7 +430,7 @@ namespace BallSpill
                 else if (d == Directon.Right)
                     dir = new Vector2(1, 0);
 
-                platformsList.Add(new ElevatorPlatform(pw, pos, wDivider, hDivider, dir, new ElevatorEventHandler(Elevator_Event), objectTextures[5]));
+                platformsList.Add(new ElevatorPlatform(pw, pos, wDivider, hDivider, dir, new ElevatorEventHandler(Elevator_Event), objectTextures[(int)ObjectTextureID.ElevatorTile]));
             }
             else
             {
@@ -629,9 +629,9 @@ namespace BallSpill
                 if (!s.hidden)
                 {
                     s.hidden = true;
-                    if (s.pickUpID == 97)
+                    if (s.pickUpID == IDRegisterObjects.Pie)
                         AudioManager.PlaySound("PiePickup", false, 0.4f);
-                    else if (s.pickUpID == 98 || s.pickUpID == 101 || s.pickUpID == 99)
+                    else if (s.pickUpID == IDRegisterObjects.Pickup_Blast || s.pickUpID == IDRegisterObjects.Pickup_Shield || s.pickUpID == IDRegisterObjects.Pickup_Spikes)
                         AudioManager.PlaySound("shieldblastspikepickup");
                     else
                         AudioManager.PlaySound("Pickup");
@@ -639,26 +639,26 @@ namespace BallSpill
                 else
                     return;
 
-                if (s.pickUpID == 97)
+                if (s.pickUpID == IDRegisterObjects.Pie)
                 {
                     // Pies already taken in saved data, or already collected this round, are not
                     // added again.
                     if(playerRef.piesThisRound.IndexOf(s.pieID) == -1 && !UserData.isPieTaken((ushort)levelRef.levelID, s.pieID))
                         playerRef.piesThisRound.Add(s.pieID);
                 }
-                else if (s.pickUpID == 98)
+                else if (s.pickUpID == IDRegisterObjects.Pickup_Blast)
                     playerRef.isBlastAvailable = true;
-                else if (s.pickUpID == 99)
+                else if (s.pickUpID == IDRegisterObjects.Pickup_Spikes)
                 {
                     playerRef.isSpikesAvailable = true;
                     playerRef.hPShield = 100;
                 }
-                else if(s.pickUpID == 101)
+                else if(s.pickUpID == IDRegisterObjects.Pickup_Shield)
                 {
                     playerRef.hPShield = 100;
                     playerRef.isShieldAvailable = true;
                 }
-                else if (s.pickUpID == 100)
+                else if (s.pickUpID == IDRegisterObjects.Pickup_Health)
                     playerRef.hP=100;
 
             }
@@ -790,7 +790,7 @@ namespace BallSpill
             if(checkflashAlpha > 0f)
             {
                 checkflashAlpha -= 0.05f;
-                spriteBatch.Draw(objectTextures[6], Vector2.Zero, null, Color.White * checkflashAlpha, 0, Vector2.Zero, 1f, SpriteEffects.None, 0.89f);
+                spriteBatch.Draw(objectTextures[(int)ObjectTextureID.Checkpoint], Vector2.Zero, null, Color.White * checkflashAlpha, 0, Vector2.Zero, 1f, SpriteEffects.None, 0.89f);
             }
             foreach (PlatformObject po in platformsList)
             {

@@ -117,7 +117,7 @@ namespace BallSpill
             {
                 // The blast icon is drawn at full opacity only when the cooldown counter has
                 // reached the limit, as FireBlast needs, and is dimmed to 30% otherwise.
-                spriteBatch.Draw(guiTexture[0], new Vector2(1120, 586), null, _pauseTeller >= _firePause ? Color.White : Color.White * 0.3f, 0f, Vector2.Zero, 1.0f, SpriteEffects.None, 1);
+                spriteBatch.Draw(guiTexture[(int)GUITextureID.BlastAvailable], new Vector2(1120, 586), null, _pauseTeller >= _firePause ? Color.White : Color.White * 0.3f, 0f, Vector2.Zero, 1.0f, SpriteEffects.None, 1);
                 antall += 1;
             }
 
@@ -125,12 +125,12 @@ namespace BallSpill
             {
                 // The next icon moves 84 pixels to the left for each icon already drawn. Spikes
                 // take priority over the shield, so only one of the two ever shows.
-                spriteBatch.Draw(guiTexture[1], new Vector2(1120 - antall * 84, 586), null, Color.White, 0f, Vector2.Zero, 1.0f, SpriteEffects.None, 1);
+                spriteBatch.Draw(guiTexture[(int)GUITextureID.SpikesAvailable], new Vector2(1120 - antall * 84, 586), null, Color.White, 0f, Vector2.Zero, 1.0f, SpriteEffects.None, 1);
                 antall += 1;
             }
             else if (playerRef.isShieldAvailable)
             {
-                spriteBatch.Draw(guiTexture[2], new Vector2(1120 - antall * 84, 586), null, Color.White, 0f, Vector2.Zero, 1.0f, SpriteEffects.None, 1);
+                spriteBatch.Draw(guiTexture[(int)GUITextureID.ShieldAvailable], new Vector2(1120 - antall * 84, 586), null, Color.White, 0f, Vector2.Zero, 1.0f, SpriteEffects.None, 1);
             }
         }
     }

@@ -199,11 +199,11 @@ namespace Edgeland
 
 
                     // The object layer marks surface behaviour: 81 bounce, 86 slippery, 82 sticky.
-                    if (level.layersFromXML[GameSettings.OBJECT_LAYER][y, x] == 81) // Bounce
+                    if (level.layersFromXML[GameSettings.OBJECT_LAYER][y, x] == IDRegisterObjects.BounceSensor) // Bounce
                         tileType = TileType.Bounce;
-                    else if (level.layersFromXML[GameSettings.OBJECT_LAYER][y, x] == 86) // Slippery
+                    else if (level.layersFromXML[GameSettings.OBJECT_LAYER][y, x] == IDRegisterObjects.SlipperySensor) // Slippery
                         tileType = TileType.Slippery;
-                    else if (level.layersFromXML[GameSettings.OBJECT_LAYER][y, x] == 82) // Sticky
+                    else if (level.layersFromXML[GameSettings.OBJECT_LAYER][y, x] == IDRegisterObjects.SpikesSensor) // Sticky
                         tileType = TileType.Sticky;
                     
 
@@ -233,23 +233,23 @@ namespace Edgeland
                             switch (physicsTileID)
                             {
                                 // Square Tile Horizontal / lenght flexisble
-                                case 1: tileShape = TileShape.FullH; break;
-                                case 3: tileShape = TileShape.FullV; break;
+                                case IDRegisterTiles.SFullH: tileShape = TileShape.FullH; break;
+                                case IDRegisterTiles.SFullV: tileShape = TileShape.FullV; break;
                                 // diagonal
-                                case 17: tileShape = TileShape.Diagonal1; break;
-                                case 16: tileShape = TileShape.Diagonal2; break;
-                                case 14: tileShape = TileShape.Diagonal3; break;
-                                case 12: tileShape = TileShape.Diagonal4; break;
+                                case IDRegisterTiles.SDiagonal1: tileShape = TileShape.Diagonal1; break;
+                                case IDRegisterTiles.SDiagonal2: tileShape = TileShape.Diagonal2; break;
+                                case IDRegisterTiles.SDiagonal3: tileShape = TileShape.Diagonal3; break;
+                                case IDRegisterTiles.SDiagonal4: tileShape = TileShape.Diagonal4; break;
                                 // double Diagonal 2+2 
-                                case 10: tileShape = TileShape.DoubleDiagonal3; break;
-                                case 5: tileShape = TileShape.DoubleDiagonal4; break;
-                                case 7: tileShape = TileShape.DoubleDiagonal2; break;
-                                case 28: tileShape = TileShape.DoubleDiagonal1; break;
+                                case IDRegisterTiles.SDoubleDiagonal3: tileShape = TileShape.DoubleDiagonal3; break;
+                                case IDRegisterTiles.SDoubleDiagonal4: tileShape = TileShape.DoubleDiagonal4; break;
+                                case IDRegisterTiles.SDoubleDiagonal2: tileShape = TileShape.DoubleDiagonal2; break;
+                                case IDRegisterTiles.SDoubleDiagonal1: tileShape = TileShape.DoubleDiagonal1; break;
                                 // double Diagonal 1 + 2
-                                case 19: tileShape = TileShape.DoubleDiagonal5; break;
-                                case 26: tileShape = TileShape.DoubleDiagonal6; break;
-                                case 21: tileShape = TileShape.DoubleDiagonal7; break;
-                                case 23: tileShape = TileShape.DoubleDiagonal8; break;
+                                case IDRegisterTiles.SDoubleDiagonal5: tileShape = TileShape.DoubleDiagonal5; break;
+                                case IDRegisterTiles.SDoubleDiagonal6: tileShape = TileShape.DoubleDiagonal6; break;
+                                case IDRegisterTiles.SDoubleDiagonal7: tileShape = TileShape.DoubleDiagonal7; break;
+                                case IDRegisterTiles.SDoubleDiagonal8: tileShape = TileShape.DoubleDiagonal8; break;
                             }
 
                             _level.tileMap[y, x].Texture = _level.tilesetTexture; 
@@ -306,23 +306,23 @@ namespace Edgeland
 
             switch (_id)
             {   //	Up 
-                case 1: this.lookingFor = 2; this.step = new Point(1, 0); break;
-                case 3: this.lookingFor = 4; this.step = new Point(0, 1); break;
+                case IDRegisterTiles.SFullH: this.lookingFor = IDRegisterTiles.EFullH; this.step = new Point(1, 0); break;
+                case IDRegisterTiles.SFullV: this.lookingFor = IDRegisterTiles.EFullV; this.step = new Point(0, 1); break;
                 // diagonal
-                case 17: this.lookingFor = 18; this.step = new Point(1, -1); break;
-                case 16: this.lookingFor = 15; this.step = new Point(1, 1); break;
-                case 14: this.lookingFor = 13; this.step = new Point(1, 1); break;
-                case 12: this.lookingFor = 11; this.step = new Point(1, -1); break;
+                case IDRegisterTiles.SDiagonal1: this.lookingFor = IDRegisterTiles.EDiagonal1; this.step = new Point(1, -1); break;
+                case IDRegisterTiles.SDiagonal2: this.lookingFor = IDRegisterTiles.EDiagonal2; this.step = new Point(1, 1); break;
+                case IDRegisterTiles.SDiagonal3: this.lookingFor = IDRegisterTiles.EDiagonal3; this.step = new Point(1, 1); break;
+                case IDRegisterTiles.SDiagonal4: this.lookingFor = IDRegisterTiles.EDiagonal4; this.step = new Point(1, -1); break;
                 // 2 + 2 DD
-                case 10: this.lookingFor = 9; this.step = new Point(2, -1); break;
-                case 5: this.lookingFor = 6; this.step = new Point(2, 1); break;
-                case 7: this.lookingFor = 8; this.step = new Point(2, 1); break;
-                case 28: this.lookingFor = 27; this.step = new Point(2, -1); break;
+                case IDRegisterTiles.SDoubleDiagonal3: this.lookingFor = IDRegisterTiles.EDoubleDiagonal3; this.step = new Point(2, -1); break;
+                case IDRegisterTiles.SDoubleDiagonal4: this.lookingFor = IDRegisterTiles.EDoubleDiagonal4; this.step = new Point(2, 1); break;
+                case IDRegisterTiles.SDoubleDiagonal2: this.lookingFor = IDRegisterTiles.EDoubleDiagonal2; this.step = new Point(2, 1); break;
+                case IDRegisterTiles.SDoubleDiagonal1: this.lookingFor = IDRegisterTiles.EDoubleDiagonal1; this.step = new Point(2, -1); break;
                 // 1 + 2 
-                case 19: this.lookingFor = 20; this.step = new Point(1, -2); break;
-                case 26: this.lookingFor = 25; this.step = new Point(1, 2); break;
-                case 21: this.lookingFor = 22; this.step = new Point(1, 2); break;
-                case 23: this.lookingFor = 24; this.step = new Point(1, -2); break;
+                case IDRegisterTiles.SDoubleDiagonal5: this.lookingFor = IDRegisterTiles.EDoubleDiagonal5; this.step = new Point(1, -2); break;
+                case IDRegisterTiles.SDoubleDiagonal6: this.lookingFor = IDRegisterTiles.EDoubleDiagonal6; this.step = new Point(1, 2); break;
+                case IDRegisterTiles.SDoubleDiagonal7: this.lookingFor = IDRegisterTiles.EDoubleDiagonal7; this.step = new Point(1, 2); break;
+                case IDRegisterTiles.SDoubleDiagonal8: this.lookingFor = IDRegisterTiles.EDoubleDiagonal8; this.step = new Point(1, -2); break;
             }
             // Ids without a direction return 0.
             if (step == Point.Zero) return 0;

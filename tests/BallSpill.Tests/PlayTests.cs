@@ -113,7 +113,7 @@ namespace BallSpill.Tests
                 Assert.Equal(new Body[] { floor }, floor.World.BodyList.Where(b => b.BodyType == BodyType.Static));
                 Assert.Equal(new Vector2(96, 672), Assert.Single(objects.startPos));
                 PickupObject pie = Assert.IsType<PickupObject>(Assert.Single(objects.sensorList, s => s is PickupObject));
-                Assert.Equal(97, pie.pickUpID);
+                Assert.Equal(IDRegisterObjects.Pie, pie.pickUpID);
                 Assert.Equal(new Vector2(656, 688), pie.Fixture.Body.Position * 128);
                 Assert.Equal(1, UserData.GetPiesTotal(1));
                 SensorObject finish = Assert.Single(objects.sensorList, s => s.Fixture.CollisionCategories == Category.Cat6);
