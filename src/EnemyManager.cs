@@ -46,9 +46,9 @@ namespace BallSpill
             levelRef = _level;
             // Levels 1-10 and 31 are Stone, 11-20 and 32 are Ice, and all the others are Lava. The
             // level type picks the tile textures and the rock offsets below.
-            if (levelRef.levelID <= 10 || levelRef.levelID == 31)
+            if (levelRef.levelID <= GameSettings.LAST_STONE_LEVEL || levelRef.levelID == 31)
                 levelType = LevelType.Stone;
-            else if (levelRef.levelID <= 20 || levelRef.levelID == 32)
+            else if (levelRef.levelID <= GameSettings.LAST_ICE_LEVEL || levelRef.levelID == 32)
                 levelType = LevelType.Ice;
             else
                 levelType = LevelType.Lava;

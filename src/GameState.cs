@@ -151,11 +151,11 @@ namespace BallSpill
                 playerFont = content.Load<SpriteFont>("Fonts\\menufont");
                 //LEVEL-STUFF START
                 #region Load Tileset textures
-                if(levelID <= 10 || levelID == 31)
+                if(levelID <= GameSettings.LAST_STONE_LEVEL || levelID == 31)
                 {
                     _ti = 1;
                 }
-                else if(levelID <= 20 || levelID == 32)
+                else if(levelID <= GameSettings.LAST_ICE_LEVEL || levelID == 32)
                 {
                     _ti = 2;
                 }
@@ -336,11 +336,11 @@ namespace BallSpill
 
             if (!_tileEngine.level.autofill)
             {
-                if(id <= 10 || id == 31)
+                if(id <= GameSettings.LAST_STONE_LEVEL || id == 31)
                 {
                     _bgTexture = content.Load<Texture2D>("Grafikk\\BG\\T1-O-H");
                 }
-                else if(id <= 20 || id == 32)
+                else if(id <= GameSettings.LAST_ICE_LEVEL || id == 32)
                 {
                     _bgTexture = content.Load<Texture2D>("Grafikk\\BG\\T2-O-H");
                 }
@@ -352,11 +352,11 @@ namespace BallSpill
             }
             else
             {
-                if (id <= 10 || id == 31)
+                if (id <= GameSettings.LAST_STONE_LEVEL || id == 31)
                 {
                     _bgTexture = content.Load<Texture2D>("Grafikk\\BG\\BG_T1-U-H");
                 }
-                else if (id <= 20 || id == 32)
+                else if (id <= GameSettings.LAST_ICE_LEVEL || id == 32)
                 {
                     _bgTexture = content.Load<Texture2D>("Grafikk\\BG\\BG_T2-U-H");
                 }

@@ -134,11 +134,11 @@ namespace BallSpill
             {
                 // Worlds: levels 1-10 and 31 are stone, 11-20 and 32 ice, 21-30 and 33 lava. The
                 // same mapping appears twice in Draw and must stay in step.
-                if (i <= 10 || i == 31)
+                if (i <= GameSettings.LAST_STONE_LEVEL || i == 31)
                 {
                     lockTex = unlocked1Texture;
                 }
-                else if (i <= 20 || i == 32)
+                else if (i <= GameSettings.LAST_ICE_LEVEL || i == 32)
                 {
                     lockTex = unlocked2Texture;
                 }
@@ -388,11 +388,11 @@ namespace BallSpill
 
 
 
-                if (i + 1 <= 10 || i + 1 == 31)
+                if (i + 1 <= GameSettings.LAST_STONE_LEVEL || i + 1 == 31)
                 {
                     lockTex = lock1Texture;
                 }
-                else if (i + 1 <= 20 || i + 1 == 32)
+                else if (i + 1 <= GameSettings.LAST_ICE_LEVEL || i + 1 == 32)
                 {
                     lockTex = lock2Texture;
                 }
@@ -462,11 +462,11 @@ namespace BallSpill
                 }
                 else
                 {
-                    if ((selectedEntry + 1 <= 10 || selectedEntry + 1 == 31))
+                    if ((selectedEntry + 1 <= GameSettings.LAST_STONE_LEVEL || selectedEntry + 1 == 31))
                     {
                         lockTex = lock1Texture;
                     }
-                    else if (selectedEntry + 1 <= 20 || selectedEntry + 1 == 32)
+                    else if (selectedEntry + 1 <= GameSettings.LAST_ICE_LEVEL || selectedEntry + 1 == 32)
                     {
                         lockTex = lock2Texture;
                     }

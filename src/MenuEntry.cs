@@ -124,9 +124,9 @@ namespace BallSpill
                 Color textColor;
                 // Same tier split as TileEngine.InitNewLevel: levels 1-10 and 31 are tier 1, 11-20
                 // and 32 tier 2, the rest tier 3.
-                if (id <= 10 || id == 31)
+                if (id <= GameSettings.LAST_STONE_LEVEL || id == 31)
                     textColor = Color.Wheat;
-                else if (id <= 20 || id == 32)
+                else if (id <= GameSettings.LAST_ICE_LEVEL || id == 32)
                     textColor = Color.DarkGray;
                 else
                     textColor = Color.Wheat;

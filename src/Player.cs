@@ -97,11 +97,11 @@ namespace BallSpill
 
             // Levels 1–10 and 31 are tier 1, 11–20 and 32 are tier 2, and 21–30 and 33 are tier 3.
             // Any other ID keeps the old levelTier value.
-            if (levelID <= 10 || levelID == 31)
+            if (levelID <= GameSettings.LAST_STONE_LEVEL || levelID == 31)
                 levelTier = 1;
-            else if (levelID <= 20 || levelID == 32)
+            else if (levelID <= GameSettings.LAST_ICE_LEVEL || levelID == 32)
                 levelTier = 2;
-            else if (levelID <= 30 || levelID == 33)
+            else if (levelID <= GameSettings.LAST_LAVA_LEVEL || levelID == 33)
                 levelTier = 3;
 
             // Picks a random start from startPosAlt. The list must not be empty, or the index
@@ -640,7 +640,7 @@ namespace BallSpill
 
                 Color c = Color.Wheat;
                 // Levels up to 20 and levels 31–32 use black text, and the other levels use wheat.
-                if (levelID <= 20 || levelID == 31 || levelID == 32)
+                if (levelID <= GameSettings.LAST_ICE_LEVEL || levelID == 31 || levelID == 32)
                     c = Color.Black;
 
                 string s = Converter.ClockStringFromMS(timer - 0);

@@ -69,26 +69,26 @@ namespace BallSpill
         public static void FirstTimeThrough(ushort LevelID)
         {
             // Levels above 30 are bonus levels and do not advance lastComp or award credits.
-            if(Data.lastComp < LevelID && LevelID <= 30)
+            if(Data.lastComp < LevelID && LevelID <= GameSettings.LAST_LAVA_LEVEL)
             {
                 Data.lastComp = LevelID;
             }
 
-            if(LevelID <= 30)
+            if(LevelID <= GameSettings.LAST_LAVA_LEVEL)
             {
                 data.credits++;
 
             }
 
-            if(LevelID <= 10)
+            if(LevelID <= GameSettings.LAST_STONE_LEVEL)
             {
                 data.t1Comp++;
             }
-            else if(LevelID <= 20)
+            else if(LevelID <= GameSettings.LAST_ICE_LEVEL)
             {
                 data.t2Comp++;
             }
-            else if(LevelID <= 30)
+            else if(LevelID <= GameSettings.LAST_LAVA_LEVEL)
             {
                 data.t3Comp++;
             }

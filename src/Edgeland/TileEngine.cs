@@ -69,9 +69,9 @@ namespace Edgeland
             level.bordersTexture = borders;
             level.levelID = levelID;
 
-            if (levelID <= 10 || levelID == 31)
+            if (levelID <= GameSettings.LAST_STONE_LEVEL || levelID == 31)
                 level.levelTier = 1;
-            else if (levelID <= 20 || levelID == 32)
+            else if (levelID <= GameSettings.LAST_ICE_LEVEL || levelID == 32)
                 level.levelTier = 2;
             else
                 level.levelTier = 3;
@@ -267,7 +267,7 @@ namespace Edgeland
             // Borders are computed only after every cell exists, since they inspect neighbours.
             foreach(TileObject item in _level.tileMap){
                 if(item != null)
-                    item.UpdateBorders(level.tileMap,level.bordersTexture, level.mapW, level.mapH,level.levelID > 10, level.levelTier);
+                    item.UpdateBorders(level.tileMap,level.bordersTexture, level.mapW, level.mapH,level.levelID > GameSettings.LAST_STONE_LEVEL, level.levelTier);
             }
 
             ushort delc = 0;
