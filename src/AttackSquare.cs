@@ -76,11 +76,11 @@ namespace BallSpill
         public void CreateNewBody(World physicsWorld, Vector2 _position)
         {
             // Input is in pixels; the physics world uses 128 pixels per unit.
-            _position /= 128.0f;
+            _position /= SCALE;
             body = new Body(physicsWorld);
 
             body.Position = _position;
-            Fixture = FixtureFactory.AttachRectangle(size / 128.0f, size / 128.0f, 0.0f, Vector2.Zero, body);
+            Fixture = FixtureFactory.AttachRectangle(size / SCALE, size / SCALE, 0.0f, Vector2.Zero, body);
 
             Fixture.Body.BodyType = BodyType.Dynamic;
             this.body.CollisionCategories = Category.Cat10; //Enemies
@@ -109,7 +109,7 @@ namespace BallSpill
             this.jumpSensorBody = new Body(physicsWorld);
             // 10x20 pixel box shifted 16 pixels down, that is, under the square before FindEyePos
             // rotates it toward gravity.
-            this.jumpSensorFix = FixtureFactory.AttachRectangle(10.0f / 128.0f, 20.0f / 128.0f, 1.0f, new Vector2(0, 16) / 128.0f, jumpSensorBody);
+            this.jumpSensorFix = FixtureFactory.AttachRectangle(10.0f / SCALE, 20.0f / SCALE, 1.0f, new Vector2(0, 16) / SCALE, jumpSensorBody);
             this.jumpSensorFix.Body.Position = this.Fixture.Body.Position;
             this.jumpSensorFix.IsSensor = true;
             this.jumpSensorFix.Body.BodyType = BodyType.Dynamic;
@@ -129,7 +129,7 @@ namespace BallSpill
 
             // Range box is 8 tiles along the movement axis and 4 across it, in 32-pixel tiles:
             // 8*32/128 = 2 units, 4*32/128 = 1 unit. Vertical gravity swaps the axes.
-            this.rangeV = (Math.Abs(objectGravity.Y) > 0 ? new Vector2(w, l): new Vector2( l, w)) * 32.0f / 128.0f;
+            this.rangeV = (Math.Abs(objectGravity.Y) > 0 ? new Vector2(w, l): new Vector2( l, w)) * GameSettings.TILE_SIZE / SCALE;
         }
 
         public override void ResetToStart()
@@ -139,7 +139,7 @@ namespace BallSpill
             this.hP = this.startHp;
             this.Fixture.Body.ResetDynamics();
             // startPos is kept in pixels, so it is converted again here.
-            this.Fixture.Body.Position = this.startPos / 128.0f;
+            this.Fixture.Body.Position = this.startPos / SCALE;
             this.isRemoved = false;
         }
 
@@ -256,10 +256,10 @@ namespace BallSpill
         {
             base.Remove();
             this.Fixture.Body.ResetDynamics();
-            this.dieAniPos = this.Fixture.Body.WorldCenter * 128.0f;
+            this.dieAniPos = this.Fixture.Body.WorldCenter * SCALE;
             // The body is parked off-screen instead of being removed from the world; dieAniPos
             // keeps where it died, in pixels.
-            this.Fixture.Body.Position = new Vector2(-200,-200) / 128.0f;
+            this.Fixture.Body.Position = new Vector2(-200,-200) / SCALE;
             this.isRemoved = true;
         }
 
@@ -317,8 +317,8 @@ namespace BallSpill
         public override void Draw(SpriteBatch spriteBatch, Vector2 offset)
         {
             if (isRemoved && dieAniDone) return;
-            this.drawPos.X = (this.Fixture.Body.Position.X * 128.0f) - offset.X;
-            this.drawPos.Y = (this.Fixture.Body.Position.Y * 128.0f) - offset.Y;
+            this.drawPos.X = (this.Fixture.Body.Position.X * SCALE) - offset.X;
+            this.drawPos.Y = (this.Fixture.Body.Position.Y * SCALE) - offset.Y;
 
             if ((this.drawPos.X > -this.objectSize.X * 2 && this.drawPos.Y > -this.objectSize.Y * 2 &&
                 this.drawPos.X < GameSettings.SCREEN_WIDTH + this.objectSize.X && this.drawPos.Y < GameSettings.SCREEN_HEIGHT + this.objectSize.Y) || (!dieAniDone && this.hP <= 0))

@@ -21,10 +21,10 @@ namespace BallSpill
             float length = w - 0.2f;
             float s = (length - 1) / 2;
             body = new Body(physicsWorld);
-            Fixture = FarseerPhysics.Factories.FixtureFactory.AttachRectangle(length * 32 / 128, 1 / 64f, 1f, Vector2.Zero, body);
+            Fixture = FarseerPhysics.Factories.FixtureFactory.AttachRectangle(length * GameSettings.TILE_SIZE / SCALE, 1 / 64f, 1f, Vector2.Zero, body);
             // The strip is shifted left to span w tiles and up 15 px to the top edge. For example,
             // w=3 gives length 2.8 and s=0.9, a 31.8 px shift including the extra 3 px.
-            Fixture.Body.Position = (pos + new Vector2(16, 16) - new Vector2(s * 32 + 3, 15)) / 128f;
+            Fixture.Body.Position = (pos + new Vector2(16, 16) - new Vector2(s * GameSettings.TILE_SIZE + 3, 15)) / SCALE;
             Fixture.Body.BodyType = BodyType.Kinematic;
             Fixture.Body.IgnoreGravity = true;
             Fixture.Body.IgnoreCCD = true;

@@ -55,7 +55,7 @@ namespace BallSpill
             Fixture.Body.Mass = float.MaxValue;
             // The 16-pixel offset centres the body on the tile; rotated tiles sit 3 pixels higher,
             // undone again in Draw.
-            Fixture.Body.Position = (pos + new Vector2(16, 16 - (rotate ? 3 : 0))) / 128;
+            Fixture.Body.Position = (pos + new Vector2(16, 16 - (rotate ? 3 : 0))) / SCALE;
             Fixture.Friction = 0.9f;
             Fixture.Restitution = 0;
             Fixture.Body.IgnoreGravity = true;
@@ -66,7 +66,7 @@ namespace BallSpill
             // each other.
             body.CollidesWith = Category.All ^ Category.Cat2 ^ Category.Cat4 ^ Category.Cat9 ^ Category.Cat14 ^ Category.Cat23;
             // Kept in pixels, unlike ElevatorPlatform whose startPos is in physics units.
-            startPos = Fixture.Body.Position * 128f;
+            startPos = Fixture.Body.Position * SCALE;
             InitAniObject();
         }
 
@@ -214,7 +214,7 @@ namespace BallSpill
         public override void ResetToStart()
         {
             Fixture.IsSensor = false;
-            Fixture.Body.Position = startPos / 128f;
+            Fixture.Body.Position = startPos / SCALE;
             timer = -1;
             drawIt = true;
             InitAniObject();

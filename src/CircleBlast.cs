@@ -57,7 +57,7 @@ namespace BallSpill
             _radius *= 1.33f;
             Fixture.Dispose();
             physicsWorld.RemoveBody(body);
-            if (_radius * 128 > maxRadius)
+            if (_radius * SCALE > maxRadius)
                 return false;
             // The circle is rebuilt at the first position, not at where the body has moved.
             CreateBody(physicsWorld, position, _radius);
@@ -74,7 +74,7 @@ namespace BallSpill
         public override void Draw(SpriteBatch spriteBatch, Vector2 offset)
         {
             // The scale reaches 1.33 of the texture size as the radius comes to maxRadius.
-            spriteBatch.Draw(Texture, Fixture.Body.Position * 128 - offset, null, Color.White, 0, new Vector2(Texture.Width, Texture.Height) / 2, 1.33f * (_radius * 128 / maxRadius), SpriteEffects.None, 0.0001f);
+            spriteBatch.Draw(Texture, Fixture.Body.Position * SCALE - offset, null, Color.White, 0, new Vector2(Texture.Width, Texture.Height) / 2, 1.33f * (_radius * SCALE / maxRadius), SpriteEffects.None, 0.0001f);
         }
 
     }

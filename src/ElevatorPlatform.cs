@@ -26,18 +26,18 @@ namespace BallSpill
             this.direction = direction;
             this.orgDirection = direction;
             // Length in pixels along the longer side, e.g. 4 by 1 tiles gives 128.
-            totalLength = (hTiles < wTiles ? wTiles : hTiles) * 32;
+            totalLength = (hTiles < wTiles ? wTiles : hTiles) * GameSettings.TILE_SIZE;
             Texture = texture;
-            objectSize = new Vector2(32 * wTiles, 32 * hTiles);
+            objectSize = new Vector2(GameSettings.TILE_SIZE * wTiles, GameSettings.TILE_SIZE * hTiles);
 
             body = new Body(physicsWorld);
-            Fixture = FixtureFactory.AttachRectangle(objectSize.X / 128f, objectSize.Y / 128f, 0.1f, Vector2.Zero, body);
+            Fixture = FixtureFactory.AttachRectangle(objectSize.X / SCALE, objectSize.Y / SCALE, 0.1f, Vector2.Zero, body);
             Fixture.Body.BodyType = BodyType.Kinematic;
             Fixture.Body.IgnoreGravity = true;
             float start = 1 - hTiles / 2;
             // Shifts the body so its tiles line up with the grid; vertical platforms use 1 -
             // hTiles/2 tiles.
-            Fixture.Body.Position = (pos + new Vector2(-wTiles * 16, (hTiles > 1? start: .5f) * 32)) / 128f;
+            Fixture.Body.Position = (pos + new Vector2(-wTiles * 16, (hTiles > 1? start: .5f) * GameSettings.TILE_SIZE)) / SCALE;
             // Stored in physics units, unlike the pixel startPos of BreakableTile.
             startPos = Fixture.Body.Position;
             Fixture.Body.Friction = 0.8f;
@@ -55,11 +55,11 @@ namespace BallSpill
             {
                 if (hTiles > 1)
                 {
-                    drawPositions.Add(new Vector2(-objectSize.X / 2, (i - hTiles / 2) * 32));
+                    drawPositions.Add(new Vector2(-objectSize.X / 2, (i - hTiles / 2) * GameSettings.TILE_SIZE));
                 }
                 else
                 {
-                    drawPositions.Add(new Vector2((i - wTiles / 2) * 32, -objectSize.Y / 2));
+                    drawPositions.Add(new Vector2((i - wTiles / 2) * GameSettings.TILE_SIZE, -objectSize.Y / 2));
                 }
             }
         }
@@ -118,7 +118,7 @@ namespace BallSpill
         {
             foreach (Vector2 p in drawPositions)
             {
-                spriteBatch.Draw(Texture, p + Fixture.Body.Position * 128 - offset, null, Color.White,
+                spriteBatch.Draw(Texture, p + Fixture.Body.Position * SCALE - offset, null, Color.White,
                     0, Vector2.Zero, 1, SpriteEffects.None, 0.0005f);
             }
         }

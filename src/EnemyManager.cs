@@ -74,7 +74,7 @@ namespace BallSpill
                     int objectId = objectMap[mapH, mapW];
                     // Each map cell is 32 px. For example, cell (mapW 3, mapH 2) becomes world
                     // pixel (96, 64).
-                    fullWorldPos = new Vector2((mapW * 32), (mapH * 32));
+                    fullWorldPos = new Vector2((mapW * GameSettings.TILE_SIZE), (mapH * GameSettings.TILE_SIZE));
 
                     switch (objectId)
                     {
@@ -304,7 +304,7 @@ namespace BallSpill
             {
                 iceVariation = r.Next(1, 5);
             }
-            sensorList.Add(new FallingDeathSensor(physicsWorld, yDistance * 32 / 128, fullWorldPos, new SensorEventHandler(Sensor_Event), objectTextures[(int)ObjectTextureID.FallingSpike + iceVariation], levelType, iceVariation > 0 ? objectTextures[(int)ObjectTextureID.FallingSpike] : null));
+            sensorList.Add(new FallingDeathSensor(physicsWorld, yDistance * GameSettings.TILE_SIZE / GameSettings.SCALE, fullWorldPos, new SensorEventHandler(Sensor_Event), objectTextures[(int)ObjectTextureID.FallingSpike + iceVariation], levelType, iceVariation > 0 ? objectTextures[(int)ObjectTextureID.FallingSpike] : null));
 
         }
 
@@ -475,7 +475,7 @@ namespace BallSpill
             // by 128 to turn pixels into physics units, and startPos must not be empty.
             if (levelRef.levelID == 33)
             {
-                playerRef.sC.l_saved[1] = startPos[rand.Next(0, startPos.Count)] / 128;
+                playerRef.sC.l_saved[1] = startPos[rand.Next(0, startPos.Count)] / GameSettings.SCALE;
             }
             playerRef.ResetToSaved();
             foreach (PlatformObject po in platformsList)
@@ -563,7 +563,7 @@ namespace BallSpill
             for (int i = 0; i < enemyList.Count; i++)
             {                
                 // Body positions are in physics units, and 128 px equals 1 unit.
-                if (testRec.Contains((int)(128 * enemyList[i].body.Position.X), (int)(128 * enemyList[i].body.Position.Y)) || enemyList[i].updateAnyway)
+                if (testRec.Contains((int)(GameSettings.SCALE * enemyList[i].body.Position.X), (int)(GameSettings.SCALE * enemyList[i].body.Position.Y)) || enemyList[i].updateAnyway)
                 {
                     if(!enemyList[i].Fixture.Body.Awake)
                         enemyList[i].Fixture.Body.Awake = true;
@@ -698,7 +698,7 @@ namespace BallSpill
                         // hits from obstacles more than half its length away horizontally. The
                         // length is in pixels, hence the *128.
                         if (Math.Abs(p.Fixture.Body.LinearVelocity.X) < Math.Abs(p.Fixture.Body.LinearVelocity.Y))  // Elevator        
-                            if (Math.Abs(s.Fixture.Body.Position.X - p.Fixture.Body.Position.X) * 128f > p.totalLength / 2)
+                            if (Math.Abs(s.Fixture.Body.Position.X - p.Fixture.Body.Position.X) * GameSettings.SCALE > p.totalLength / 2)
                                 return;
 
                         p.ReverseOrStop();

@@ -54,14 +54,14 @@ namespace BallSpill
 
             // Physics units are pixels divided by 128, so this is a 14 px radius circle, slightly
             // inside the 32 px tile.
-            Fixture = FarseerPhysics.Factories.FixtureFactory.AttachCircle(14f / 128f, 1f, body);
+            Fixture = FarseerPhysics.Factories.FixtureFactory.AttachCircle(14f / SCALE, 1f, body);
             Fixture.Body.BodyType = BodyType.Kinematic;
 
             Fixture.Body.IsSensor = true;
 
             // The body centre sits at the tile centre, which is why 16 px is added to the top-left
             // tile position.
-            Fixture.Body.Position = (pos + new Vector2(16, 16)) / 128f;
+            Fixture.Body.Position = (pos + new Vector2(16, 16)) / SCALE;
             Fixture.Body.Mass = 1f;
 
             onColli += eventHandler;
@@ -101,7 +101,7 @@ namespace BallSpill
                 aniTimer = 0;
                 // The impact point is stored in pixels for the break animation before the body is
                 // moved off-screen.
-                drawPosAni = fixtureA.Body.Position * 128;
+                drawPosAni = fixtureA.Body.Position * SCALE;
                 fixtureA.Body.Position = new Vector2(-222, -111);
                 if (levelType == LevelType.Ice)
                 {
@@ -126,7 +126,7 @@ namespace BallSpill
             
                 // The trigger needs four things: the player is below the hazard, within
                 // rangeHeight vertically, within 50 px horizontally, and the cool-down is over.
-                if (timer < 0 && (playerPos.Y > Fixture.Body.Position.Y && playerPos.Y - Fixture.Body.Position.Y < rangeHeight && (Math.Abs(Fixture.Body.Position.X - playerPos.X) < 50f / 128f)) && dripPauseTimer >= dripPause)
+                if (timer < 0 && (playerPos.Y > Fixture.Body.Position.Y && playerPos.Y - Fixture.Body.Position.Y < rangeHeight && (Math.Abs(Fixture.Body.Position.X - playerPos.X) < 50f / SCALE)) && dripPauseTimer >= dripPause)
                 {
                     timer = 0;
 
@@ -236,7 +236,7 @@ namespace BallSpill
 
                 // Before a crash, drawPosAni is zero, so the live body position is used for
                 // drawing.
-                spriteBatch.Draw(Texture, (drawPosAni != Vector2.Zero ? drawPosAni : body.Position * 128) - offset, SourceRec, Color.White, 0f, new Vector2(16, 16), 1f, SpriteEffects.None, 1f);
+                spriteBatch.Draw(Texture, (drawPosAni != Vector2.Zero ? drawPosAni : body.Position * SCALE) - offset, SourceRec, Color.White, 0f, new Vector2(16, 16), 1f, SpriteEffects.None, 1f);
                 return;
             }
 
@@ -308,7 +308,7 @@ namespace BallSpill
                 drawPosAni = Vector2.Zero;
                 dropDelay = 200;
                 sourceRectangle = new Rectangle(0, 0, 32, 32);
-                position = body.Position * 128;
+                position = body.Position * SCALE;
             }
         }
 

@@ -48,7 +48,7 @@ namespace BallSpill
             Fixture.Body.BodyType = BodyType.Static;
             // Pixel position to physics units, shifted by 16 to the tile centre; e.g. pos (64, 32)
             // gives (80, 48) / 128 = (0.625, 0.375).
-            Fixture.Body.Position = (pos + new Vector2(16.0f, 16.0f)) / 128f;
+            Fixture.Body.Position = (pos + new Vector2(16.0f, 16.0f)) / SCALE;
             Fixture.Friction = 0.9f;
             Fixture.Restitution = 0f;
             Fixture.Body.OnCollision += new OnCollisionEventHandler(OnCollision);
@@ -102,8 +102,8 @@ namespace BallSpill
                 return;
 
             // The body position is converted back to pixels to compare it with viewRect.
-            p.X = (int)(Fixture.Body.Position * 128f).X;
-            p.Y = (int)(Fixture.Body.Position * 128f).Y;
+            p.X = (int)(Fixture.Body.Position * SCALE).X;
+            p.Y = (int)(Fixture.Body.Position * SCALE).Y;
 
             if (!viewRect.Contains(p))
             {
@@ -179,8 +179,8 @@ namespace BallSpill
         public override void Draw(SpriteBatch spriteBatch, Vector2 offset)
         {
             // Physics units to screen pixels, relative to the camera offset.
-            drawPos.X = Fixture.Body.Position.X * 128f - offset.X;
-            drawPos.Y = Fixture.Body.Position.Y * 128f - offset.Y;
+            drawPos.X = Fixture.Body.Position.X * SCALE - offset.X;
+            drawPos.Y = Fixture.Body.Position.Y * SCALE - offset.Y;
 
             // Culls against a 1280x720 screen. The sprite is drawn around its centre, so the
             // margins leave room for it to be partly visible.

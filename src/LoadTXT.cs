@@ -59,7 +59,7 @@ namespace BallSpill
                 if (level != null)
                 {
                     // Tiles are 32 px, so a 40×20 map gives a level size of 1280×640.
-                    level.levelSize = new Vector2(level.mapW * 32, level.mapH * 32);
+                    level.levelSize = new Vector2(level.mapW * GameSettings.TILE_SIZE, level.mapH * GameSettings.TILE_SIZE);
                 }
 
 

@@ -25,13 +25,13 @@ namespace BallSpill
         public MovingPlatform(World physicsWorld, Vector2 pos, float wTiles, float hTiles, Vector2 direction, Microsoft.Xna.Framework.Graphics.Texture2D texture)
         {
             // The longer side, in pixels, measured in tiles.
-            totalLength = (hTiles < wTiles ? wTiles : hTiles) * 32;
+            totalLength = (hTiles < wTiles ? wTiles : hTiles) * GameSettings.TILE_SIZE;
             this.direction = direction;
             this.orgDirection = direction;
             Texture = texture;
-            objectSize = new Vector2(32 * wTiles, 32 * hTiles);
+            objectSize = new Vector2(GameSettings.TILE_SIZE * wTiles, GameSettings.TILE_SIZE * hTiles);
             body = new Body(physicsWorld);
-            Fixture = FarseerPhysics.Factories.FixtureFactory.AttachRectangle(objectSize.X / 128, objectSize.Y / 128, 0.1f, Vector2.Zero, body);
+            Fixture = FarseerPhysics.Factories.FixtureFactory.AttachRectangle(objectSize.X / SCALE, objectSize.Y / SCALE, 0.1f, Vector2.Zero, body);
             Fixture.Body.BodyType = BodyType.Kinematic;
             Fixture.Body.IgnoreGravity = true;
             // The velocity is multiplied per component, so direction (1,0) gives 1.25 units/s,
@@ -42,7 +42,7 @@ namespace BallSpill
             // The horizontal offset centres the body on its width. For vertical platforms (hTiles
             // > 1) the y offset is 1 - hTiles/2 tiles; for example, hTiles=4 gives -1, which is
             // -32 px.
-            Fixture.Body.Position = (pos + new Vector2(-wTiles * 16, (hTiles > 1 ? start : 0.5f) * 32)) / 128f;
+            Fixture.Body.Position = (pos + new Vector2(-wTiles * 16, (hTiles > 1 ? start : 0.5f) * GameSettings.TILE_SIZE)) / SCALE;
 
 
             startPos = Fixture.Body.Position;
@@ -58,11 +58,11 @@ namespace BallSpill
             {
                 if (hTiles > 1)
                 {
-                    drawPositions.Add(new Vector2(-objectSize.X / 2, (i - (hTiles / 2)) * 32));
+                    drawPositions.Add(new Vector2(-objectSize.X / 2, (i - (hTiles / 2)) * GameSettings.TILE_SIZE));
                 }
                 else
                 {
-                    drawPositions.Add(new Vector2((i - (wTiles / 2)) * 32, -objectSize.Y / 2));
+                    drawPositions.Add(new Vector2((i - (wTiles / 2)) * GameSettings.TILE_SIZE, -objectSize.Y / 2));
                 }
             }
         }
@@ -116,7 +116,7 @@ namespace BallSpill
         {
             foreach (Vector2 drawTile in drawPositions)
             {
-                spriteBatch.Draw(Texture, drawTile + Fixture.Body.Position * 128 - offset, null, Color.White, 0, Vector2.Zero, 1f, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0.0004f);
+                spriteBatch.Draw(Texture, drawTile + Fixture.Body.Position * SCALE - offset, null, Color.White, 0, Vector2.Zero, 1f, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0.0004f);
             }
         }
     }

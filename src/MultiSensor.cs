@@ -35,7 +35,7 @@ namespace BallSpill
                 // 0.5/8 comes to 8 pixels.
                 Fixture = FixtureFactory.AttachCircle(0.5f / 8, 1f, body);
 
-                Fixture.Body.Position = (pos + new Vector2(16, 16)) / 128;
+                Fixture.Body.Position = (pos + new Vector2(16, 16)) / SCALE;
             }
             else
             {
@@ -46,9 +46,9 @@ namespace BallSpill
 
                 body = new Body(physicsWorld);
 
-                Fixture = FixtureFactory.AttachRectangle(wTiles  * 32 / 128, hTiles * 32 / 128, 1f, Vector2.Zero, body);
+                Fixture = FixtureFactory.AttachRectangle(wTiles  * GameSettings.TILE_SIZE / SCALE, hTiles * GameSettings.TILE_SIZE / SCALE, 1f, Vector2.Zero, body);
                 
-                Fixture.Body.Position = (pos + new Vector2(16, 16) - new Vector2(offSetW * 32, offSetH * 32)) / 128;
+                Fixture.Body.Position = (pos + new Vector2(16, 16) - new Vector2(offSetW * GameSettings.TILE_SIZE, offSetH * GameSettings.TILE_SIZE)) / SCALE;
             }
 
             Fixture.Body.BodyType = bt;
@@ -72,7 +72,7 @@ namespace BallSpill
 
                 GLayerMath.RotateAndOffset(gLayerID , c, ref offset, ref rotation);
 
-                Fixture.Body.Position = Fixture.Body.Position + offset / 128;
+                Fixture.Body.Position = Fixture.Body.Position + offset / SCALE;
             }
 
             

@@ -53,7 +53,7 @@ namespace BallSpill
         public override void createNewBody(World physicsWorld, Vector2 _position, EnemyEventHandler eventHandler)
         {       
 
-            _position /= 128f;
+            _position /= SCALE;
             body = new Body(physicsWorld);
             body.Position = _position;
 			Vertices vertices = new Vertices(5);
@@ -64,8 +64,8 @@ namespace BallSpill
 				double angle = Math.PI/2 + (i*2*Math.PI)/5;
 				float x = (float)(Math.Cos(angle));
 				float y = (float)(Math.Sin(angle));
-				x *= (float)sideLength / 128; 
-				y *= (float)sideLength / 128;
+				x *= (float)sideLength / SCALE; 
+				y *= (float)sideLength / SCALE;
 				vertices.Add(new Vector2(x,y));
 			}
 
@@ -122,7 +122,7 @@ namespace BallSpill
             Fixture.Body.ResetDynamics();
 
 
-            Fixture.Body.Position = startPos / 128f;
+            Fixture.Body.Position = startPos / SCALE;
             isExploded = false;
             body.AngularVelocity = angularVelocity;
             inRange = false;
@@ -281,7 +281,7 @@ namespace BallSpill
         public override void Remove()
         {
             Fixture.Body.ResetDynamics();
-            dieAniPos = Fixture.Body.WorldCenter * 128;
+            dieAniPos = Fixture.Body.WorldCenter * SCALE;
             // The body is parked off-screen instead of being destroyed, so ResetToStart can reuse
             // it.
             Fixture.Body.Position = new Vector2(-600, -100);
@@ -349,10 +349,10 @@ namespace BallSpill
             }
 
 
-            drawPos.X = Fixture.Body.Position.X * 128 - offset.X;
-            drawPos.Y = Fixture.Body.Position.Y * 128 - offset.Y;
-            drawPosEyes.X = Fixture.Body.WorldCenter.X * 128 - offset.X;
-            drawPosEyes.Y = Fixture.Body.WorldCenter.Y * 128 - offset.Y;
+            drawPos.X = Fixture.Body.Position.X * SCALE - offset.X;
+            drawPos.Y = Fixture.Body.Position.Y * SCALE - offset.Y;
+            drawPosEyes.X = Fixture.Body.WorldCenter.X * SCALE - offset.X;
+            drawPosEyes.Y = Fixture.Body.WorldCenter.Y * SCALE - offset.Y;
 
 
             // Drawing is skipped outside a 1280×720 view plus a margin, unless the death animation
@@ -414,7 +414,7 @@ namespace BallSpill
             currentStage = 0;
             aniTimer = -1;
             drawPosAni = Vector2.Zero;
-            position = body.Position * 128;
+            position = body.Position * SCALE;
             seEyes = SpriteEffects.None;
 
             dieAniRect = new Rectangle(0, 0, frameSize.X, frameSize.Y);

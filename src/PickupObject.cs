@@ -56,7 +56,7 @@ namespace BallSpill
             this.Fixture.Body.IsSensor = true;
             // Physics units are pixels / 128; the 16-pixel shift centres the body on the 32x32
             // sprite whose top-left is pos.
-            this.Fixture.Body.Position = ((pos + new Vector2(16, 16)) / 128.0f);
+            this.Fixture.Body.Position = ((pos + new Vector2(16, 16)) / SCALE);
             this.onPickupColli += eventHandler;
 
             this.Fixture.Body.CollisionCategories = Category.Cat22;
@@ -118,8 +118,8 @@ namespace BallSpill
                 }
                 // Draws from the body position scaled back to pixels, which is the sprite centre
                 // because the origin below is half a frame.
-                this.drawPos.X = (this.Fixture.Body.Position.X * 128.0f) - offset.X;
-                this.drawPos.Y = (this.Fixture.Body.Position.Y * 128.0f) - offset.Y;
+                this.drawPos.X = (this.Fixture.Body.Position.X * SCALE) - offset.X;
+                this.drawPos.Y = (this.Fixture.Body.Position.Y * SCALE) - offset.Y;
 
                 // Culls against a 1280x720 view with a margin of one to two sprite sizes.
                 if (this.drawPos.X > -this.objectSize.X * 2 && this.drawPos.Y > -this.objectSize.Y * 2 &&

@@ -155,7 +155,7 @@ namespace BallSpill
             Fixture.Body.SleepingAllowed = false;
             // Positions are stored in pixels and the physics world uses units of 128 pixels, so
             // (256, 128) becomes (2, 1).
-            body.Position = (startPos / 128f);
+            body.Position = (startPos / SCALE);
 
             Fixture.Body.Friction = 0.99f;
             Fixture.Restitution = 0.0f;
@@ -173,7 +173,7 @@ namespace BallSpill
 
             rollSensorBody = new Body(physicsWorld);
             // A thin 28 px strip 16 px below the centre. Any Cat1 contact with it clears onFlat.
-            rollSensorFix = FixtureFactory.AttachRectangle(28.0f / 128.0f, 0.25f / 32.0f, 1, new Vector2(0, 16.0f) / 128.0f, rollSensorBody);
+            rollSensorFix = FixtureFactory.AttachRectangle(28.0f / SCALE, 0.25f / 32.0f, 1, new Vector2(0, 16.0f) / SCALE, rollSensorBody);
             rollSensorFix.Body.Position = Fixture.Body.Position;
             rollSensorFix.IsSensor = true;
             rollSensorFix.Body.FixedRotation = true;
@@ -187,7 +187,7 @@ namespace BallSpill
             jumpSensorBody = new Body(physicsWorld);
             // The jump sensor is a 25 px box below the centre. Any contact with it allows a jump
             // for the next input step.
-            jumpSensorFix = FixtureFactory.AttachRectangle(25f / 128f, 25f / 128.0f, 1, new Vector2(0, 16f) / 128f, jumpSensorBody);
+            jumpSensorFix = FixtureFactory.AttachRectangle(25f / SCALE, 25f / SCALE, 1, new Vector2(0, 16f) / SCALE, jumpSensorBody);
             jumpSensorFix.Body.Position = Fixture.Body.Position;
             jumpSensorFix.IsSensor = true;
             jumpSensorFix.Body.BodyType = BodyType.Dynamic;
@@ -234,7 +234,7 @@ namespace BallSpill
             // they must be moved onto it every update.
             jumpSensorFix.Body.Position = Fixture.Body.Position;
             spikesSensorFix.Body.Position = Fixture.Body.Position;
-            rollSensorFix.Body.Position = new Vector2(Fixture.Body.Position.X, Fixture.Body.Position.Y - 5f / 128f);
+            rollSensorFix.Body.Position = new Vector2(Fixture.Body.Position.X, Fixture.Body.Position.Y - 5f / SCALE);
 
             // Caps speed at 7 units per step (896 px). Hitting the cap also restarts the eyes
             // animation at stage 0.
@@ -405,7 +405,7 @@ namespace BallSpill
                 {
                     AudioManager.PlaySound("Geysir");
 
-                    lavaBounce.position = (Fixture.Body.Position * 128) + new Vector2(-16, -48);
+                    lavaBounce.position = (Fixture.Body.Position * SCALE) + new Vector2(-16, -48);
                     lavaBounce.InitAniObject();
                     // Uses the velocity from three updates back rather than the current one,
                     // because by the time this callback runs the contact may already have slowed
@@ -491,7 +491,7 @@ namespace BallSpill
             possibleToJump = false;
             // Pixels to world units. ResetDynamics then clears the velocity left over from before
             // the reset.
-            Fixture.Body.Position = startPos / 128f;
+            Fixture.Body.Position = startPos / SCALE;
 
             lastJump = 100;
             deathCount = 0;
@@ -681,19 +681,19 @@ namespace BallSpill
             {
                 if (spikesScale > 0)
                 {
-                    spriteBatch.Draw(spikesTexture, Fixture.Body.Position * 128 - offset, null, Color.Wheat, Fixture.Body.Rotation * 0.4f,
+                    spriteBatch.Draw(spikesTexture, Fixture.Body.Position * SCALE - offset, null, Color.Wheat, Fixture.Body.Rotation * 0.4f,
                     new Vector2(spikesTexture.Width / 2, spikesTexture.Height / 2), spikesScale, SpriteEffects.None, 0.011f);
                 }
                 else if (shieldScale > 0)
                 {
-                    spriteBatch.Draw(shieldTexture, Fixture.Body.Position * 128 - offset, null, Color.Wheat, Fixture.Body.Rotation * 0.4f,
+                    spriteBatch.Draw(shieldTexture, Fixture.Body.Position * SCALE - offset, null, Color.Wheat, Fixture.Body.Rotation * 0.4f,
                     new Vector2(shieldTexture.Width / 2, shieldTexture.Height / 2), 1f, SpriteEffects.None, 0.011f);
                 }
 
-                spriteBatch.Draw(overlayTexture, Fixture.Body.Position * 128 - offset, null, Color.White, 0f,
+                spriteBatch.Draw(overlayTexture, Fixture.Body.Position * SCALE - offset, null, Color.White, 0f,
                     new Vector2(overlayTexture.Width / 2, overlayTexture.Height / 2), (32f / 2) / (overlayTexture.Width / 2), SpriteEffects.None, 0.0101f);
 
-                spriteBatch.Draw(eyesTexture, Fixture.Body.Position * 128 - offset, SourceRec,
+                spriteBatch.Draw(eyesTexture, Fixture.Body.Position * SCALE - offset, SourceRec,
                    Color.White, 0f, new Vector2(eyesTexture.Height / 2, eyesTexture.Height / 2),
                    (32f / 2) / (eyesTexture.Height / 2), seEyes, 0.0202f);
             }
@@ -712,7 +712,7 @@ namespace BallSpill
 
             // Dead balls are drawn without rotation at layer 1 so the death frames stay upright
             // and on top.
-            spriteBatch.Draw(Texture, Fixture.Body.Position * 128 - offset, dieAniRect, Color.White, (hP > 0 ? Fixture.Body.Rotation : 0), new Vector2(16, 16), 1f, SpriteEffects.None, (hP > 0 ? 0.01f : 1));
+            spriteBatch.Draw(Texture, Fixture.Body.Position * SCALE - offset, dieAniRect, Color.White, (hP > 0 ? Fixture.Body.Rotation : 0), new Vector2(16, 16), 1f, SpriteEffects.None, (hP > 0 ? 0.01f : 1));
             
                 
             

@@ -58,18 +58,18 @@ namespace BallSpill
         public override void createNewBody(World physicsWorld, Vector2 _position, EnemyEventHandler eventHandler)
         {
             // Physics works in meters at 128 pixels per meter.
-            _position /= 128f; //konverterer pixler om til meter.
+            _position /= SCALE; //konverterer pixler om til meter.
 
             body = new Body(physicsWorld);
             body.Position = _position;
 
             Vertices Verts = new Vertices(3);
             Vector2 vertice1 = new Vector2(0, 0);
-            Vector2 vertice2 = new Vector2(sideLength, 0) / 128;
+            Vector2 vertice2 = new Vector2(sideLength, 0) / SCALE;
 
             // Apex of an equilateral triangle: side 32 px gives height of about 27.7 px, close to
             // objectSize.Y of 28.
-            Vector2 vertice3 = new Vector2(sideLength / 2, sideLength * (float)(Math.Sqrt(3) / 2)) / 128;
+            Vector2 vertice3 = new Vector2(sideLength / 2, sideLength * (float)(Math.Sqrt(3) / 2)) / SCALE;
             
             Verts.Add(vertice1);
             Verts.Add(vertice2);
@@ -84,7 +84,7 @@ namespace BallSpill
             Fixture.Body.IgnoreCCD = true;
             // The centre is set to half the object size rather than the triangle centroid, so
             // rotation turns around the bounding box centre.
-            Fixture.Body.LocalCenter = objectSize / 128 / 2;
+            Fixture.Body.LocalCenter = objectSize / SCALE / 2;
 
             // World gravity is switched off; ApplyG adds objectGravity / 20 as the only pull,
             // which lets each enemy fall its own way.
@@ -117,7 +117,7 @@ namespace BallSpill
             base.ResetToStart();
             hP = startHp;
             Fixture.Body.ResetDynamics();
-            Fixture.Body.Position = startPos/128;
+            Fixture.Body.Position = startPos/SCALE;
 
             body.AngularVelocity = 4f;
             isRemoved = false;
@@ -139,7 +139,7 @@ namespace BallSpill
         {
             isRemoved = true;
             Fixture.Body.ResetDynamics();
-             dieAniPos = Fixture.Body.WorldCenter*128;
+             dieAniPos = Fixture.Body.WorldCenter*SCALE;
             // The body is moved far outside the level so it cannot collide, and the death
             // animation is drawn at the position recorded just before.
             Fixture.Body.Position = new Vector2(-500, 500);
@@ -183,13 +183,13 @@ namespace BallSpill
             if (isRemoved && dieAniDone)
                 return;
 
-            drawPos.X = Fixture.Body.Position.X * 128 - offset.X;
-            drawPos.Y = Fixture.Body.Position.Y * 128 - offset.Y;
+            drawPos.X = Fixture.Body.Position.X * SCALE - offset.X;
+            drawPos.Y = Fixture.Body.Position.Y * SCALE - offset.Y;
 
             if (isAnimated)
             {
-                drawPosEyes.X = Fixture.Body.WorldCenter.X * 128 - offset.X;
-                drawPosEyes.Y = Fixture.Body.WorldCenter.Y * 128 - offset.Y;
+                drawPosEyes.X = Fixture.Body.WorldCenter.X * SCALE - offset.X;
+                drawPosEyes.Y = Fixture.Body.WorldCenter.Y * SCALE - offset.Y;
             }
 
             // Off-screen culling against a 1280x720 view; a dying enemy is still drawn until its

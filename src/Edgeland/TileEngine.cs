@@ -218,7 +218,7 @@ namespace Edgeland
 
                         // Centre of the cell in pixels, e.g. x 3, y 2 with a 32x32 object gives
                         // (112, 80).
-                        var position = new Vector2(x * 32, y * 32) + _level.tileMap[y, x].objectSize/2 ;
+                        var position = new Vector2(x * GameSettings.TILE_SIZE, y * GameSettings.TILE_SIZE) + _level.tileMap[y, x].objectSize/2 ;
                         position = position / SCALE;
                         _level.tileMap[y, x].position = position * SCALE;
 
@@ -346,11 +346,11 @@ namespace Edgeland
                 if (tileShape == TileShape.FullH) {
                     // Shifts the centre by half of the extra cells: length 3 moves it 32 pixels,
                     // or 0.25 world units, to the right.
-                    tile.body.Position = position + new Vector2(32*(length - 1) / 2, 0) / SCALE;
+                    tile.body.Position = position + new Vector2(GameSettings.TILE_SIZE*(length - 1) / 2, 0) / SCALE;
                     tile.Fixture = FixtureFactory.AttachRectangle(0.25f * length, 0.25f, den, Vector2.Zero, tile.body);
                 }
                 else if (tileShape == TileShape.FullV) {
-                    tile.body.Position = position + new Vector2(0 , 32 * (length - 1) / 2) / SCALE;
+                    tile.body.Position = position + new Vector2(0 , GameSettings.TILE_SIZE * (length - 1) / 2) / SCALE;
                     tile.Fixture = FixtureFactory.AttachRectangle(0.25f , 0.25f * length, den, Vector2.Zero, tile.body);
                 }
             }

@@ -26,7 +26,7 @@ namespace BallSpill.Tests
         /// </summary>
         static Vector2 At
         {
-            get { return Ball.Fixture.Body.Position * 128; }
+            get { return Ball.Fixture.Body.Position * GameSettings.SCALE; }
         }
 
         static double Rumble
@@ -109,15 +109,15 @@ namespace BallSpill.Tests
                 // One static body spans the floor run from the start marker to the end marker.
                 Body floor = level.tileMap[22, 0].body;
                 Assert.Equal(BodyType.Static, floor.BodyType);
-                Assert.Equal(new Vector2(640, 720), floor.Position * 128);
+                Assert.Equal(new Vector2(640, 720), floor.Position * GameSettings.SCALE);
                 Assert.Equal(new Body[] { floor }, floor.World.BodyList.Where(b => b.BodyType == BodyType.Static));
                 Assert.Equal(new Vector2(96, 672), Assert.Single(objects.startPos));
                 PickupObject pie = Assert.IsType<PickupObject>(Assert.Single(objects.sensorList, s => s is PickupObject));
                 Assert.Equal(IDRegisterObjects.Pie, pie.pickUpID);
-                Assert.Equal(new Vector2(656, 688), pie.Fixture.Body.Position * 128);
+                Assert.Equal(new Vector2(656, 688), pie.Fixture.Body.Position * GameSettings.SCALE);
                 Assert.Equal(1, UserData.GetPiesTotal(1));
                 SensorObject finish = Assert.Single(objects.sensorList, s => s.Fixture.CollisionCategories == Category.Cat6);
-                Assert.Equal(new Vector2(1168, 688), finish.Fixture.Body.Position * 128);
+                Assert.Equal(new Vector2(1168, 688), finish.Fixture.Body.Position * GameSettings.SCALE);
             }
         }
 
@@ -281,7 +281,7 @@ namespace BallSpill.Tests
                 pad.Set(new Vector2(1, 0));
                 driver.Until(() => Ball.stateSaved);
                 Assert.Equal(checkpoint.Fixture.FixtureId, Ball.pointSavedAt);
-                Vector2 saved = (Vector2)Ball.sC.l_saved[1] * 128;
+                Vector2 saved = (Vector2)Ball.sC.l_saved[1] * GameSettings.SCALE;
                 Assert.Equal(-1, Rumble);
                 driver.Until(() => Ball.hP <= 0);
                 pad.Set(Vector2.Zero);
@@ -325,11 +325,11 @@ namespace BallSpill.Tests
                     "       UUUL");
                 PlatformObject platform = Assert.Single(Objects(game).platformsList);
                 driver.Frames(20);
-                Vector2 ballStart = At, platformStart = platform.Fixture.Body.Position * 128;
+                Vector2 ballStart = At, platformStart = platform.Fixture.Body.Position * GameSettings.SCALE;
 
                 driver.Frames(60);
 
-                Vector2 platformMoved = platform.Fixture.Body.Position * 128 - platformStart;
+                Vector2 platformMoved = platform.Fixture.Body.Position * GameSettings.SCALE - platformStart;
                 Assert.True(platformMoved.X > 100);
                 Assert.Equal(platformMoved.X, At.X - ballStart.X, 4.0);
                 Assert.Equal(ballStart.Y, At.Y, 1.0);
@@ -454,7 +454,7 @@ namespace BallSpill.Tests
                 pad.Set(Vector2.Zero);
 
                 Assert.False(spike.crashed);
-                Assert.True(spike.Fixture.Body.Position.Y * 128 < 688);
+                Assert.True(spike.Fixture.Body.Position.Y * GameSettings.SCALE < 688);
             }
         }
 

@@ -281,11 +281,11 @@ namespace BallSpill.Tests
                 driver.Choose(driver.StartToMainMenu(), 2);
                 ControlsMenuScreen controls = Assert.IsType<ControlsMenuScreen>(driver.Top);
                 GraphicsDevice device = driver.Game.GraphicsDevice;
-                Texture2D picture = new Texture2D(device, 1280, 720);
-                picture.SetData(Enumerable.Repeat(Color.Blue, 1280 * 720).ToArray());
+                Texture2D picture = new Texture2D(device, GameSettings.SCREEN_WIDTH, GameSettings.SCREEN_HEIGHT);
+                picture.SetData(Enumerable.Repeat(Color.Blue, GameSettings.SCREEN_WIDTH * GameSettings.SCREEN_HEIGHT).ToArray());
                 typeof(ControlsMenuScreen).GetField("controlsTexture", Private).SetValue(controls, picture);
 
-                RenderTarget2D target = new RenderTarget2D(device, 1280, 720);
+                RenderTarget2D target = new RenderTarget2D(device, GameSettings.SCREEN_WIDTH, GameSettings.SCREEN_HEIGHT);
                 device.SetRenderTarget(target);
                 controls.Draw(new GameTime());
                 device.SetRenderTarget(null);
